@@ -1,0 +1,9 @@
+/// <summary>
+/// None is the default value zero, so unset fields read as None.
+/// </summary>
+public enum ConfigNodeType
+{
+	None,
+	Normal,
+	Waste
+}

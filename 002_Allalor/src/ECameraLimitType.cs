@@ -1,0 +1,8 @@
+/// <summary>
+/// Tutorial is zero, so an unassigned field means Tutorial limits.
+/// </summary>
+public enum ECameraLimitType
+{
+	Tutorial,
+	Default
+}

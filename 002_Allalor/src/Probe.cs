@@ -1,0 +1,23 @@
+using Beebyte.Obfuscator;
+
+[Skip]
+public class Probe : BaseContainerEquipable
+{
+	#region Public methods ----
+	public Probe() : base()
+	{
+	}
+
+	public Probe(DItem aBaseItemData) : base(aBaseItemData)
+	{
+	}
+
+	/// <summary>
+	/// Factory override, so the base item code can build a Probe from item data.
+	/// </summary>
+	public override BaseItem Create(DItem aBaseItemData)
+	{
+		return new Probe(aBaseItemData);
+	}
+	#endregion ----
+}
