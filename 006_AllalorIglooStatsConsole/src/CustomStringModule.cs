@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using Allalor.Igloo.Core;
 using UnityEngine;
 
 namespace Allalor.Igloo.StatsConsole

@@ -1,4 +1,3 @@
-using Allalor.Igloo.Core;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
