@@ -191,8 +191,8 @@ namespace Allalor.Igloo.QualityManager
 
 		private bool TrySetQuality(int aQuality, bool aDelayAfterChange)
 		{
-			// Asking for the current level counts as success without raising QualityLevelChanged.
-			if (QualityLevel == aQuality)
+			// Asking for the level already applied counts as success without raising QualityLevelChanged.
+			if (QualityLevel == aQuality && QualitySettings.GetQualityLevel() == aQuality)
 			{
 				return true;
 			}

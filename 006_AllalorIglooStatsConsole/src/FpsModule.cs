@@ -59,14 +59,11 @@ namespace Allalor.Igloo.StatsConsole
         }
 
         /// <summary>
-        /// Min and max are not set here; Reset must run before them, or the minimum starts at 0 and
-        /// never rises.
+        /// Seeds min and max through Reset so the first sample replaces both.
         /// </summary>
         override public void Init()
         {
-            m_AverageFpsTotal = 0.0f;
-            m_AverageFpsSamples = 0.0f;
-            m_AverageFrameTime = 0.0f;
+            Reset();
 
             m_UpdatedEveryFrames = true;
         }

@@ -59,11 +59,11 @@ namespace Allalor.Igloo.StatsConsole
         }
 
         /// <summary>
-        /// Min and max are not seeded here; Reset must run first, or the minimum starts at 0.
+        /// Seeds min and max through Reset so the first sample replaces both.
         /// </summary>
         override public void Init()
         {
-            m_AverageMemAlloc = 0L;
+            Reset();
             m_UpdatedEveryFrames = true;
         }
 

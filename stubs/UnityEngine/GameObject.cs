@@ -145,6 +145,7 @@ namespace UnityEngine
                 return null;
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            InitializeSerializedDefaults(c);
             AttachComponent(c);
             if (c is MonoBehaviour mb)
             {

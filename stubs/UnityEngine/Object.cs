@@ -258,6 +258,29 @@ namespace UnityEngine
             }
         }
 
+        // Unity's serializer never leaves a serialized field of a list, array, string or
+        // [Serializable] class null on a new component or asset: it builds the default values.
+        internal static void InitializeSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 8) { return; }
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) != null) { continue; }
+                Type t = f.FieldType;
+                if (t == typeof(string)) { f.SetValue(target, string.Empty); }
+                else if (t.IsArray && t.GetArrayRank() == 1) { f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0)); }
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(target, Activator.CreateInstance(t)); }
+                else if (!t.IsAbstract && !t.IsInterface && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                    && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    && t.Assembly != typeof(object).Assembly)
+                {
+                    object value = Activator.CreateInstance(t, true);
+                    InitializeSerializedDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         internal static void CopySerializedFields(object source, object target, Dictionary<object, object> map)
         {
             foreach (FieldInfo f in SerializedFields(source.GetType()))

@@ -51,6 +51,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            InitializeSerializedDefaults(so);
             so.name = string.Empty;
             EngineLoop.CallScriptableMessage(so, "Awake");
             EngineLoop.CallScriptableMessage(so, "OnEnable");
