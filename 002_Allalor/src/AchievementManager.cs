@@ -6,7 +6,6 @@ using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using Allalor.Igloo.UnityHelpers;
 using Allalor.Igloo.ExtensionMethods.Dotnet;
 using Allalor.Igloo.CheatManager;
 

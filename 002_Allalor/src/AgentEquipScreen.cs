@@ -1,5 +1,4 @@
 using UnityEngine;
-using DuloGames.UI;
 using System.Collections.Generic;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Allalor.Igloo.UnityHelpers;
 using Allalor.Igloo.ExtensionMethods.Dotnet;
 using Allalor.Igloo.CheatManager;
 using Allalor.Igloo.AssetBundleUtil;

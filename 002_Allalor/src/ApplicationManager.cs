@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Allalor.Igloo.UnityHelpers;
 
 public class ApplicationManager : AbstractManager, ICDReportListener
 {

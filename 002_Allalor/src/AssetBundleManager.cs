@@ -1,5 +1,4 @@
 using Allalor.Igloo.AssetBundle;
-using Vallalin;
 using System;
 using System.Collections;
 using System.Collections.Generic;

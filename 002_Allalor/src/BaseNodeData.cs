@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Newtonsoft.Json;
-using Snowstorm.Common;
 
 
 [JsonObject("node_data", MemberSerialization = MemberSerialization.OptIn)]

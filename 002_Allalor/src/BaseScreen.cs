@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using allalor.igloo.extensionmethods.dotween;
 using UnityEngine;
 /// <summary>
 /// This is a base class of screen class. You use it to inherit from BaseScreen and apply you tweening animations. You can also tween

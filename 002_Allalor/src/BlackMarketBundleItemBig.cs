@@ -1,4 +1,3 @@
-using Snowstorm.Common;
 using allalor.localization.driver;
 
 using TMPro;

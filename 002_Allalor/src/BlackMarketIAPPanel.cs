@@ -1,4 +1,3 @@
-using Snowstorm.Common;
 using System.Globalization;
 using TMPro;
 

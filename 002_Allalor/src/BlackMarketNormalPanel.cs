@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Snowstorm.Common;
 
 using TMPro;
 

@@ -1,4 +1,3 @@
-using FMDataBaseSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

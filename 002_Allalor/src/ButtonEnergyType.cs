@@ -13,7 +13,11 @@ public class ButtonEnergyType : MonoBehaviour
         Undiscovered,
         Sufficient,
         Insufficient,
-        Unavailable
+        Unavailable,
+        Normal,
+        NotFilled,
+        NotYetMet,
+        Unknown
     }
 
     public static readonly string ENERGY = "EnergyType";

@@ -19,7 +19,9 @@ public class ButtonRace : MonoBehaviour
     public enum EName
     {
         NoName,
-        Name
+        Name,
+        RaceName,
+        UnknownName
     }
 
     public enum EQty
@@ -45,7 +47,10 @@ public class ButtonRace : MonoBehaviour
         Insufficient,
         Unavailable,
         NotYetMet,
-        Complete
+        Complete,
+        Active,
+        Grey,
+        Incomplete
     }
 
     [SerializeField]

@@ -21,7 +21,9 @@ public class ButtonSkill : MonoBehaviour, IPoolable
     {
         NoName,
         NameBottom,
-        NameTop
+        NameTop,
+        EvenRow,
+        OddRow
     }
 
 
@@ -42,7 +44,8 @@ public class ButtonSkill : MonoBehaviour, IPoolable
         None,
         Add,
         Empty,
-        GearBonus
+        GearBonus,
+        Disabled
     }
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
-using allalor.igloo.extensionmethods.dotween;
 using allalor.localization.driver;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using allalor.igloo.extensionmethods.dotween;
 using allalor.localization.driver;
 using TMPro;
 using UnityEngine;

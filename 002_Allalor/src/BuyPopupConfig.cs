@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using allalor.common.extensionmethods;
 using allalor.common;
 using allalor.common.patterns;
-using allalor.common.type;
 using allalor.localization.driver;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.Debugging;
 using Newtonsoft.Json;
 
 /// Runtime data object used for opening a panel in the tutorial.

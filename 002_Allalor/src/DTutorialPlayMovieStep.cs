@@ -1,6 +1,5 @@
 using System;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.AssetBundleUtil.Attributes;
 using Newtonsoft.Json;
 
 /// Runtime data object used for playing a movie in the tutorial.

@@ -1,7 +1,6 @@
 using System;
 using DarkTonic.MasterAudio;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.Debugging;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.Debugging;
 using Newtonsoft.Json;
 
 /// Runtime data object used for configuring data used in sub zone popup screen in the tutorial.

@@ -1,10 +1,8 @@
 using System;
 using DarkTonic.MasterAudio;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.Debugging;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;
-using Stores;
 
 /// Runtime data object used for spawning spaceship in the tutorial.
 [Serializable]

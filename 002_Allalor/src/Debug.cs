@@ -1,6 +1,5 @@
 using allalor.common.log;
 using UnityEngine;
-using Manager = allalor.igloo.managers.Manager;
 
 /// <summary>
 /// A wrapper for UnityEngine.Debug - unavailable in utility scripts.
@@ -8,13 +7,13 @@ using Manager = allalor.igloo.managers.Manager;
 public static class Debug
 {
     /// <summary>
-    /// Outside play mode the managers do not exist, so messages go straight to the Unity console
-    /// and the level is ignored.
+    /// Outside play mode, or before the error manager has registered, messages go straight to the
+    /// Unity console and the level is ignored.
     /// </summary>
     public static void Log(string aLog, LogLevel aLogLevel = LogLevel.Severe)
     {
         // The default level for plain logs is Severe, so they still pass a filter set above Info.
-        if (Application.isPlaying)
+        if (Application.isPlaying && Manager.Error != null)
         {
             Manager.Error.Log(aLog, aLogLevel);
         }
@@ -29,7 +28,7 @@ public static class Debug
     /// </summary>
     public static void LogInToaster(string aLog)
     {
-        if (Application.isPlaying)
+        if (Application.isPlaying && Manager.Error != null)
         {
             Manager.Error.LogInToaster(aLog);
         }
@@ -41,7 +40,7 @@ public static class Debug
 
     public static void LogWarning(string aLog, LogLevel aLogLevel = LogLevel.Warning)
     {
-        if (Application.isPlaying)
+        if (Application.isPlaying && Manager.Error != null)
         {
             Manager.Error.Log(aLog, aLogLevel);
         }
@@ -53,7 +52,7 @@ public static class Debug
 
     public static void LogError(string aLog, LogLevel aLogLevel = LogLevel.Error)
     {
-        if (Application.isPlaying)
+        if (Application.isPlaying && Manager.Error != null)
         {
             Manager.Error.Log(aLog, aLogLevel);
         }

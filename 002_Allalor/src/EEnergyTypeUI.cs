@@ -13,5 +13,6 @@ public enum EEnergyTypeUI
 	EnergyType6,
 	EnergyType7,
 	EnergyType8,
-	EnergyType9
+	EnergyType9,
+	Neutral
 }

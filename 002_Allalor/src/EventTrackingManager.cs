@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Snowstorm.LocalizationDriver;
 using SpilGames.Unity.Core;
 using SpilGames.Unity.Base.Implementations;
 using SpilGames.Unity.Spil;

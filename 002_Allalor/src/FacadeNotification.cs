@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Snowstorm.LocalizationDriver;
 
 /// <summary>
 /// Handles the logic to redirect local notification presses.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.ComponentModel;
-using OfflineNotification;
 using System;
 using Newtonsoft.Json;
 

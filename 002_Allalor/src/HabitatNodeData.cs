@@ -1,6 +1,5 @@
 using Beebyte.Obfuscator;
 using Newtonsoft.Json;
-using Snowstorm.Common;
 
 [Skip]
 public class HabitatNodeData : BaseNodeData

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using StateManager;
 
 using allalor.common.patterns;
 using allalor.localization.driver;

@@ -1,9 +1,7 @@
 using Allalor.Igloo.ExtensionMethods;
-using Snowstorm.Common;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Snowstorm.Common.Saves;
 using TMPro;
 using DG.Tweening;
 using Allalor.Igloo.AssetBundleUtil;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Snowstorm.Common.Saves;
 
 public class LootBoxScreen : BaseScreen
 {

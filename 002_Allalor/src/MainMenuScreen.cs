@@ -2,7 +2,6 @@ using Allalor.Igloo.ExtensionMethods;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Snowstorm.Common.Saves;
 
 public class MainMenuScreen : BaseScreen
 {

@@ -62,6 +62,7 @@ public class Manager : MonoBehaviour
   ShopModule m_ShopModule;
   ClusterManager m_ClusterManager;
   LoadingModule m_LoadingModule;
+  com.selrinex.Valerian.Error.ErrorManager m_ErrorManager;
 
   /// <summary>
   /// Assigned from outside this class. DestroyManagers destroys whatever object it holds.
@@ -1179,6 +1180,40 @@ public class Manager : MonoBehaviour
       s_Instance.m_DeepLinkManager = value;
     }
   }  
+  /// <summary>
+  /// The error module that the game's Debug logs through. Null until it registers (or before the
+  /// Manager exists), and the game's Debug then writes to the console directly.
+  /// </summary>
+  public static com.selrinex.Valerian.Error.ErrorManager Error
+  {
+    get
+    {
+      return s_Instance != null ? s_Instance.m_ErrorManager : null;
+    }
+    set
+    {
+      if (s_Instance.m_ErrorManager != null)
+      {
+        Debug.LogWarning("Trying to Set ErrorManager more than once");
+      }
+      else
+      {
+        s_Instance.m_ErrorManager = value;
+      }
+    }
+  }
+
+  /// <summary>
+  /// The older name of the localization driver, still read by ShuttleMarker and PanelSubZone.
+  /// </summary>
+  public static allalor.localization.driver.LocalizationDriver Localization
+  {
+    get
+    {
+      return allalor.localization.driver.LocalizationDriver.Instance;
+    }
+  }
+
   /// <summary>
   /// The singleton must be set before subscribing. If a second Manager throws in
   /// InitializeSingleton, it never subscribes to culture changes, so only the first instance

@@ -1,9 +1,6 @@
-using Allalor.Tools.FxManager;
 using Newtonsoft.Json;
-using Snowstorm.Common;
 using System.Collections.Generic;
 using Allalor.Igloo.ExtensionMethods.Dotnet;
-using Snowstorm.LocalizationDriver;
 using TMPro;
 using UnityEngine;
 

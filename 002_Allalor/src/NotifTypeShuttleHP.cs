@@ -1,4 +1,3 @@
-using allalor.igloo.managers;
 using UnityEngine;
 
 

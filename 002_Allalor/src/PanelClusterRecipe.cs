@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using System;
 using System.Collections.Generic;
-using allalor.igloo.extensionmethod;
 using allalor.localization.driver;
 
 /// <summary>

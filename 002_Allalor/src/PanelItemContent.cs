@@ -29,7 +29,11 @@ public class PanelItemContent : CarouselElementGeneric<PanelItemData>, ICDComman
     {
         Item,
         Blueprint,
-        ConsumableBlueprint
+        ConsumableBlueprint,
+        Expiring,
+        Permanent,
+        Schematic,
+        Temporary
     }
 
     /// <summary>
@@ -38,7 +42,10 @@ public class PanelItemContent : CarouselElementGeneric<PanelItemData>, ICDComman
     public enum EItemType
     {
         AgentEquipment,
-        ShuttlePart
+        ShuttlePart,
+        AgentShuttle,
+        Cards,
+        Consumable
     }
 
     /// <summary>

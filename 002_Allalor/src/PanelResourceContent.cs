@@ -21,7 +21,10 @@ public class PanelResourceContent : PoolObject
         Normal,
         Sufficient,
         Insufficient,
-        Unknown
+        Unknown,
+        NotProducing,
+        Producing,
+        UndiscoveredCluster
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using StateManager;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

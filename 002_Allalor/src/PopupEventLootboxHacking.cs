@@ -1,7 +1,4 @@
 using allalor.common.patterns;
-using allalor.igloo.manager;
-using allalor.igloo.ui;
-using allalor.igloo.util;
 using allalor.localization.driver;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using Allalor.Igloo.AssetBundleUtil;
 using allalor.common.patterns;
-using allalor.igloo.manager;
-using allalor.igloo.ui;
 using allalor.localization.driver;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,7 @@
-using CommandDispatchLib;
-using Snowstorm.LocalizationDriver;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using allalor.localization.driver;
-using Game.Common;
-using Game.FX;
 using Spine.Unity;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Game.Approval.Loot;
 using TMPro;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using egl.NET.System;
 using TMPro;
 using allalor.common.patterns;
 using allalor.localization.driver;

@@ -1,4 +1,3 @@
-using Com.BrataLix.SnowCore.Manager;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

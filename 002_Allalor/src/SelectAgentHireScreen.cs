@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
-using GameDataEditor;
 using allalor.common.patterns;
 using allalor.localization.driver;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using Snowstorm.CsvUtil;
 using UnityEngine;
 
 /// <summary>

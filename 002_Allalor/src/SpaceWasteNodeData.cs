@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Snowstorm.Common;
 
 
 /// <summary>

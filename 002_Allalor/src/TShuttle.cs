@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using allalor.common.patterns;
 using allalor.localization.driver;
 using Newtonsoft.Json;
-using TemplateEffects;
 using TypeReferences;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;
-using Allalor.Igloo.Debugging;
 
 /// Configuration for tutorial open screen step
 [Serializable]

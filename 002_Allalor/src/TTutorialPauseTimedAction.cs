@@ -1,5 +1,4 @@
 using System;
-using Allalor.Igloo.Debugging;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.Debugging;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;
 

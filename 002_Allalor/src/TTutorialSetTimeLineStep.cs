@@ -1,7 +1,6 @@
 using System;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;
-using Allalor.Igloo.Debugging;
 
 /// Configuration for tutorial time line step
 [Serializable]

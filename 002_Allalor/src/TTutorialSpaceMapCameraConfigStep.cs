@@ -1,6 +1,5 @@
 using System;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.Debugging;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Allalor.Igloo.AssetBundleUtil;
-using Allalor.Igloo.Debugging;
 using Newtonsoft.Json;
 
 //Configures which subzones are locked at a given point in the tutorial

@@ -116,7 +116,7 @@ public class TutorialScreen : BaseScreen
             DTutorialUiHelpStep buildType = Manager.Tutorial.m_CurrentTutorial.CurrentStep.BaseData as DTutorialUiHelpStep;
             // On a help step whose text button is disabled, back completes the step instead of
             // asking to quit the game.
-            if (buildType != null && buildType.TutorialTextConfig.TextButtonMode == EButtonMode.Disable)
+            if (buildType != null && buildType.TutorialTextConfig.TextButtonMode == ETutorialTextButtonMode.Disable)
             {
                 //Use the back button to validate the step
                 Manager.CDCore.BroadcastReport(CDDispatchId.TUTORIAL_STEP_FINISHED, Manager.Tutorial.m_CurrentTutorial.CurrentStep);

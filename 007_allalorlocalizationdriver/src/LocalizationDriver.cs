@@ -247,9 +247,10 @@ namespace allalor.localization.driver
 
         private void ChangeLanguageMultiSection(LanguageAndCulture previousLanguageAndCulture)
         {
-            // Names are copied to an array before the dictionary is cleared, since
-            // LoadedSectionNames reads the live dictionary and would be empty after the clear.
-            var loadedSectionNames = LoadedSectionNames.ToArray();
+            // Names are copied to an array before the dictionary is cleared. They are the keys the
+            // sections were added under (their names as loaded, e.g. "PreDownload"), not the
+            // lower-cased LoadedSectionNames, so the reload reads the same files.
+            var loadedSectionNames = _loadedSectionsByName.Keys.ToArray();
 
             if (loadedSectionNames.Length == 0)
             {

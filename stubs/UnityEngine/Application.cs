@@ -131,6 +131,18 @@ namespace UnityEngine
         }
 
         public static string LastOpenedUrl { get; private set; }
+
+        // A 1x1 transparent PNG: there is no rendered frame to capture.
+        static readonly byte[] s_BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGNgYGBgAAAABQABpfZFQAAAAABJRU5ErkJggg==");
+
+        /// <summary>Writes a blank placeholder PNG at the path (relative to persistentDataPath, as on a device).</summary>
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            string path = Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename);
+            string dir = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(dir)) { Directory.CreateDirectory(dir); }
+            File.WriteAllBytes(path, s_BlankPng);
+        }
     }
 
     public struct Resolution

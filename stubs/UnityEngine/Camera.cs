@@ -92,6 +92,26 @@ namespace UnityEngine
             return ScreenPointToRay(ViewportToScreenPoint(position));
         }
 
+        Matrix4x4? m_ProjectionMatrix;
+
+        /// <summary>The projection from the camera's values, until a custom matrix is set.</summary>
+        public Matrix4x4 projectionMatrix
+        {
+            get
+            {
+                if (m_ProjectionMatrix.HasValue) { return m_ProjectionMatrix.Value; }
+                if (orthographic)
+                {
+                    float w = orthographicSize * aspect;
+                    return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
+                }
+                return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+            }
+            set { m_ProjectionMatrix = value; }
+        }
+
+        public void ResetProjectionMatrix() { m_ProjectionMatrix = null; }
+
         public void Render() { }
     }
 

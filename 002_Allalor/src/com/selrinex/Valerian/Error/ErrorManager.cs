@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using com.selrinex.common.managers.cd;
 using allalor.common.log;
-using allalor.igloo.managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Debug = UnityEngine.Debug;
@@ -36,22 +34,26 @@ namespace com.selrinex.Valerian.Error
         public override void Register()
         {
             Manager.Error = this;
+
+            Manager.CDCore.BroadcastReport(CDDispatchId.MANAGER_REGISTER_ENDED, gameObject.name);
         }
 
         /// <summary>
         /// Without CDCore the manager stops before base initialization and never registers for
         /// commands.
         /// </summary>
-        public override void Init()
+        public override System.Collections.IEnumerator Init()
         {
             if (Manager.CDCore == null)
             {
                 global::Debug.LogError(gameObject.name + " - CDCore must be registered to the Master manager.");
-                return;
+                yield break;
             }
 
-            base.Init();
+            yield return base.Init();
             Manager.CDCore.Register(this);
+
+            Manager.CDCore.BroadcastReport(CDDispatchId.MANAGER_READY_TO_RUN, gameObject.name);
         }
   
         private void OnDestroy()

@@ -1,0 +1,7 @@
+/// <summary>
+/// A tutorial control shown only after DisplayDelay seconds.
+/// </summary>
+public interface IDelayedDisplay
+{
+    float DisplayDelay { get; }
+}
