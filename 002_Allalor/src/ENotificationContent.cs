@@ -1,9 +1,8 @@
 /// <summary>
-/// What an in-game notification shows beside its text (TNotification).
+/// What an in-game notification shows besides its title (TNotification.NotificationContent).
 /// </summary>
 public enum ENotificationContent
 {
-    Text,
-    Icon,
-    Portrait
+    TextOnly,
+    IconAndText
 }

@@ -1,9 +1,9 @@
 /// <summary>
-/// Order in which queued in-game notifications are shown (TNotification).
+/// Order in which waiting in-game notifications are shown: higher first.
 /// </summary>
 public enum ENotificationPriority
 {
     Low,
-    Medium,
+    Normal,
     High
 }

@@ -1,9 +1,9 @@
 /// <summary>
-/// Look of an in-game notification (TNotification).
+/// The look of an in-game notification (TNotification.NotificationType).
 /// </summary>
 public enum ENotificationType
 {
-    Default,
+    Information,
     Warning,
     Reward
 }

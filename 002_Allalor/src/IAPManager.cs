@@ -4,8 +4,9 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 /// <summary>
-/// In-app purchases through the store (Unity IAP). At Init it registers one consumable product per
-/// IAP transaction template, by its UnifiedId. IAP_BUY [TTransactionIAP] starts a purchase; its
+/// In-app purchases through the store (Unity IAP). Once the templates are loaded
+/// (CONFIG_GAME_UPDATE) it initialises the store with one consumable product per IAP transaction
+/// template, by its UnifiedId. IAP_BUY [TTransactionIAP] starts a purchase; its
 /// outcome is reported as IAP_BUY [transaction, success, product, error]. Nothing is granted here:
 /// the listeners of that report (ShopModule, PopupStarterKit) grant a paid purchase.
 /// </summary>
@@ -27,7 +28,6 @@ public class IAPManager : AbstractManager, ICDCommandListener, IStoreListener
     public override IEnumerator Init()
     {
         Manager.CDCore.Register(this);
-        InitializePurchasing();
 
         yield return base.Init();
 
@@ -82,6 +82,12 @@ public class IAPManager : AbstractManager, ICDCommandListener, IStoreListener
     {
         switch (aCDDispatch.m_DispatchID)
         {
+            case CDDispatchId.CONFIG_GAME_UPDATE:
+                if (m_StoreController == null)
+                {
+                    InitializePurchasing();
+                }
+                break;
             case CDDispatchId.IAP_BUY:
                 Buy((TTransactionIAP)aCDDispatch.m_Params[0]);
                 break;

@@ -150,7 +150,7 @@ public class TSkillRollTable : TBase
     /// Common draws from all skills of that rarity. Other rarities use the race's skills, or all
     /// skills when there is no race id.
     /// </summary>
-    public static DSkill GenerateOneRandomSkill(string aRaceId, ERarity aRarity, int aLevel, Agent aAgent, string aLastSkillIdRolled = "")
+    public static DSkill GenerateOneRandomSkill(string aRaceId, ERarity aRarity, int aLevel, Agent aAgent = null, string aLastSkillIdRolled = "")
     {
         List<TSkill> lSkills = new List<TSkill>();
 

@@ -132,6 +132,9 @@ namespace UnityEngine
 
         public static string LastOpenedUrl { get; private set; }
 
+        // used by DeepLinkManager: the URL (deep link) the application was opened with; a host may set it.
+        public static string absoluteURL { get; set; } = string.Empty;
+
         // A 1x1 transparent PNG: there is no rendered frame to capture.
         static readonly byte[] s_BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGNgYGBgAAAABQABpfZFQAAAAABJRU5ErkJggg==");
 

@@ -31,7 +31,7 @@ namespace Allalor.Igloo.CheatManager
         {
             get
             {
-                var keyboard = GetComponentInParent<CheatKeyboard>(true);
+                var keyboard = gameObject.GetComponentInParent<CheatKeyboard>(true);
                 return keyboard != null && keyboard.IsUpper ? char.ToUpperInvariant(m_Character) : m_Character;
             }
         }

@@ -342,9 +342,9 @@ namespace Allalor.Igloo.CheatManager
             }
             else if (aType == typeof(short) || aType == typeof(int) || aType == typeof(long))
             {
-                // short and long also go through the int path, so the value that comes back is
-                // boxed as an int.
-                param = DisplayInt(aMethodCheat, param);
+                // short and long also go through the int path; the value is boxed back as the
+                // parameter's type so that Invoke accepts it.
+                param = System.Convert.ChangeType(DisplayInt(aMethodCheat, param), aType);
             }
             else if (aType == typeof(float))
             {

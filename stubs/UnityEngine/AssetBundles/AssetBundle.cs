@@ -1,7 +1,7 @@
 // Stand-in for Unity's asset bundles (the Unity engine is not rebuilt here): AssetBundle,
-// AssetBundleRequest, AssetBundleManifest and Hash128. No asset bundle
-// exists here and none can be read: loading one, from a file (missing or not) or from memory, gives
-// null, as Unity does for a file that is not a bundle; a request for an asset completes at once with none.
+// AssetBundleRequest, AssetBundleManifest and Hash128. No asset bundle exists here and none can be
+// read: loading one, from a file (missing or not) or from memory, gives null, as Unity does for a
+// file that is not a bundle; a request for an asset completes at once with none.
 using System;
 using System.Globalization;
 using System.IO;

@@ -85,8 +85,6 @@ namespace UnityEngine.Audio
     {
         readonly Dictionary<string, float> m_Exposed = new Dictionary<string, float>();
 
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-
         public bool SetFloat(string name, float value)
         {
             if (string.IsNullOrEmpty(name)) { return false; }
@@ -119,9 +117,7 @@ namespace UnityEngine.Audio
     {
         public AudioMixer audioMixer { get; internal set; }
 
-        /// <summary>Stand-in record: the snapshot last transitioned to.</summary>
-        public static AudioMixerSnapshot Current { get; private set; }
-
-        public void TransitionTo(float timeToReach) { Current = this; }
+        /// <summary>A snapshot holds no values here: there is nothing to blend.</summary>
+        public void TransitionTo(float timeToReach) { }
     }
 }

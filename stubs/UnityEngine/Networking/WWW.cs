@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.WWW (the Unity engine is not rebuilt here): a download that runs in the
 // background while a coroutine yields on it or polls isDone. http(s) URLs are fetched for real with
-// HttpClient, file:// URLs are read from disk; a failure leaves its message in `error`. Nothing is
-// cached, and as no asset bundle exists here, `assetBundle` is always null.
+// HttpClient; file:// URLs are read from disk at once (done when made); a failure leaves its message
+// in `error`. Nothing is cached, and as no asset bundle exists here, `assetBundle` is always null.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -18,7 +18,9 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            m_Request = Fetch(url);
+            m_Request = url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)
+                ? Task.FromResult(ReadFile(url))
+                : Fetch(url);
         }
 
         public string url { get; }
@@ -40,16 +42,24 @@ namespace UnityEngine
 
         public void Dispose() { }
 
+        // A local file is read at once, so a file:// download is done when it is made.
+        static (byte[], string) ReadFile(string url)
+        {
+            try
+            {
+                string path = new Uri(url).LocalPath;
+                return File.Exists(path) ? (File.ReadAllBytes(path), null) : (null, "Couldn't open file " + path);
+            }
+            catch (Exception e)
+            {
+                return (null, e.Message);
+            }
+        }
+
         static async Task<(byte[], string)> Fetch(string url)
         {
             try
             {
-                if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-                {
-                    string path = new Uri(url).LocalPath;
-                    if (!File.Exists(path)) { return (null, "Couldn't open file " + path); }
-                    return (await File.ReadAllBytesAsync(path).ConfigureAwait(false), null);
-                }
                 if (url == null || !(url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
                 {
                     return (null, "Malformed URL");

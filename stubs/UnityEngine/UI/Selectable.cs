@@ -14,6 +14,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [DisallowMultipleComponent]
+    [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;

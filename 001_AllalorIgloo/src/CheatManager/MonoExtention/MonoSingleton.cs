@@ -64,12 +64,9 @@ namespace Allalor.Igloo.CheatManager.MonoExtention
             {
                 if (m_Instance == null)
                 {
+                    // AddComponent runs Awake, which registers the instance and calls Init.
                     m_Instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                    if (m_Instance != null)
-                    {
-                        m_Instance.Init();
-                    }
-                    else
+                    if (m_Instance == null)
                     {
                         Debug.LogError(string.Format("The MonoSingleton '{0}' can't be created.", typeof(T).Name));
                     }

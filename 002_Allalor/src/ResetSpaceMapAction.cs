@@ -1,0 +1,28 @@
+using System;
+using Newtonsoft.Json;
+
+/// <summary>
+/// The daily space map reset: every run sends SPACEMAP_RESET [action] to SpaceMapManager.
+/// </summary>
+[Serializable]
+[JsonObject(MemberSerialization.OptIn)]
+public class ResetSpaceMapAction : BaseTimedAction
+{
+	public ResetSpaceMapAction()
+	{
+	}
+
+	public ResetSpaceMapAction(TTimedAction aTimedActionTemplate) : base(aTimedActionTemplate)
+	{
+	}
+
+	public override bool IsRepeating
+	{
+		get { return true; }
+	}
+
+	public override void OnComplete()
+	{
+		Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_RESET, this);
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+using Newtonsoft.Json;
+
+/// <summary>
+/// A production of a race's habitat cluster: it runs once the cluster has RequiredClusterSize
+/// habitats and the recipe's ingredients.
+/// </summary>
+[Serializable, JsonObject(MemberSerialization.OptIn)]
+public class TGridProduction : TProduction
+{
+    [JsonProperty("RequiredClusterSize")]
+    public int RequiredClusterSize = 1;
+
+    public TGridProduction()
+    {
+        ProductionType = EProductionType.Grid;
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Newtonsoft.Json;
+
+/// <summary>
+/// Objective task: Launch GoalCount probes.
+/// </summary>
+[Serializable, JsonObject(MemberSerialization.OptIn)]
+public class TTaskUseProbe : TBaseTask
+{
+    public TTaskUseProbe()
+    {
+    }
+}
