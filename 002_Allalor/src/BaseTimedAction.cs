@@ -96,11 +96,11 @@ public abstract class BaseTimedAction
 	}
 
 	/// <summary>
-	/// True when the action starts a new run after each completion.
+	/// True when the action starts a new run after each completion (the template's flag).
 	/// </summary>
 	public virtual bool IsRepeating
 	{
-		get { return false; }
+		get { return m_TimedActionTemplate != null && m_TimedActionTemplate.IsRepeating; }
 	}
 
 	/// <summary>
@@ -173,9 +173,12 @@ public abstract class BaseTimedAction
 		}
 	}
 
+	/// <summary>
+	/// An action whose template is not pausable keeps running.
+	/// </summary>
 	public void Pause()
 	{
-		if (!m_IsPaused)
+		if (!m_IsPaused && (m_TimedActionTemplate == null || m_TimedActionTemplate.IsPausable))
 		{
 			m_IsPaused = true;
 			m_PauseDateTime = Now;

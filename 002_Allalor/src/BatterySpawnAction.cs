@@ -47,11 +47,6 @@ public class BatterySpawnAction : BaseTimedAction, ICDReportListener
 		get { return m_ActiveBatteries; }
 	}
 
-	public override bool IsRepeating
-	{
-		get { return true; }
-	}
-
 	/// <summary>
 	/// Spawns a battery of a random template in a random unlocked subzone of the zone. Nothing
 	/// spawns without battery templates or unlocked subzones.

@@ -1,5 +1,4 @@
 using System;
-using DarkTonic.MasterAudio;
 using Allalor.Igloo.AssetBundleUtil;
 using Allalor.Igloo.ExtensionMethods;
 using Newtonsoft.Json;

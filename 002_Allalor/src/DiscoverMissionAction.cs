@@ -32,11 +32,6 @@ public class DiscoverMissionAction : BaseTimedAction
 		get { return m_SubZoneId; }
 	}
 
-	public override bool IsRepeating
-	{
-		get { return true; }
-	}
-
 	public void AddOwner(params BaseItem[] aOwners)
 	{
 		for (int i = 0; i < aOwners.Length; i++)

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using SpilGames.Unity.Core;
 using SpilGames.Unity.Base.Implementations;
-using SpilGames.Unity.Spil;
+using SpilGames.Unity;
 using SpilGames.Unity.Helpers.GameData;
 using SpilGames.Unity.Json;
 using UnityEngine.Purchasing;

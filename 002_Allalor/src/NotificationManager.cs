@@ -18,7 +18,6 @@ public class NotificationManager : AbstractManager, ICDCommandListener
 
     private readonly List<NotificationData> m_Waiting = new List<NotificationData>();
     private NotificationData m_Current;
-    private Coroutine m_EndRoutine;
 
     public override void Register()
     {
@@ -73,14 +72,13 @@ public class NotificationManager : AbstractManager, ICDCommandListener
         m_Current = m_Waiting[0];
         m_Waiting.RemoveAt(0);
         Manager.CDCore.BroadcastCommand(CDDispatchId.NOTIFICATION_START, m_Current);
-        m_EndRoutine = StartCoroutine(EndAfter(m_Current.Duration > 0f ? m_Current.Duration : m_DefaultDuration));
+        StartCoroutine(EndAfter(m_Current.Duration > 0f ? m_Current.Duration : m_DefaultDuration));
     }
 
     private IEnumerator EndAfter(float aDuration)
     {
         yield return new WaitForSeconds(aDuration);
 
-        m_EndRoutine = null;
         Manager.CDCore.BroadcastCommand(CDDispatchId.NOTIFICATION_END);
     }
 }

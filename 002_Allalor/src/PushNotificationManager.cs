@@ -8,10 +8,7 @@ using System.Collections.Generic;
 #else
 using SpilGames.Unity.Base;
 using SpilGames.Unity.Base.SDK;
-using SpilGames.Unity.Base.Utils;
-using SpilGames.Unity.Configuration;
-using SpilGames.Unity.Helper;
-using SpilGames.Unity.Spil;
+using SpilGames.Unity;
 #endif
 
 using UnityEngine;

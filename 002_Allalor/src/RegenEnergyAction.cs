@@ -41,11 +41,6 @@ public class RegenEnergyAction : BaseTimedAction
 		}
 	}
 
-	public override bool IsRepeating
-	{
-		get { return true; }
-	}
-
 	public override void OnComplete()
 	{
 		Shuttle shuttle = Shuttle;

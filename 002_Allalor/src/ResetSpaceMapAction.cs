@@ -16,11 +16,6 @@ public class ResetSpaceMapAction : BaseTimedAction
 	{
 	}
 
-	public override bool IsRepeating
-	{
-		get { return true; }
-	}
-
 	public override void OnComplete()
 	{
 		Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_RESET, this);

@@ -15,4 +15,8 @@ public class TGridProduction : TProduction
     {
         ProductionType = EProductionType.Grid;
     }
+
+    // used by GridProductionAction
+    [JsonProperty("ProductionLimit")]
+    public int ProductionLimit = 1;
 }

@@ -156,20 +156,25 @@ namespace UnityEngine
                 foreach (Pending p in s_Pending.Where(p => p.After != null)) { p.Count = 0; }
                 return null;
             }
+            Pending taken = null;
             foreach (Pending p in s_Pending)
             {
                 if (p.Control != aControl || (p.Text != null && p.Text != record.Text) || (p.After != null && p.After != s_LastLabel))
                 {
                     continue;
                 }
-                if (p.Count++ == p.Index)
+                if (p.Count++ == p.Index && taken == null)
                 {
-                    s_Pending.Remove(p);
-                    record.Changed = true;
-                    return p.Value ?? true;
+                    taken = p;
                 }
             }
-            return null;
+            if (taken == null)
+            {
+                return null;
+            }
+            s_Pending.Remove(taken);
+            record.Changed = true;
+            return taken.Value ?? true;
         }
 
         internal static void SetValue(object aValue)
