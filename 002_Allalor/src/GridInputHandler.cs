@@ -101,7 +101,7 @@ public class GridInputHandler : MonoBehaviour, ICDCommandListener, ICDReportList
 		switch (type) 
 		{
 			case CDDispatchId.INPUT_HOLD:
-				if(Manager.Grid.GridState == EGridState.None && !Manager.Grid.BlockGridInput)
+				if(Manager.Grid.GridState == GridManager.EGridState.Idle && !Manager.Grid.BlockGridInput)
 				{
 					OnInputHold((TouchExt)aDispatch.m_Params[0]);
 				}
@@ -109,13 +109,13 @@ public class GridInputHandler : MonoBehaviour, ICDCommandListener, ICDReportList
 			case CDDispatchId.INPUT_DRAG_START:
 				// No camera drag starts while a node is selected, so dragging moves the ghost
 				// instead.
-				if(Manager.Grid.GridState == EGridState.None && m_NodeToSwap == null && !Manager.Grid.BlockGridInput)
+				if(Manager.Grid.GridState == GridManager.EGridState.Idle && m_NodeToSwap == null && !Manager.Grid.BlockGridInput)
 				{
 					OnSphereDragStart((TouchExt)aDispatch.m_Params[0]);
 				}
 				break;
 			case CDDispatchId.INPUT_DRAG_UPDATE:
-				if(Manager.Grid.GridState == EGridState.None && !Manager.Grid.BlockGridInput)
+				if(Manager.Grid.GridState == GridManager.EGridState.Idle && !Manager.Grid.BlockGridInput)
 				{
 					if(m_NodeToSwap != null)
 					{
@@ -136,7 +136,7 @@ public class GridInputHandler : MonoBehaviour, ICDCommandListener, ICDReportList
 					TouchExt touch = (TouchExt)aDispatch.m_Params[0];
 					bool isOverUI = touch.IsOverUI();
 
-					if(Manager.Grid.GridState == EGridState.None && !Manager.Grid.BlockGridInput)
+					if(Manager.Grid.GridState == GridManager.EGridState.Idle && !Manager.Grid.BlockGridInput)
 					{
 						if(m_NodeToSwap != null)
 						{

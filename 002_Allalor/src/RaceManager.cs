@@ -293,27 +293,12 @@ public class RaceManager : AbstractManager, ICDCommandListener, ISave
 	{
 		m_Races = aGameState.m_RaceDict ?? new Dictionary<string, Race>();
 
+		// The habitat counts are not saved: they are taken from the grids.
+		GridManager.UpdateHabitatCount(aGameState);
+
 		foreach (Race race in m_Races.Values)
 		{
-			race.Data.NodeUseCount = 0;
 			race.TaggedProgression = race.LevelProgression;
-		}
-
-		// The use count is not saved: it is the habitats built or being built on the grids.
-		if (aGameState.m_GridList != null)
-		{
-			foreach (Grid grid in aGameState.m_GridList)
-			{
-				foreach (Node node in grid)
-				{
-					string raceId = node.Data == null ? null : (node.Data.Type == ENode.Construction ? node.Data.RaceToBe : node.Data.Race);
-					Race race;
-					if (!string.IsNullOrEmpty(raceId) && m_Races.TryGetValue(raceId, out race))
-					{
-						race.Data.NodeUseCount++;
-					}
-				}
-			}
 		}
 	}
 

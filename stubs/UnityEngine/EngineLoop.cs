@@ -132,6 +132,8 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_PendingDestroy.Clear();
             Exceptions.Clear();
+            Input.ResetInputAxes();
+            GUIRecorder.Clear();
             Time.ResetClock();
             SceneManager.ResetScenes();
         }

@@ -1,0 +1,8 @@
+namespace Allalor.Igloo.AssetBundle
+{
+	public interface IBundleAndAssetName
+	{
+		string AssetName { get; }
+		string BundleName { get; }
+	}
+}
