@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
+using allalor.common.patterns;
 using allalor.localization.driver;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using Allalor.Igloo.CheatManager;
+using Allalor.Igloo.StatsConsole;
 using System.Collections;
 using UnityEngine;
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
+using Allalor.Igloo.ExtensionMethods.Dotnet;
 
 /// <summary>
 /// Manager for cluster operations. Manages race clusters. This is the DATA brain for all clusters in a given island.

@@ -51,4 +51,9 @@ public class DBase
     {
         get { return Template.Description; }
     }
+
+    public string AssetDictKey
+    {
+        get { return Template.AssetDictKey; }
+    }
 }

@@ -24,6 +24,14 @@ public static class Debug
     }
 
     /// <summary>
+    /// A value other than text is logged as its text, as UnityEngine.Debug.Log takes it.
+    /// </summary>
+    public static void Log(object aLog)
+    {
+        Log(aLog == null ? "Null" : aLog.ToString());
+    }
+
+    /// <summary>
     /// In play mode this reaches a toaster handler in the error manager.
     /// </summary>
     public static void LogInToaster(string aLog)

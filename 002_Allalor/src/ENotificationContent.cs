@@ -3,6 +3,7 @@
 /// </summary>
 public enum ENotificationContent
 {
-    TextOnly,
+    Text,
+    Icon,
     IconAndText
 }

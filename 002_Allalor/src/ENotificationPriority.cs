@@ -4,6 +4,6 @@
 public enum ENotificationPriority
 {
     Low,
-    Normal,
+    Medium,
     High
 }

@@ -3,7 +3,6 @@
 /// </summary>
 public enum ENotificationType
 {
-    Information,
-    Warning,
-    Reward
+    Default,
+    Warning
 }

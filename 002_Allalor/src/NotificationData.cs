@@ -46,9 +46,9 @@ public class NotificationData
     }
 
     /// <summary>
-    /// The setup info the destination screen is opened with.
+    /// The setup info the destination screen is opened with (an object array, or a single value).
     /// </summary>
-    public object[] DestinationScreenParams { get; set; }
+    public object DestinationScreenParams { get; set; }
 
     /// <summary>
     /// Whether a tap on the toaster opens the destination screen.

@@ -166,7 +166,7 @@ public class PanelCrewElement : MonoBehaviour, ICDReportListener
 		if (aSubZone.Data.Shuttle == null)
 		{
 			this.SetSelection(PanelCrewElement.ESelection.Normal);
-			this.m_ShuttleEnergyPanel.DisplayCost(true, Manager.SpaceMap.GetTravelCost(this.Shuttle, new int?(aSubZone.Id)));
+			this.m_ShuttleEnergyPanel.DisplayCost(true, Manager.SpaceMap.GetTravelCost(this.Shuttle, aSubZone.Id));
 			return;
 		}
 		this.SetSelection((aSubZone.Data.Shuttle == this.Shuttle) ? PanelCrewElement.ESelection.Normal : PanelCrewElement.ESelection.Unselected);

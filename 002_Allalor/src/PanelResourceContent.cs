@@ -60,7 +60,7 @@ public class PanelResourceContent : PoolObject
     /// Changes only the visuals and interactability. The item and click listeners stay as they
     /// were.
     /// </summary>
-    public void Setup(EState aState, bool aInteractable)
+    public void Setup(EState aState, bool aInteractable = false)
     {
         SetState(aState);
         SetType(EType.IcoOnly);

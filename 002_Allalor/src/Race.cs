@@ -8,7 +8,7 @@ using allalor.localization.driver;
 /// A race's progress (DRace). Reputation accumulates; the reputation table gives, for each level,
 /// the total reputation it needs and the reward claimed on reaching it. A level is claimable once
 /// the reputation reaches the current level's need; claiming (RaceManager) gives the reward and
-/// moves to the next level. Levels also open more habitats per race (TRace.AdditionalHabitatLevels).
+/// moves to the next level. Levels also open more habitats of the race.
 /// </summary>
 [Serializable]
 [JsonObject(MemberSerialization.OptIn)]
@@ -16,6 +16,8 @@ public class Race
 {
 	[JsonProperty("data")]
 	private DRace m_Data;
+
+	private List<DSkill> m_Skills;
 
 	public Race()
 	{
@@ -39,6 +41,25 @@ public class Race
 	public TEnergy Energy
 	{
 		get { return Template.GetEnergy(); }
+	}
+
+	/// <summary>
+	/// The skills the race's agents can learn (TRace.Skills), built once.
+	/// </summary>
+	public List<DSkill> Skills
+	{
+		get
+		{
+			if (m_Skills == null)
+			{
+				m_Skills = new List<DSkill>();
+				foreach (TemplateId skillId in Template.Skills)
+				{
+					m_Skills.Add((DSkill)TemplateConfig.GetSkill(skillId.Id).GenerateData());
+				}
+			}
+			return m_Skills;
+		}
 	}
 
 	/// <summary>
@@ -138,12 +159,12 @@ public class Race
 	}
 
 	/// <summary>
-	/// How many habitats of this race the player may hold: one per additional habitat level
-	/// reached.
+	/// How many habitats of this race the player may hold: one per reputation level reached, plus
+	/// one per additional habitat level reached (TRace.AdditionalHabitatLevels).
 	/// </summary>
 	public int GetMaxHabitatInCluster()
 	{
-		int count = 0;
+		int count = m_Data.Level;
 		List<int> levels = Template.AdditionalHabitatLevels;
 		for (int i = 0; i < levels.Count; i++)
 		{
@@ -156,10 +177,16 @@ public class Race
 	}
 
 	/// <summary>
-	/// The next level that opens one more habitat, int.MaxValue when none is left.
+	/// The next level that opens one more habitat: the next level while there is one, then the
+	/// next additional habitat level; int.MaxValue when none is left.
 	/// </summary>
 	public int GetNextHabitatLevel()
 	{
+		if (!IsMaxLevelReach)
+		{
+			return m_Data.Level + 1;
+		}
+
 		int next = int.MaxValue;
 		List<int> levels = Template.AdditionalHabitatLevels;
 		for (int i = 0; i < levels.Count; i++)

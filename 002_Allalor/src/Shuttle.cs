@@ -51,14 +51,17 @@ public class Shuttle : CharacteristicContainerEquipable
 		get { return Data.MaxEnergy; }
 	}
 
-	public float Health
+	/// <summary>
+	/// The energy as the shuttle's health, in whole points.
+	/// </summary>
+	public int Health
 	{
-		get { return Data.Energy; }
+		get { return (int)Data.Energy; }
 	}
 
-	public float MaxHealth
+	public int MaxHealth
 	{
-		get { return Data.MaxEnergy; }
+		get { return (int)Data.MaxEnergy; }
 	}
 
 	public string ShuttleName

@@ -77,4 +77,10 @@ public class TAgentTier : TBase
         }
         return lRarity;
     }
+
+    // used by Agent
+    public TSkillRollTable GetSkillRollTable()
+    {
+        return TemplateConfig.GetSkillRollTable(SkillRollTable.Id);
+    }
 }

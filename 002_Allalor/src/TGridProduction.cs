@@ -16,7 +16,7 @@ public class TGridProduction : TProduction
         ProductionType = EProductionType.Grid;
     }
 
-    // used by GridProductionAction
+    // used by GridProductionAction: the quantity each habitat of the cluster stores before the production stops
     [JsonProperty("ProductionLimit")]
-    public int ProductionLimit = 1;
+    public int ProductionLimit = 100;
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Holds the running timed actions. TIMED_ACTION_ADD and TIMED_ACTION_REMOVE commands add and

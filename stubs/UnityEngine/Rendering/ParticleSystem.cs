@@ -65,7 +65,24 @@ namespace UnityEngine
 
         public bool isPlaying { get { return m_Playing; } }
 
+        [SerializeField] MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
+
         public ColorOverLifetimeModule colorOverLifetime { get { return new ColorOverLifetimeModule(this); } }
+
+        public MainModule main { get { return new MainModule(this); } }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem m_System;
+
+            internal MainModule(ParticleSystem system) { m_System = system; }
+
+            public MinMaxGradient startColor
+            {
+                get { return m_System.m_StartColor; }
+                set { m_System.m_StartColor = value; }
+            }
+        }
 
         public void Play() { SetPlaying(true); }
 

@@ -165,7 +165,7 @@ namespace Allalor.Igloo.AssetBundle
 		public bool UseServer => mUseServer;
 		public bool UsePersistentData => mUsePersistentData;
 		public bool UseStreamingAssets => mUseStreamingAssets;
-		public ILogger Logger => Debug.logger;
+		public ILogger Logger => UnityEngine.Debug.logger;
 		public string ManifestName => mManifestName;
 		public string CurrentVersionFileName => mCurrentVersionFileName;
 		public RuntimePlatform Platform => Application.platform;

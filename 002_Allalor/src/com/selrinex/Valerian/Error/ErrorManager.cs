@@ -3,10 +3,11 @@ using System.IO;
 using allalor.common.log;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Debug = UnityEngine.Debug;
 
 namespace com.selrinex.Valerian.Error
 {
+    using Debug = UnityEngine.Debug;
+
     /// <summary>
     /// Routes log messages by severity, shows error popups and handles the reboot command broadcast
     /// through CDCore.

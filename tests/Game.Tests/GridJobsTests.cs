@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Jobs G3-G6 and G18 (issue 7): a district bought, a habitat built, waste cleaned, a cluster's
+/// production gathered, habitats swapped and sold, a race's reputation levelled up.
+/// </summary>
+public class GridJobsTests
+{
+    [Fact]
+    public void G3_BuyADistrictSpendsItsPrice()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        Grid l_District = Manager.Grid[1];
+        int l_Soft = World.Qty(World.SOFT);
+
+        Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_PURCHASE, 1, l_District.SoftPrice);
+
+        Assert.Equal(Grid.EState.Bought, l_District.State);
+        Assert.Equal(l_Soft - (int)l_District.SoftPrice.Quantity, World.Qty(World.SOFT));
+        Assert.Same(l_District, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.GRID_PURCHASE).m_Params[0]);
+    }
+
+    [Fact]
+    public void G4_PlaceARaceOnANode()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        int l_Soft = World.Qty(World.SOFT);
+
+        World.BuildHabitat(World.HUMAN, 0, 1);
+
+        Node l_Node = World.Node(0, 1);
+        Assert.Equal(ENode.Construction, l_Node.Data.Type);
+        Assert.Equal(l_Soft - TemplateConfig.GetRace(World.HUMAN).Price.GetValueFloor(0), World.Qty(World.SOFT));
+        Assert.Same(l_Node, World.Find<ConstructionAction>().Node);
+
+        World.Pass(11f);
+
+        Assert.Equal(ENode.Habitat, l_Node.Data.Type);
+        Assert.Equal(World.HUMAN, l_Node.Data.Race);
+        Assert.Same(l_Node, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.GRID_NODE_RACE_CONSTRUCTION_END).m_Params[0]);
+        Assert.Equal(TemplateConfig.GetRace(World.HUMAN).PopulationBySector, Manager.Grid.GetTotalPopulation());
+    }
+
+    [Fact]
+    public void G5_CleanSpaceWaste()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        Node l_Waste = World.Node(1, 2);
+        int l_Soft = World.Qty(World.SOFT);
+
+        // The waste buy popup's confirm, after its price.
+        World.PayAndDo(Manager.Grid[0].WasteCleanPrice, () => Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, l_Waste));
+
+        Assert.Equal(ENode.Cleaning, l_Waste.Data.Type);
+        Assert.Equal(l_Soft - 100, World.Qty(World.SOFT));
+        Assert.Equal("TIMEDACTION_Clean", World.Find<CleaningAction>().TimedActionTemplate.Id);
+        Assert.Same(l_Waste, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.GRID_NODE_CLEANING_START).m_Params[0]);
+
+        World.Pass(31f);
+
+        Assert.Equal(ENode.Empty, l_Waste.Data.Type);
+        Assert.Same(l_Waste, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.GRID_NODE_CLEANING_END).m_Params[0]);
+    }
+
+    [Fact]
+    public void G6_GatherSwapAndSellAHabitat()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        World.BuildHabitat(World.HUMAN, 0, 1);
+        World.Pass(11f);
+        Grid l_Grid = Manager.Grid[0];
+        Cluster l_Cluster = Manager.Cluster.GetClusterAtPos(l_Grid, Grid.GetPositionId(0, 1));
+        GridProductionAction l_Production = Manager.Cluster.GetGridProductionActions(l_Cluster).Single();
+        l_Production.Resume();
+        int l_Metal = World.Qty("RESOURCE_Metal");
+
+        // Gather: the leader node's tap.
+        World.Pass(61f);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.CLUSTER_GATHERED, l_Cluster);
+
+        Assert.Equal(l_Metal + 10, World.Qty("RESOURCE_Metal"));
+        Assert.Equal(0, l_Production.WaitingToBeGatheredQty);
+        List<TemplateItemLot> l_Gathered = (List<TemplateItemLot>)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.CLUSTER_GATHERED).m_Params[1];
+        Assert.Equal(10, l_Gathered.Single().Quantity);
+
+        // Swap: the drag handler exchanges the nodes' data, then asks for the selection update.
+        Node l_From = World.Node(0, 1);
+        Node l_To = World.Node(1, 1);
+        BaseNodeData l_Data = l_From.Data;
+        l_From.Data = l_To.Data;
+        l_To.Data = l_Data;
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SELECTION_UPDATE, new HashSet<int> { l_From.PositionId, l_To.PositionId }, l_Grid);
+        Assert.Null(Manager.Cluster.GetClusterAtPos(l_Grid, l_From.PositionId));
+        Assert.Equal(World.HUMAN, Manager.Cluster.GetClusterAtPos(l_Grid, l_To.PositionId).RaceId);
+
+        // Sell: the habitat screen's sell button.
+        int l_Soft = World.Qty(World.SOFT);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, l_Grid, new HashSet<int> { l_To.PositionId });
+        Assert.Equal(l_Soft + (int)TemplateConfig.GetRace(World.HUMAN).SellPrice.GetValueFloat(1), World.Qty(World.SOFT));
+        Assert.Equal(ENode.Cleaning, l_To.Data.Type);
+        Assert.Equal(0, Manager.Race.GetRace(World.HUMAN).Data.NodeUseCount);
+        Assert.Null(Manager.Cluster.GetClusterAtPos(l_Grid, l_To.PositionId));
+    }
+
+    [Fact]
+    public void G18_ReputationLevelUpGivesTheRaceLore()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        Race l_Human = Manager.Race.GetRace(World.HUMAN);
+        Assert.False(l_Human.IsLeveUpAvailable());
+
+        Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_REPUTATION_CHANGE, World.HUMAN, l_Human.ExperienceNeededToNextLevel);
+        Assert.True(l_Human.IsLeveUpAvailable());
+        Assert.Equal(World.HUMAN, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.RACE_REPUTATION_CHANGE).m_Params[0]);
+
+        // The reputation bar's reward button.
+        Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_REPUTATION_LEVEL_UP, World.HUMAN);
+
+        Assert.Equal(2, l_Human.Data.Level);
+        Assert.Equal(2, (int)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.RACE_REPUTATION_LEVEL_UP).m_Params[1]);
+        Assert.Equal(1, World.Qty("LORE_Human_01"));
+        Assert.Equal(RaceManager.LORE_XP_BONUS_PERCENT, Manager.Race.GetRaceXpBonus(World.HUMAN));
+    }
+}

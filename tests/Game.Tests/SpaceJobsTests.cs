@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs G7-G11 (issue 8): a shuttle sent, recalled and refilled, a probe launched and expired and
+/// a race discovered, a mission run, an agent hired, trained and equipped, a shuttle built.
+/// </summary>
+public class SpaceJobsTests
+{
+    [Fact]
+    public void G7_SendRecallAndRefillAShuttle()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        Shuttle l_Shuttle = World.FirstShuttle();
+
+        World.Fly(l_Shuttle, World.SUBZONE);
+
+        Assert.Same(l_Shuttle, ((TravelShuttleAction)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.TRAVEL_SHUTTLE_COMPLETE).m_Params[0]).Shuttle);
+        Assert.Equal(World.SUBZONE, l_Shuttle.Data.SubZoneId);
+        Assert.False(l_Shuttle.Data.IsTravelling);
+        Assert.Same(l_Shuttle, Manager.SpaceMap.GetSubZone(World.SUBZONE).Shuttle);
+        Assert.Equal(World.SUBZONE, World.Find<DiscoverMissionAction>().SubZoneId);
+
+        // The space map's recall button.
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_SHUTTLE_RECALL, l_Shuttle);
+        Assert.True(l_Shuttle.Data.IsTravelling);
+        World.Pass(Manager.SpaceMap.GetTravelTime(l_Shuttle, SpaceMapManager.ALPHA_ID) + 1);
+        Assert.Equal(SpaceMapManager.ALPHA_ID, l_Shuttle.Data.SubZoneId);
+        Assert.Null(World.Find<DiscoverMissionAction>());
+
+        // The energy refill popup: its transaction button pays, then the shuttle is repaired.
+        l_Shuttle.ChangeEnergy(-40);
+        PopupEnergyRefill l_Popup = new GameObject("PopupEnergyRefill").AddComponent<PopupEnergyRefill>();
+        TransactionButton l_Pay = new GameObject("BtnTransaction").AddComponent<TransactionButton>();
+        World.Link(l_Popup, "m_BtnTransaction", l_Pay);
+        World.Link(l_Popup, "m_CancelButton", new GameObject("Cancel").AddComponent<Button>());
+        World.Link(l_Popup, "m_ConfirmButton", new GameObject("Confirm").AddComponent<Button>());
+        l_Popup.Setup(new object[] { new PopupConfig(), l_Shuttle });
+        int l_Hard = World.Qty(World.HARD);
+        int l_Cost = l_Pay.CurrentPrice != null ? (int)l_Pay.CurrentPrice.Quantity : 0;
+        l_Pay.OnButtonClicked();
+
+        Assert.Equal(l_Shuttle.MaxEnergy, l_Shuttle.Energy);
+        Assert.Equal(l_Hard - l_Cost, World.Qty(World.HARD));
+        Assert.Same(l_Shuttle, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.SHUTTLE_REPAIR).m_Params[0]);
+    }
+
+    [Fact]
+    public void G8_LaunchAProbeAndDiscoverARace()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        Probe l_Probe = (Probe)Manager.Inventory.TryGetItems(EItemCategory.Probe)[0];
+
+        // The space map's probe button.
+        TTimedAction l_Travel = new TTimedAction(0, 0, 0, Manager.SpaceMap.GetTravelTime(l_Probe, World.SUBZONE), 0, false, true);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, new TravelProbeAction(l_Travel, l_Probe, World.SUBZONE));
+        World.Pass(6f);
+
+        Assert.True(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.TRAVEL_PROBE_COMPLETE));
+        Assert.Same(l_Probe, World.Find<ProbeExpireAction>().Probe);
+        Assert.True(World.Find<DiscoverMissionAction>().ContainsOwner(l_Probe));
+
+        World.Pass(l_Probe.GetData<DProbe>().LifeSpan);
+        Assert.True(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.PROBE_EXPIRE_COMPLETE));
+        Assert.Empty(Manager.Inventory.TryGetItems(EItemCategory.Probe));
+
+        // A mission of an undiscovered race starts with its discovery.
+        Assert.False(Manager.Race.IsRaceDiscovered(World.ASPAN));
+        Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_DISCOVER, World.ASPAN);
+        Assert.True(Manager.Race.IsRaceDiscovered(World.ASPAN));
+        Assert.Equal(World.ASPAN, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.RACE_DISCOVER).m_Params[0]);
+    }
+
+    [Fact]
+    public void G9_RunAMissionAndResolveAChoice()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        Shuttle l_Shuttle = World.FirstShuttle();
+        World.Crew(l_Shuttle, (Agent)Manager.Inventory.TryGetItems(EItemCategory.Agent)[0]);
+        World.Fly(l_Shuttle, World.SUBZONE);
+
+        // Discovery spawns a mission after the zone's spawn time.
+        World.Pass(Manager.SpaceMap.GetZoneBySubZone(World.SUBZONE).MissionSpawnTime + 1);
+        Mission l_Mission = (Mission)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_ADD).m_Params[0];
+        Assert.NotNull(l_Mission.TimedAction);
+
+        // The mission panel's start button.
+        Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_START, l_Mission.MissionData, l_Shuttle);
+        CDDispatch l_Start = l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_START);
+        Assert.Same(l_Mission, l_Start.m_Params[0]);
+        Assert.Same(l_Shuttle, l_Start.m_Params[1]);
+        Assert.Null(l_Mission.TimedAction);
+
+        DSituation l_Situation = l_Mission.CurrentSituation;
+        int l_Flee = l_Situation.Choices.FindIndex(aX => aX.IsAutoSuccess);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_SELECT_CHOICE, l_Flee);
+
+        CDDispatch l_Choice = l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_SELECT_CHOICE);
+        Assert.True((bool)l_Choice.m_Params[1]);
+        Assert.Equal(l_Flee, (int)l_Choice.m_Params[2]);
+        Assert.Same(l_Mission, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_END).m_Params[0]);
+        Assert.True(l_Mission.MissionData.Completed);
+        TemplateItemLot l_Loot = l_Situation.Choices[l_Flee].Loot;
+        Assert.NotNull(l_Loot);
+        Assert.True(l_Recorder.Dispatches.Exists(aX => aX.m_DispatchID == CDDispatchId.ITEM_ADD && ((DispatchAddItemContent)aX.m_Params[0]).m_Item.Id == l_Loot.TemplateId.Id));
+        Assert.Empty(Manager.Mission.ActiveMissions);
+    }
+
+    [Fact]
+    public void G10_HireTrainAndEquipAnAgent()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+
+        // The hire screen's select button: a rolled agent of a known race.
+        Race l_Race = Manager.Race.RollNewAgentRace();
+        Agent l_Agent = (Agent)Manager.Inventory.Create(l_Race.Template.GetRandomAgentTemplate());
+        l_Agent.RollAgentTier(ERollRarityMethod.Normal);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.ITEM_ADD, new DispatchAddItemContent(l_Agent, EventReasons.ItemBought, "SelectAgentHire Screen", "Buying new agent"));
+        Assert.Same(l_Agent, Manager.Inventory.TryGetItemByUniqueId(l_Agent.UniqueId));
+
+        // The skill screen's increase button, then the training time.
+        string l_Skill = new[] { "SKILL_Combat", "SKILL_Diplomacy", "SKILL_Botany", "SKILL_Science" }.First(aX => !l_Agent.HasSkill(aX));
+        l_Agent.AddSkill(new DSkill(TemplateConfig.GetSkill(l_Skill)) { Level = 1 });
+        TTimedAction l_Time = new TTimedAction(0, 0, 0, TemplateConfig.AgencyConfig.TrainingSkillTime.GetValueInt(2), 0, false, true);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, new TrainingAction(l_Time, l_Agent, l_Skill));
+        Assert.Same(l_Agent, l_Agent.TrainingAction.Agent);
+        World.Pass((float)l_Time.TimeSpanCompletion.TotalSeconds + 1);
+        Assert.Equal(2, l_Agent.GetSkill(l_Skill).Level);
+        Assert.Null(l_Agent.TrainingAction);
+
+        // The skill screen's delete button.
+        Manager.CDCore.BroadcastCommand(CDDispatchId.AGENT_REMOVE_SKILL, l_Agent, l_Skill);
+        Assert.False(l_Agent.HasSkill(l_Skill));
+
+        // The equip screen's slot.
+        World.Give("EQUIPMENT_Gear006", 1);
+        BaseContainerEquipable l_Gear = (BaseContainerEquipable)Manager.Inventory.TryGetItem("EQUIPMENT_Gear006");
+        float l_Power = l_Agent.GetTotalStat(ECharacteristic.Power).Total;
+        Manager.CDCore.BroadcastCommand(CDDispatchId.EQUIP_ITEM, l_Agent, l_Gear, 0);
+        Assert.Same(l_Agent, l_Gear.EquippedOnItem);
+        Assert.Equal(l_Power + 5, l_Agent.GetTotalStat(ECharacteristic.Power).Total);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.UNEQUIP_ITEM, l_Agent, 0);
+        Assert.Null(l_Gear.EquippedOnItem);
+        Assert.Null(l_Agent.EquippedItemArray[0].Item);
+    }
+
+    [Fact]
+    public void G11_BuildClaimAndCancelAShuttle()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        int l_Shuttles = Manager.Inventory.TryGetItems(EItemCategory.Shuttle).Count;
+        TProduction l_Template = TemplateConfig.GetProduction("PRODUCTION_Hangar_Shuttle000");
+
+        // The shuttle builder's build button.
+        ShipBuildAction l_Build = new ShipBuildAction(new TProduction(l_Template, l_Template.GetRecipe(), EProductionType.Hangar));
+        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, l_Build);
+        World.Pass((float)l_Template.TimeSpanCompletion.TotalSeconds + 1);
+
+        Assert.True(l_Build.IsFinished);
+        Assert.Same(l_Build, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.TIMED_ACTION_COMPLETE).m_Params[0]);
+        Assert.Same(l_Build, World.Find<ShipBuildAction>());
+
+        // The hangar's claim button.
+        l_Build.Execute(1);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_REMOVE, l_Build);
+        Shuttle l_New = (Shuttle)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.SHUTTLE_CLAIMED).m_Params[0];
+        Assert.Equal(l_Shuttles + 1, Manager.Inventory.TryGetItems(EItemCategory.Shuttle).Count);
+        Assert.Null(World.Find<ShipBuildAction>());
+        Assert.Same(l_New, World.Find<RegenEnergyAction>().Shuttle);
+
+        // A build cancelled before its end gives nothing.
+        ShipBuildAction l_Cancelled = new ShipBuildAction(new TProduction(l_Template, l_Template.GetRecipe(), EProductionType.Hangar));
+        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, l_Cancelled);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_REMOVE, l_Cancelled);
+        World.Pass((float)l_Template.TimeSpanCompletion.TotalSeconds + 1);
+        Assert.False(l_Cancelled.IsFinished);
+        Assert.Equal(l_Shuttles + 1, Manager.Inventory.TryGetItems(EItemCategory.Shuttle).Count);
+    }
+}
