@@ -6,9 +6,10 @@ using System.Collections.Generic;
 /// The daily login rewards. A pack (TDailyRewards) gives one reward per day for as many days as
 /// it has rewards, counted from the day it started; one reward can be claimed per calendar day
 /// of the game clock (Manager.Time.ServerTime), the next one in the pack. The pack ends on its
-/// end date, or once every reward is claimed, and the next pack starts the following day.
+/// end date, or once every reward is claimed, and the next pack starts the following day. When
+/// the game starts with a reward to claim, the daily login screen opens.
 /// </summary>
-public class DailyLoginManager : AbstractManager, ISave
+public class DailyLoginManager : AbstractManager, ICDReportListener, ISave
 {
 	private DailyLoginSave m_Save;
 
@@ -20,6 +21,7 @@ public class DailyLoginManager : AbstractManager, ISave
 
 	public override IEnumerator Init()
 	{
+		Manager.CDCore.Register((ICDReportListener)this);
 		Manager.Save.Register((ISave)this);
 
 		yield return base.Init();
@@ -134,6 +136,22 @@ public class DailyLoginManager : AbstractManager, ISave
 	{
 		List<TDailyRewards> packs = TemplateConfig.TemplateDailyRewards;
 		return aPackIndex >= 0 && aPackIndex < packs.Count ? packs[aPackIndex] : null;
+	}
+
+	private void OnDestroy()
+	{
+		if (Manager.CDCore != null)
+		{
+			Manager.CDCore.Unregister((ICDReportListener)this);
+		}
+	}
+
+	public void OnReport(CDDispatch aCDDispatch)
+	{
+		if (aCDDispatch.m_DispatchID == CDDispatchId.GAME_STARTED && !IsTodaysRewardClaimed && CurrentReward != null)
+		{
+			Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.DailyLogin);
+		}
 	}
 
 	public void OnGameStateLoaded(ref GameState aGameState)

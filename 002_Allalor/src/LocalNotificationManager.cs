@@ -111,10 +111,16 @@ public class LocalNotificationManager : AbstractManager, ICDReportListener, ISav
         }
     }
 
+    private static int GetDateId(DateTime aDate)
+    {
+        return aDate.Year * 1000 + aDate.DayOfYear;
+    }
+
     /// <summary>
-    /// Null when the template allows one a day and that day already has one.
+    /// Null when the template allows one a day and that day already has one; the launch reminder,
+    /// made anew at each pause, is not counted.
     /// </summary>
-    private LocalNotificationData CreateNotification(TBaseLocalNotif aTemplate, DateTime aDate, string aUniqueId)
+    private LocalNotificationData CreateNotification(TBaseLocalNotif aTemplate, DateTime aDate, string aUniqueId, bool aCountInDay = true)
     {
         DateTime l_Adjusted = aTemplate.UseTimeOfDay ? aDate.Date + aTemplate.TimeOfDay : aDate;
         if (l_Adjusted < aDate)
@@ -122,18 +128,21 @@ public class LocalNotificationManager : AbstractManager, ICDReportListener, ISav
             l_Adjusted = l_Adjusted.AddDays(1);
         }
 
-        int l_DateId = l_Adjusted.Year * 1000 + l_Adjusted.DayOfYear;
+        int l_DateId = GetDateId(l_Adjusted);
         List<string> l_OfDay;
         if (!m_ScheduledByDay.TryGetValue(l_DateId, out l_OfDay))
         {
             l_OfDay = new List<string>();
-            m_ScheduledByDay.Add(l_DateId, l_OfDay);
         }
         if (aTemplate.MaxOnePerDay && l_OfDay.Contains(aTemplate.Id))
         {
             return null;
         }
-        l_OfDay.Add(aTemplate.Id);
+        if (aCountInDay)
+        {
+            l_OfDay.Add(aTemplate.Id);
+            m_ScheduledByDay[l_DateId] = l_OfDay;
+        }
 
         return new LocalNotificationData
         {
@@ -163,7 +172,7 @@ public class LocalNotificationManager : AbstractManager, ICDReportListener, ISav
             if (l_Reminder != null)
             {
                 DateTime l_Date = Manager.Time.ServerTime.AddDays(((TLocalNotifLaunchReminder)l_Reminder).Days);
-                LocalNotificationData l_Notification = CreateNotification(l_Reminder, l_Date, l_Reminder.Id);
+                LocalNotificationData l_Notification = CreateNotification(l_Reminder, l_Date, l_Reminder.Id, false);
                 if (l_Notification != null)
                 {
                     l_ToSend.Add(l_Notification);
@@ -189,8 +198,19 @@ public class LocalNotificationManager : AbstractManager, ICDReportListener, ISav
         m_ScheduledByDay = aGameState.m_ScheduldedLocalNotifs ?? new Dictionary<int, List<string>>();
     }
 
+    /// <summary>
+    /// Days already past are dropped from the per-day record.
+    /// </summary>
     public void OnGameStateSaved(ref GameState aGameState)
     {
+        int l_Today = GetDateId(Manager.Time.ServerTime);
+        foreach (int l_DateId in new List<int>(m_ScheduledByDay.Keys))
+        {
+            if (l_DateId < l_Today)
+            {
+                m_ScheduledByDay.Remove(l_DateId);
+            }
+        }
         aGameState.m_LocalNotifs = new List<LocalNotificationData>(m_Notifications);
         aGameState.m_ScheduldedLocalNotifs = new Dictionary<int, List<string>>(m_ScheduledByDay);
     }

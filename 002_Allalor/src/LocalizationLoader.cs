@@ -39,6 +39,7 @@ public class LocalizationLoader : AbstractManager
     /// </summary>
     public IEnumerator LoadSections()
     {
+        LocalizationDriverAssembly.Initialize();
         LocalizationDriver l_Driver = LocalizationDriver.Instance;
         l_Driver.Reset();
         l_Driver.Loader = new UnityResourcesLocalizationLoader();

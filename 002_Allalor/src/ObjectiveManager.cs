@@ -15,6 +15,11 @@ public class ObjectiveManager : AbstractManager, ICDReportListener, ISave
 {
 	private ObjectiveData m_ObjectiveData = new ObjectiveData();
 
+	/// <summary>
+	/// Set while a report is counted: the reports sent meanwhile (TASK_UPDATE...) are not counted.
+	/// </summary>
+	private bool m_IsCounting;
+
 	public override void Register()
 	{
 		Manager.Objective = this;
@@ -73,33 +78,46 @@ public class ObjectiveManager : AbstractManager, ICDReportListener, ISave
 	public void OnReport(CDDispatch aCDDispatch)
 	{
 		Milestone milestone = m_ObjectiveData.m_Current;
-		if (milestone == null || m_ObjectiveData.m_IsCompleted)
+		if (milestone == null || m_ObjectiveData.m_IsCompleted || m_IsCounting)
 		{
 			return;
 		}
 
-		bool primaryDone = milestone.Data.IsPrimaryTasksCompleted;
-		for (int i = 0; i < milestone.Data.PrimaryTaskList.Count; i++)
+		m_IsCounting = true;
+		try
 		{
-			CountTask(milestone.Data.PrimaryTaskList[i], aCDDispatch);
+			CountReport(milestone, aCDDispatch);
+		}
+		finally
+		{
+			m_IsCounting = false;
+		}
+	}
+
+	private void CountReport(Milestone aMilestone, CDDispatch aCDDispatch)
+	{
+		bool primaryDone = aMilestone.Data.IsPrimaryTasksCompleted;
+		for (int i = 0; i < aMilestone.Data.PrimaryTaskList.Count; i++)
+		{
+			CountTask(aMilestone.Data.PrimaryTaskList[i], aCDDispatch);
 		}
 
-		if (!primaryDone && milestone.Data.IsPrimaryTasksCompleted)
+		if (!primaryDone && aMilestone.Data.IsPrimaryTasksCompleted)
 		{
-			Manager.CDCore.BroadcastReport(CDDispatchId.PRIMARY_TASK_COMPLETE, milestone);
-			if (!string.IsNullOrEmpty(milestone.Data.FinalIdTask))
+			Manager.CDCore.BroadcastReport(CDDispatchId.PRIMARY_TASK_COMPLETE, aMilestone);
+			if (!string.IsNullOrEmpty(aMilestone.Data.FinalIdTask))
 			{
-				milestone.Data.FinalTask = TemplateConfig.GetBaseTask(milestone.Data.FinalIdTask).CreateTask();
+				aMilestone.Data.FinalTask = TemplateConfig.GetBaseTask(aMilestone.Data.FinalIdTask).CreateTask();
 			}
 		}
-		else if (primaryDone && milestone.Data.FinalTask != null)
+		else if (primaryDone && aMilestone.Data.FinalTask != null)
 		{
-			CountTask(milestone.Data.FinalTask, aCDDispatch);
+			CountTask(aMilestone.Data.FinalTask, aCDDispatch);
 		}
 
-		if (milestone.IsCompleted)
+		if (aMilestone.IsCompleted)
 		{
-			CompleteMilestone(milestone);
+			CompleteMilestone(aMilestone);
 		}
 	}
 

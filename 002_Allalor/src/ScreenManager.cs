@@ -47,7 +47,7 @@ public class ScreenManager : AbstractManager, ICDCommandListener, ICDReportListe
     private readonly Dictionary<EScreen, BaseScreen> m_SceneScreens = new Dictionary<EScreen, BaseScreen>();
 
     private readonly Queue<ScreenChange> m_PendingChanges = new Queue<ScreenChange>();
-    private Coroutine m_ChangeRoutine;
+    private bool m_IsChanging;
     private bool m_TransitionOutOver;
     private bool m_TransitionInOver;
 
@@ -311,14 +311,15 @@ public class ScreenManager : AbstractManager, ICDCommandListener, ICDReportListe
     private void RequestChange(ScreenChange aChange)
     {
         m_PendingChanges.Enqueue(aChange);
-        if (m_ChangeRoutine == null)
+        if (!m_IsChanging)
         {
-            m_ChangeRoutine = StartCoroutine(ChangeRoutine());
+            StartCoroutine(ChangeRoutine());
         }
     }
 
     private IEnumerator ChangeRoutine()
     {
+        m_IsChanging = true;
         while (m_PendingChanges.Count > 0)
         {
             ScreenChange l_Change = m_PendingChanges.Dequeue();
@@ -348,7 +349,7 @@ public class ScreenManager : AbstractManager, ICDCommandListener, ICDReportListe
                 Manager.CDCore.BroadcastReport(CDDispatchId.SCREEN_CHANGE_CURRENT, l_To);
             }
         }
-        m_ChangeRoutine = null;
+        m_IsChanging = false;
     }
 
     #endregion

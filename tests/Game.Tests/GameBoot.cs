@@ -12,20 +12,22 @@ using Xunit;
 
 /// <summary>
 /// Boots the game in the engine stand-in as the boot scene does (a Starter in MainScene) and
-/// records what goes through CDCore from the end of the modules' Init on.
+/// records what goes through CDCore once the modules are ready.
 /// </summary>
 public static class GameBoot
 {
     /// <summary>
-    /// Every command and report seen since the modules were ready.
+    /// Every command and report from the modules' readiness on, in the order they were broadcast
+    /// (it listens before any module does).
     /// </summary>
     public sealed class Recorder : ICDCommandListener, ICDReportListener
     {
         public readonly List<CDDispatch> Dispatches = new List<CDDispatch>();
+        public bool IsRecording;
 
-        public void OnCommand(CDDispatch aCDDispatch) { Dispatches.Add(aCDDispatch); }
+        public void OnCommand(CDDispatch aCDDispatch) { if (IsRecording) { Dispatches.Add(aCDDispatch); } }
 
-        public void OnReport(CDDispatch aCDDispatch) { Dispatches.Add(aCDDispatch); }
+        public void OnReport(CDDispatch aCDDispatch) { if (IsRecording) { Dispatches.Add(aCDDispatch); } }
 
         public bool Has(CDDispatchType aType, CDDispatchId aId)
         {
@@ -65,24 +67,41 @@ public static class GameBoot
     }
 
     /// <summary>
+    /// Registers the recorder on CDCore once the Starter has made it, before any module registers.
+    /// </summary>
+    private sealed class RecorderProbe : MonoBehaviour
+    {
+        public Recorder Recorder;
+
+        private void Start()
+        {
+            Manager.CDCore.Register(Recorder);
+        }
+    }
+
+    /// <summary>
     /// Loads MainScene and runs frames until the game reports GAME_STARTED (true) or maxFrames
     /// passed (false).
     /// </summary>
     public static bool Boot(out Recorder aRecorder, int aMaxFrames = 3000)
     {
         Recorder l_Recorder = new Recorder();
-        Action<AbstractManager> l_Hook = null;
-        l_Hook = aModule =>
+        Action<AbstractManager> l_Start = null;
+        l_Start = aModule =>
         {
-            Starter.OnManagerInited -= l_Hook;
-            Manager.CDCore.Register(l_Recorder);
+            Starter.OnManagerInited -= l_Start;
+            l_Recorder.IsRecording = true;
         };
-        Starter.OnManagerInited += l_Hook;
-        SceneManager.RegisterScene("MainScene", () => new GameObject("Starter").AddComponent<Starter>());
+        Starter.OnManagerInited += l_Start;
+        SceneManager.RegisterScene("MainScene", () =>
+        {
+            new GameObject("RecorderProbe").AddComponent<RecorderProbe>().Recorder = l_Recorder;
+            new GameObject("Starter").AddComponent<Starter>();
+        });
         SceneManager.LoadScene("MainScene");
         aRecorder = l_Recorder;
         bool l_Started = EngineLoop.RunUntil(() => l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.GAME_STARTED), aMaxFrames);
-        Starter.OnManagerInited -= l_Hook;
+        Starter.OnManagerInited -= l_Start;
         return l_Started;
     }
 

@@ -9,6 +9,15 @@ using Xunit;
 /// </summary>
 public class GameStartTests
 {
+    private sealed class RebootButton : MonoBehaviour
+    {
+        private void Update()
+        {
+            Manager.CDCore.BroadcastCommand(CDDispatchId.REBOOT_GAME);
+            Destroy(this);
+        }
+    }
+
     [Fact]
     public void FirstRunBootsToGameStartedAndWritesASave()
     {
@@ -74,5 +83,18 @@ public class GameStartTests
         ((PopupConfig)l_Open.m_Params[1]).OnClose(EScreenResponse.Okay);
         Assert.True(EngineLoop.RunUntil(() => l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.GAME_STARTED), 1000));
         Assert.NotNull(Manager.Save.GameState);
+    }
+
+    [Fact]
+    public void RebootGameDestroysTheManagersAndBootsAgain()
+    {
+        GameBoot.Reset();
+        Assert.True(GameBoot.Boot(out _));
+        GameObject l_Container = Manager.ManagersContainer;
+
+        new GameObject("Reboot").AddComponent<RebootButton>();
+        Assert.True(EngineLoop.RunUntil(() => l_Container == null && Manager.ManagersContainer != null
+            && Manager.ManagersContainer.GetComponentInChildren<LoadingModule>().IsGameStarted, 3000));
+        Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -32,9 +33,10 @@ public class ProgressJobsTests
     [Fact]
     public void G15_ClaimTodaysDailyReward()
     {
-        World.Boot();
+        GameBoot.Recorder l_Recorder = World.Boot();
         int l_Soft = World.Qty(World.SOFT);
         Assert.False(Manager.DailyLogin.IsTodaysRewardClaimed);
+        Assert.True(l_Recorder.Dispatches.Exists(aX => aX.m_DispatchID == CDDispatchId.SCREEN_OPEN && (EScreen)aX.m_Params[0] == EScreen.DailyLogin));
 
         // The daily login screen's claim.
         TemplateItemLot l_Reward = Manager.DailyLogin.CurrentReward;
@@ -65,7 +67,7 @@ public class ProgressJobsTests
         World.Pass(31f);
         World.Give("RESOURCE_Metal", 10);
 
-        Assert.Same(l_First, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MILESTONE_COMPLETE).m_Params[0]);
+        Assert.Same(l_First, l_Recorder.Dispatches.Single(aX => aX.m_DispatchID == CDDispatchId.MILESTONE_COMPLETE).m_Params[0]);
         Assert.Equal(EScreen.PopupNewMilestone, (EScreen)l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.SCREEN_OPEN).m_Params[0]);
 
         // The milestone popup's confirm.

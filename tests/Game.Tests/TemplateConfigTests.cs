@@ -6,13 +6,14 @@ using Xunit;
 
 /// <summary>
 /// The shipped data: TemplateConfig.json reads into the template classes the way the game loads it,
-/// and every template id it names is found in the tables.
+/// every template id it names is found in the tables, and the stat map asset loads.
 /// </summary>
 public class TemplateConfigTests
 {
     [Fact]
     public void TemplateConfigJsonLoadsAndEveryReferenceResolves()
     {
+        GameBoot.Reset();
         string l_Json = File.ReadAllText(Path.Combine(GameBoot.ResourcesRoot, "TemplateConfig.json"));
         TemplateConfig l_Config = JsonConvert.DeserializeObject<TemplateConfig>(l_Json, TemplateConfig.GetJsonSettings());
         TemplateConfig.ClearAllTemplates();
@@ -23,6 +24,7 @@ public class TemplateConfigTests
         Assert.NotNull(TemplateConfig.GetHardCurrency());
         Assert.NotNull(TemplateConfig.GetZone(SpaceMapManager.ALPHA_ID));
         Assert.IsType<TTransactionStarterKit>(TemplateConfig.GetTransaction(TemplateConfig.GlobalConfig().StartingKit.Id));
+        Assert.NotNull(ECharacteristicMap.Value[ECharacteristic.Power]);
         Assert.All(TemplateConfig.TemplateItems.Values.Where(t => t.ClassTypeReference != null), t => Assert.NotNull(t.ClassTypeReference.Type));
 
         // Every {type, id} of the file, outside the tutorial ones UI adds, names a loaded template.
