@@ -8,15 +8,10 @@ using Newtonsoft.Json;
 /// </summary>
 [Serializable]
 [JsonObject(MemberSerialization.OptIn)]
-public class DTutorial
+public class DTutorial : DBase
 {
-    [JsonProperty("templateId")]
-    TemplateId m_TemplateId = new TemplateId(ETemplateType.Tutorial);
-
     [JsonProperty("currentStepIndex")]
     int m_CurrentStepIndex;
-
-    TTutorial m_Template;
 
     /// <summary>
     /// Used by Json.Net when the save is read.
@@ -25,15 +20,8 @@ public class DTutorial
     {
     }
 
-    public DTutorial(TTutorial aTemplate)
+    public DTutorial(TTutorial aTemplate) : base(aTemplate)
     {
-        m_Template = aTemplate;
-        m_TemplateId = aTemplate.TemplateId;
-    }
-
-    public TemplateId TemplateId
-    {
-        get { return m_TemplateId; }
     }
 
     public int CurrentStepIndex
@@ -43,27 +31,21 @@ public class DTutorial
     }
 
     /// <summary>
-    /// A save only holds the id; the template is looked up on first use.
+    /// A save naming a tutorial no longer in the templates gets an empty one (with the warning of
+    /// TemplateConfig.GetTutorial).
     /// </summary>
-    public TTutorial Template
+    private TTutorial TutorialTemplate
     {
-        get
-        {
-            if (m_Template == null)
-            {
-                m_Template = TemplateConfig.GetTutorial(m_TemplateId.Id);
-            }
-            return m_Template;
-        }
+        get { return Template as TTutorial ?? TemplateConfig.GetTutorial(Id); }
     }
 
     public List<TemplateId> Steps
     {
-        get { return Template.Steps; }
+        get { return TutorialTemplate.Steps; }
     }
 
     public TemplateId NextTutorial
     {
-        get { return Template.NextTutorial; }
+        get { return TutorialTemplate.NextTutorial; }
     }
 }

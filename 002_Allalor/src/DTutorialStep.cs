@@ -2,18 +2,13 @@ using System;
 using Newtonsoft.Json;
 
 /// <summary>
-/// Runtime data of a tutorial step. Its values are read through the template it was built from;
-/// only the template id is serialized, and the template is looked up again from it.
+/// Runtime data of a tutorial step. Its values are read through the template it was built from
+/// (each kind of step casts Template to its own template class).
 /// </summary>
 [Serializable]
 [JsonObject(MemberSerialization.OptIn)]
-public class DTutorialStep
+public class DTutorialStep : DBase
 {
-    [JsonProperty("templateId")]
-    TemplateId m_TemplateId = new TemplateId();
-
-    TTutorialStep m_Template;
-
     /// <summary>
     /// Used by Json.Net.
     /// </summary>
@@ -21,41 +16,27 @@ public class DTutorialStep
     {
     }
 
-    public DTutorialStep(TTutorialStep aTemplate)
+    public DTutorialStep(TTutorialStep aTemplate) : base(aTemplate)
     {
-        m_Template = aTemplate;
-        m_TemplateId = aTemplate.TemplateId;
     }
 
-    public TTutorialStep Template
+    private TTutorialStep StepTemplate
     {
-        get
-        {
-            if (m_Template == null)
-            {
-                m_Template = TemplateConfig.GetTutorialStep(m_TemplateId.Id);
-            }
-            return m_Template;
-        }
-    }
-
-    public string Id
-    {
-        get { return m_TemplateId.Id; }
+        get { return (TTutorialStep)Template; }
     }
 
     public float StartDelay
     {
-        get { return Template.StartDelay; }
+        get { return StepTemplate.StartDelay; }
     }
 
     public bool BlockInputs3D
     {
-        get { return Template.BlockInputs3D; }
+        get { return StepTemplate.BlockInputs3D; }
     }
 
     public bool BlockInputsUI
     {
-        get { return Template.BlockInputsUI; }
+        get { return StepTemplate.BlockInputsUI; }
     }
 }

@@ -1,26 +1,6 @@
-using UnityEngine;
-
 /// <summary>
 /// Effect over a node while it is built or cleaned, tinted with the energy's colour.
 /// </summary>
-public class TileConstructEffect : MonoBehaviour
+public class TileConstructEffect : TintedEffect
 {
-    [SerializeField] private Renderer[] m_Renderers = new Renderer[0];
-    [SerializeField] private ParticleSystem[] m_Particles = new ParticleSystem[0];
-
-    public Color Color { get; private set; }
-
-    public void SetColor(Color aColor)
-    {
-        Color = aColor;
-        for (int i = 0; i < m_Renderers.Length; i++)
-        {
-            m_Renderers[i].material.color = aColor;
-        }
-        for (int i = 0; i < m_Particles.Length; i++)
-        {
-            ParticleSystem.ColorOverLifetimeModule colorModule = m_Particles[i].colorOverLifetime;
-            colorModule.color = new ParticleSystem.MinMaxGradient(aColor);
-        }
-    }
 }
