@@ -1,90 +1,49 @@
 using System;
+using System.IO;
 using System.Linq;
 using Allalor.Igloo.CheatManager;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace Examples
 {
-    /// <summary>Sample cheats of the example, shown until the game's own are in the build.</summary>
-    public static class SampleCheats
-    {
-        public static int Gold;
-        public static string HeroName = "Hero";
-        public static float Speed = 1.0f;
-        public static int Health = 10;
-
-        [Cheat("Sample", "Add gold", new object[] { 100 })]
-        static void AddGold(int aAmount) { Gold += aAmount; }
-
-        [Cheat("Sample", "Rename hero", new object[] { "Hero" })]
-        static void RenameHero(string aName) { HeroName = aName; }
-
-        [Cheat("Sample", "God mode")]
-        public static bool GodMode { get; set; }
-
-        [CheatSlider("Sample", "Game speed", 1.0f, 0.0f, 4.0f)]
-        static void SetSpeed(float aSpeed) { Speed = aSpeed; }
-
-        [CheatKeyCode("Sample", "Heal", KeyCode.H)]
-        static void Heal() { Health = 100; }
-
-        public static string State
-        {
-            get { return "gold " + Gold + ", hero " + HeroName + ", god mode " + GodMode + ", speed " + Speed + ", health " + Health; }
-        }
-    }
-
     /// <summary>
-    /// `-- Cheats`: the cheat manager collects the [Cheat] members, shows them with DisplayOnGui
-    /// (IMGUI, driven by the stand-in's recorded clicks and typing), runs a hotkey cheat, then
-    /// shows them in the uGUI console, where the controller input (arrow keys, Return) chooses a
-    /// cheat and types its argument on the cheat word keyboard.
+    /// `-- Cheats`: the game boots as in `-- MainScene` (a new game each run), then its cheat
+    /// manager shows the game's [Cheat] entries by category with DisplayOnGui (IMGUI, driven by
+    /// the stand-in's recorded clicks and typing), runs "Add of a single item" with the id and the
+    /// quantity typed, then shows them in the uGUI console, where the controller input (arrow
+    /// keys, Return) chooses "Add Soft Currency" and types its amount on the cheat word keyboard.
     /// </summary>
     public static class CheatsExample
     {
+        const string ITEM = "RESOURCE_Alloy";
+        const string SOFT = "CURRENCY_Soft";
+
         public static void Run(string[] args)
         {
-            EngineLoop.Reset();
-            Input.ResetInputAxes();
-            GUIRecorder.Clear();
-
-            // What the boot scene holds: an EventSystem and the cheat manager with its display.
-            new GameObject("EventSystem", typeof(EventSystem));
-            var managerObject = new GameObject("Cheats");
-            managerObject.AddComponent<DisplayOnGui>();
-            var manager = managerObject.AddComponent<CheatManager>();
+            string dataPath = Path.Combine(Path.GetTempPath(), "AllalorExamples", "Cheats");
+            if (Directory.Exists(dataPath)) { Directory.Delete(dataPath, true); }
+            MainSceneExample.Load(dataPath);
             EngineLoop.Step();
-            Console.WriteLine("Collected " + manager.Cheats.Count + " cheats in " + manager.Categories.Count + " categories.");
+            LoadingModule loading = UnityEngine.Object.FindObjectOfType<LoadingModule>();
+            EngineLoop.RunUntil(() => loading.IsGameStarted, 3000);
+            CheatManager manager = CheatManager.Instance;
+            Console.WriteLine("Game started. Collected " + manager.Cheats.Count + " cheats in " + manager.Categories.Count + " categories.");
 
             Console.WriteLine("\n== DisplayOnGui after ShowCheats ==");
             manager.ShowCheats();
             EngineLoop.Step();
             Console.WriteLine(GUIRecorder.Transcript);
 
-            Console.WriteLine("\n== Typed 250 for 'Add gold', ticked 'God mode', slid 'Game speed' to 2.5, each with OK ==");
-            GUIRecorder.Type("250", "Add gold");
-            GUIRecorder.Click("OK", "Add gold");
-            GUIRecorder.ClickToggle("God mode");
-            GUIRecorder.Click("OK", "God mode");
-            GUIRecorder.Slide(2.5f, "Game speed");
-            GUIRecorder.Click("OK", "Game speed");
+            Console.WriteLine("\n== Typed " + ITEM + " and 25 for 'Add of a single item', then OK ==");
+            int before = Manager.Inventory.GetItemQuantityById(ITEM);
+            GUIRecorder.Type(ITEM, "Add of a single item", 0);
+            GUIRecorder.Type("25", "Add of a single item", 1);
+            GUIRecorder.Click("OK", "Add of a single item");
             EngineLoop.Step();
             Console.WriteLine(string.Join("\n", GUIRecorder.Records.Where(r => r.Changed)));
-            Console.WriteLine(SampleCheats.State);
-
-            Console.WriteLine("\n== Hotkey " + manager.m_FirstKey + " + " + manager.m_SecondKey + " + H ==");
-            Input.PressKey(manager.m_FirstKey);
-            Input.PressKey(manager.m_SecondKey);
-            Input.TapKey(KeyCode.H);
-            EngineLoop.Step();
-            Input.ReleaseKey(manager.m_FirstKey);
-            Input.ReleaseKey(manager.m_SecondKey);
-            Console.WriteLine(SampleCheats.State);
-
+            Console.WriteLine(ITEM + " in the inventory: " + before + " -> " + Manager.Inventory.GetItemQuantityById(ITEM));
             GUIRecorder.Click("Close");
             EngineLoop.Run(2);
-            Console.WriteLine("After Close, controls drawn: " + GUIRecorder.Records.Count);
 
             RunConsole(manager);
         }
@@ -92,56 +51,55 @@ namespace Examples
         static void RunConsole(CheatManager aManager)
         {
             Console.WriteLine("\n== uGUI console with the controller input and the word keyboard ==");
-            var consoleObject = new GameObject("CheatConsole");
+            GameObject consoleObject = new GameObject("CheatConsole");
             consoleObject.transform.SetParent(aManager.transform);
-            var input = consoleObject.AddComponent<CheatControllerInput>();
+            CheatControllerInput input = consoleObject.AddComponent<CheatControllerInput>();
             input.m_CustomWordKeyboard = DisplayUGui.CreateWordKeyboard("WordKeyboard", 20);
-            var console = consoleObject.GetComponent<DisplayUGui>();
+            DisplayUGui console = consoleObject.GetComponent<DisplayUGui>();
             aManager.SetDisplay(console);
             aManager.ShowCheats();
             EngineLoop.Step();
 
-            // The top bar first hovers "previous page"; "next page" turns to the sample page.
+            // The top bar first hovers "previous page"; "next page" turns to the Inventory page.
             Press(KeyCode.RightArrow);
-            while (!console.SectionTitle.StartsWith("Sample", StringComparison.Ordinal))
+            while (!console.SectionTitle.StartsWith("Inventory", StringComparison.Ordinal))
             {
                 Press(KeyCode.Return);
             }
             Console.WriteLine("Page: " + console.SectionTitle);
-            for (var i = 0; i < console.GetCheatLineDisplayCount(); i++)
+            int line = 0;
+            for (int i = 0; i < console.GetCheatLineDisplayCount(); i++)
             {
                 Console.WriteLine("  " + console.GetCheatLineDisplay(i).Text);
+                if (console.GetCheatLineDisplay(i).MethodCheat.m_Cheat.Title == "Add Soft Currency") { line = i; }
             }
 
-            // Down to the first line, "Add gold": Return opens the keyboard on its value.
-            Press(KeyCode.DownArrow);
+            // Down to "Add Soft Currency": Return opens the keyboard on its value.
+            for (int i = 0; i <= line; i++) { Press(KeyCode.DownArrow); }
             Press(KeyCode.Return);
-            var keyboard = CheatControllerInput.s_WordKeyboard;
+            CheatKeyboard keyboard = CheatControllerInput.s_WordKeyboard;
             Console.WriteLine("Keyboard open on '" + keyboard.Result + "'");
-            // From 'q': up to '1', left to backspace, erase the three digits, then type 4 and 2
-            // and go down to Enter.
-            Press(KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.Return, KeyCode.Return, KeyCode.Return);
-            Press(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
-            Press(KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.Return);
+            // From 'q': up to '1', left to backspace and erase the 0, right to '1' and on to '5',
+            // type it, on to '0', type it twice, then down to Enter.
+            Press(KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.Return);
+            Press(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
+            Press(KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return);
             Console.WriteLine("Typed '" + keyboard.Result + "'");
-            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.Return);
-            Console.WriteLine("Line: " + console.GetCheatLineDisplay(0).Text);
+            Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+            Console.WriteLine("Line: " + console.GetCheatLineDisplay(line).Text);
 
-            // Right to OK, then Return runs the cheat with the typed argument.
+            // Right to OK, then Return runs the cheat with the typed amount.
             Press(KeyCode.RightArrow);
             Console.WriteLine("Hovered: " + console.SelectionTarget.name);
-            var gold = SampleCheats.Gold;
+            int soft = Manager.Inventory.GetItemQuantityById(SOFT);
             Press(KeyCode.Return);
-            Console.WriteLine("Gold " + gold + " -> " + SampleCheats.Gold);
-
-            Press(KeyCode.Escape, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
-            Console.WriteLine("Cancel, then Close: console shown " + console.IsShown);
+            Console.WriteLine(SOFT + " in the inventory: " + soft + " -> " + Manager.Inventory.GetItemQuantityById(SOFT));
         }
 
         /// <summary>Presses each key for one frame, as a controller or a keyboard would.</summary>
         static void Press(params KeyCode[] aKeys)
         {
-            foreach (var key in aKeys)
+            foreach (KeyCode key in aKeys)
             {
                 Input.TapKey(key);
                 EngineLoop.Step();

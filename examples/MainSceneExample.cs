@@ -20,12 +20,22 @@ namespace Examples
         {
             int frames = args.Length > 0 ? int.Parse(args[0]) : 600;
 
+            string dataPath = Path.Combine(Path.GetTempPath(), "AllalorExamples", "MainScene");
+            Console.WriteLine("Persistent data (the save): " + dataPath);
+            Load(dataPath);
+            EngineLoop.Run(frames);
+        }
+
+        /// <summary>
+        /// A fresh engine with Resources at 002_Allalor/Resources and the persistent data at
+        /// aDataPath, then MainScene registered and loaded: the game boots as the frames run.
+        /// </summary>
+        public static void Load(string aDataPath)
+        {
             EngineLoop.Reset();
             Resources.AddRoot(FindResources());
-            string dataPath = Path.Combine(Path.GetTempPath(), "AllalorExamples", "MainScene");
-            Directory.CreateDirectory(dataPath);
-            Application.SetPersistentDataPath(dataPath);
-            Console.WriteLine("Persistent data (the save): " + dataPath);
+            Directory.CreateDirectory(aDataPath);
+            Application.SetPersistentDataPath(aDataPath);
 
             SceneManager.RegisterScene("MainScene", () =>
             {
@@ -37,7 +47,6 @@ namespace Examples
                 cheats.AddComponent<CheatManager>();
             });
             SceneManager.LoadScene("MainScene");
-            EngineLoop.Run(frames);
         }
 
         static string FindResources()

@@ -37,7 +37,8 @@ public class CleaningAction : BaseTimedAction
 			{
 				m_Node = GridManager.FindNode(m_GridIndex, m_PositionId);
 			}
-			return m_Node;
+			// Before the districts are built from a save, its own node (not kept).
+			return m_Node ?? GridManager.FindSavedNode(m_GridIndex, m_PositionId);
 		}
 	}
 

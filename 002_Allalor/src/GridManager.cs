@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Allalor.Igloo.CheatManager;
 using UnityEngine;
 
@@ -232,6 +233,17 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 	{
 		Grid grid = Manager.Grid.GetGridByIndex(aGridIndex);
 		return grid != null ? grid.GetNode(aPositionId.XPos(), aPositionId.YPos()) : null;
+	}
+
+	/// <summary>
+	/// The node at aPositionId of district aGridIndex in the save being loaded, or null: while the
+	/// save converters run, the districts are not built from it yet.
+	/// </summary>
+	public static Node FindSavedNode(int aGridIndex, int aPositionId)
+	{
+		GameState state = Manager.Save.GameState;
+		Grid grid = state == null || state.m_GridList == null ? null : state.m_GridList.Find(aX => aX.GridIndex == aGridIndex);
+		return grid == null ? null : grid.GetNodes().FirstOrDefault(aX => aX.PositionId == aPositionId);
 	}
 
 	/// <summary>

@@ -257,8 +257,7 @@ public class SettingScreen : BaseScreen
   private string m_VideoId = "CUTSCENE_00";
   public void OnCutsceneButtonClicked()
   {
-    DVideo video = TemplateConfig.VideoConfig.GetVideo(m_VideoId);
-    Manager.CDCore.BroadcastCommand(CDDispatchId.PLAYVIDEO, video.GetFileName());
+    Manager.CDCore.BroadcastCommand(CDDispatchId.PLAYVIDEO, m_VideoId);
   }
 
   public void OnLogOutButtonClicked()

@@ -110,7 +110,8 @@ public class VideoManager : AbstractManager, ICDCommandListener, ICDReportListen
             yield break;
         }
 
-        string videoPath = "videos/" + aVideoFilename;
+        // The file DownloadVideos fetched to the persistent data folder.
+        string videoPath = Allalor.Igloo.AssetBundle.Util.CombinePath(Application.persistentDataPath, aVideoFilename);
 
         // The serialized control mode is always replaced, so any touch ends the movie.
         m_MovieControlMode = FullScreenMovieControlMode.CancelOnInput;

@@ -121,7 +121,7 @@ namespace UnityEngine
         }
 
         /// <summary>Set once Quit was called (no process is ended here).</summary>
-        public static bool IsQuitRequested { get; private set; }
+        public static bool IsQuitRequested { get; internal set; }
 
         /// <summary>URLs are recorded, not opened.</summary>
         public static void OpenURL(string url)

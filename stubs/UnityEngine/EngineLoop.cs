@@ -133,6 +133,7 @@ namespace UnityEngine
             s_PendingDestroy.Clear();
             Exceptions.Clear();
             Input.ResetInputAxes();
+            Application.IsQuitRequested = false;
             GUIRecorder.Clear();
             Time.ResetClock();
             SceneManager.ResetScenes();
