@@ -122,6 +122,7 @@ public class SettingsSaveJobsTests
         {
             Assert.True(GameBoot.Boot(out _));
             Manager.CDCore.BroadcastCommand(CDDispatchId.ENABLE_AUTO_SAVE, true);
+            // Offline, nothing is saved.
             Manager.PingServerManager.StopPingServer();
             File.Delete(GameBoot.SavePath);
             Manager.CDCore.BroadcastCommand(CDDispatchId.SAVE_GAME);
@@ -133,6 +134,7 @@ public class SettingsSaveJobsTests
             Manager.CDCore.BroadcastCommand(CDDispatchId.SAVE_GAME);
             Assert.Equal(World.Qty(World.SOFT), (int)Saved().SelectToken("items[?(@.data.templateId.id == 'CURRENCY_Soft')].qty"));
 
+            // The autosave, after 15 s of play.
             Manager.Profile.UseCharactersAnimated = false;
             World.Pass(10f);
             Assert.NotNull(Saved()["UseCharactersAnimated"]);
