@@ -117,6 +117,19 @@ public abstract class BaseTimedAction
 		get { return Manager.Time.ServerTime; }
 	}
 
+	/// <summary>
+	/// The inventory item an action works on: looked up by the unique id it saves, the first time
+	/// it is asked for, and kept in aItem.
+	/// </summary>
+	protected static T FindItem<T>(ref T aItem, string aUniqueId) where T : BaseItem
+	{
+		if (aItem == null)
+		{
+			aItem = Manager.Inventory.GetItemByUniqueId(aUniqueId) as T;
+		}
+		return aItem;
+	}
+
 	#endregion
 
 	#region Time

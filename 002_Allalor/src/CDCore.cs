@@ -172,39 +172,35 @@ public class CDCore : AbstractManager
 
     private void DispatchCommand(CDDispatch aDispatch)
     {
-        ICDCommandListener[] l_Snapshot = m_CommandListeners.ToArray();
-        for (int i = 0; i < l_Snapshot.Length; i++)
-        {
-            ICDCommandListener l_Listener = l_Snapshot[i];
-            if (!m_CommandListenerSet.Contains(l_Listener))
-            {
-                continue;
-            }
-            if (IsDestroyed(l_Listener))
-            {
-                Unregister(l_Listener);
-                continue;
-            }
-            l_Listener.OnCommand(aDispatch);
-        }
+        Dispatch(m_CommandListeners, m_CommandListenerSet, aListener => aListener.OnCommand(aDispatch));
     }
 
     private void DispatchReport(CDDispatch aDispatch)
     {
-        ICDReportListener[] l_Snapshot = m_ReportListeners.ToArray();
+        Dispatch(m_ReportListeners, m_ReportListenerSet, aListener => aListener.OnReport(aDispatch));
+    }
+
+    /// <summary>
+    /// Calls each listener of a snapshot that is still registered when its turn comes; a destroyed
+    /// one is unregistered instead.
+    /// </summary>
+    private static void Dispatch<T>(List<T> aListeners, HashSet<T> aListenerSet, System.Action<T> aCall)
+    {
+        T[] l_Snapshot = aListeners.ToArray();
         for (int i = 0; i < l_Snapshot.Length; i++)
         {
-            ICDReportListener l_Listener = l_Snapshot[i];
-            if (!m_ReportListenerSet.Contains(l_Listener))
+            T l_Listener = l_Snapshot[i];
+            if (!aListenerSet.Contains(l_Listener))
             {
                 continue;
             }
             if (IsDestroyed(l_Listener))
             {
-                Unregister(l_Listener);
+                aListenerSet.Remove(l_Listener);
+                aListeners.Remove(l_Listener);
                 continue;
             }
-            l_Listener.OnReport(aDispatch);
+            aCall(l_Listener);
         }
     }
 

@@ -7,38 +7,14 @@ using Newtonsoft.Json;
 /// </summary>
 [Serializable]
 [JsonObject(MemberSerialization.OptIn)]
-public class ConstructionAction : BaseTimedAction
+public class ConstructionAction : BaseNodeAction
 {
-	[JsonProperty("grid")]
-	private int m_GridIndex;
-
-	[JsonProperty("pos")]
-	private int m_PositionId;
-
-	private Node m_Node;
-
 	public ConstructionAction()
 	{
 	}
 
-	public ConstructionAction(TTimedAction aTimedActionTemplate, Node aNode) : base(aTimedActionTemplate)
+	public ConstructionAction(TTimedAction aTimedActionTemplate, Node aNode) : base(aTimedActionTemplate, aNode)
 	{
-		m_Node = aNode;
-		m_GridIndex = aNode.GridId;
-		m_PositionId = aNode.PositionId;
-	}
-
-	public Node Node
-	{
-		get
-		{
-			if (m_Node == null)
-			{
-				m_Node = GridManager.FindNode(m_GridIndex, m_PositionId);
-			}
-			// Before the districts are built from a save, its own node (not kept).
-			return m_Node ?? GridManager.FindSavedNode(m_GridIndex, m_PositionId);
-		}
 	}
 
 	public override void OnComplete()

@@ -12,12 +12,9 @@ public class DispatchRemoveItemContent
 	public string m_ReasonDetails;
 
 	public DispatchRemoveItemContent(BaseItem aItem, int aQuantity, string aReason, string aLocation, string aReasonDetails)
+		: this((TItem)null, aQuantity, aReason, aLocation, aReasonDetails)
 	{
 		m_Item = aItem;
-		m_Quantity = aQuantity;
-		m_Reason = aReason;
-		m_Location = aLocation;
-		m_ReasonDetails = aReasonDetails;
 	}
 
 	public DispatchRemoveItemContent(TItem aItemTemplate, int aQuantity, string aReason, string aLocation, string aReasonDetails)

@@ -74,11 +74,6 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 		get { return GetGridByIndex(aIndex); }
 	}
 
-	public List<Grid> Grids
-	{
-		get { return m_Grids; }
-	}
-
 	/// <summary>
 	/// -1 when no district is shown yet and none is owned.
 	/// </summary>
@@ -195,16 +190,7 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 
 	public List<ConstructionAction> GetConstructionActions(int aGridIndex)
 	{
-		List<ConstructionAction> actions = new List<ConstructionAction>();
-		foreach (BaseTimedAction action in Manager.TimedAction.FindAll(aX => aX is ConstructionAction))
-		{
-			ConstructionAction construction = (ConstructionAction)action;
-			if (construction.Node != null && construction.Node.GridId == aGridIndex)
-			{
-				actions.Add(construction);
-			}
-		}
-		return actions;
+		return GetNodeActions<ConstructionAction>(aGridIndex);
 	}
 
 	public ConstructionAction GetConstructionAction(int aGridIndex, Node aNode)
@@ -214,13 +200,21 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 
 	public List<CleaningAction> GetCleaningActions(int aGridIndex)
 	{
-		List<CleaningAction> actions = new List<CleaningAction>();
-		foreach (BaseTimedAction action in Manager.TimedAction.FindAll(aX => aX is CleaningAction))
+		return GetNodeActions<CleaningAction>(aGridIndex);
+	}
+
+	/// <summary>
+	/// The running actions of type T on the nodes of district aGridIndex.
+	/// </summary>
+	private static List<T> GetNodeActions<T>(int aGridIndex) where T : BaseNodeAction
+	{
+		List<T> actions = new List<T>();
+		foreach (BaseTimedAction action in Manager.TimedAction.FindAll(aX => aX is T))
 		{
-			CleaningAction cleaning = (CleaningAction)action;
-			if (cleaning.Node != null && cleaning.Node.GridId == aGridIndex)
+			T nodeAction = (T)action;
+			if (nodeAction.Node != null && nodeAction.Node.GridId == aGridIndex)
 			{
-				actions.Add(cleaning);
+				actions.Add(nodeAction);
 			}
 		}
 		return actions;

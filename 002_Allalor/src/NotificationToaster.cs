@@ -34,10 +34,6 @@ public class NotificationToaster : MonoBehaviour
 
     public NotificationData Data { get { return m_Data; } }
 
-    public string TitleText { get { return m_TitleText != null ? m_TitleText.text : null; } }
-
-    public string ContentText { get { return m_ContentText != null ? m_ContentText.text : null; } }
-
     private void Awake()
     {
         if (m_Button != null)

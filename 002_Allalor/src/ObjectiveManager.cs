@@ -52,16 +52,6 @@ public class ObjectiveManager : AbstractManager, ICDReportListener, ISave
 		get { return m_ObjectiveData.m_Current; }
 	}
 
-	public int CurrentMilestoneIndex
-	{
-		get { return m_ObjectiveData.m_Index; }
-	}
-
-	public bool IsCurrentMilestoneCompleted
-	{
-		get { return m_ObjectiveData.m_IsCompleted; }
-	}
-
 	public int GetCurrentYear()
 	{
 		Milestone milestone = m_ObjectiveData.m_Current;

@@ -26,14 +26,7 @@ public class ProbeExpireAction : BaseTimedAction
 
 	public Probe Probe
 	{
-		get
-		{
-			if (m_Probe == null)
-			{
-				m_Probe = Manager.Inventory.GetItemByUniqueId(m_ProbeId) as Probe;
-			}
-			return m_Probe;
-		}
+		get { return FindItem(ref m_Probe, m_ProbeId); }
 	}
 
 	public override void OnComplete()

@@ -31,14 +31,7 @@ public class RegenEnergyAction : BaseTimedAction
 
 	public Shuttle Shuttle
 	{
-		get
-		{
-			if (m_Shuttle == null)
-			{
-				m_Shuttle = Manager.Inventory.GetItemByUniqueId(m_ShuttleId) as Shuttle;
-			}
-			return m_Shuttle;
-		}
+		get { return FindItem(ref m_Shuttle, m_ShuttleId); }
 	}
 
 	public override void OnComplete()

@@ -37,11 +37,6 @@ public class TimedActionManager : AbstractManager, ICDCommandListener, ISave
 		}
 	}
 
-	public List<BaseTimedAction> TimedActionList
-	{
-		get { return m_TimedActionList; }
-	}
-
 	public BaseTimedAction Find(Predicate<BaseTimedAction> aMatch)
 	{
 		return m_TimedActionList.Find(aMatch);

@@ -41,14 +41,7 @@ public class TrainingAction : BaseTimedAction
 
 	public Agent Agent
 	{
-		get
-		{
-			if (m_Agent == null)
-			{
-				m_Agent = Manager.Inventory.GetItemByUniqueId(m_AgentId) as Agent;
-			}
-			return m_Agent;
-		}
+		get { return FindItem(ref m_Agent, m_AgentId); }
 	}
 
 	public override void OnComplete()

@@ -30,14 +30,7 @@ public class TravelProbeAction : BaseTimedAction
 
 	public Probe Probe
 	{
-		get
-		{
-			if (m_Probe == null)
-			{
-				m_Probe = Manager.Inventory.GetItemByUniqueId(m_ProbeId) as Probe;
-			}
-			return m_Probe;
-		}
+		get { return FindItem(ref m_Probe, m_ProbeId); }
 	}
 
 	public string Destination

@@ -56,14 +56,7 @@ public class TravelShuttleAction : BaseTimedAction
 
 	public Shuttle Shuttle
 	{
-		get
-		{
-			if (m_Shuttle == null)
-			{
-				m_Shuttle = Manager.Inventory.GetItemByUniqueId(m_ShuttleId) as Shuttle;
-			}
-			return m_Shuttle;
-		}
+		get { return FindItem(ref m_Shuttle, m_ShuttleId); }
 	}
 
 	public string OriginId

@@ -2,7 +2,6 @@
 // sprites and materials. There is no renderer: they keep the values set on them, and a missing
 // piece of art is a blank placeholder.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -56,26 +55,6 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get; }
-
-        public static Texture2D whiteTexture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(4, 4);
-                t.SetPixels(0, 0, 4, 4, Enumerable.Repeat(Color.white, 16).ToArray());
-                return t;
-            }
-        }
-
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(4, 4);
-                t.SetPixels(0, 0, 4, 4, Enumerable.Repeat(Color.black, 16).ToArray());
-                return t;
-            }
-        }
 
         public Color GetPixel(int x, int y) { return m_Pixels[y * width + x]; }
 
@@ -190,14 +169,6 @@ namespace UnityEngine
         public bool Contains(Vector3 point)
         {
             return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            Vector3 mn = Vector3.Min(min, point);
-            Vector3 mx = Vector3.Max(max, point);
-            center = (mn + mx) * 0.5f;
-            extents = (mx - mn) * 0.5f;
         }
     }
 }

@@ -91,14 +91,6 @@ namespace UnityEngine
         public AddComponentMenu(string menuName) { }
     }
 
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
-    }
-
     public struct LayerMask
     {
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
@@ -114,11 +106,6 @@ namespace UnityEngine
         {
             int i = Array.IndexOf(s_Names, layerName);
             return string.IsNullOrEmpty(layerName) ? -1 : i;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : string.Empty;
         }
 
         public static int GetMask(params string[] layerNames)

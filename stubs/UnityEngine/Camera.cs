@@ -70,11 +70,6 @@ namespace UnityEngine
             return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-        }
-
         public Vector3 ViewportToScreenPoint(Vector3 position)
         {
             return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
@@ -85,11 +80,6 @@ namespace UnityEngine
             Vector3 origin = orthographic ? ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)) : transform.position;
             Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
             return new Ray(origin, far - origin);
-        }
-
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            return ScreenPointToRay(ViewportToScreenPoint(position));
         }
 
         Matrix4x4? m_ProjectionMatrix;

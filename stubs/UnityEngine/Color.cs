@@ -45,38 +45,6 @@ namespace UnityEngine
             return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         }
 
-        public static void RGBToHSV(Color rgb, out float h, out float s, out float v)
-        {
-            float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b));
-            float min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
-            float d = max - min;
-            v = max;
-            s = max == 0f ? 0f : d / max;
-            if (d == 0f) { h = 0f; return; }
-            if (max == rgb.r) { h = (rgb.g - rgb.b) / d / 6f; }
-            else if (max == rgb.g) { h = (2f + (rgb.b - rgb.r) / d) / 6f; }
-            else { h = (4f + (rgb.r - rgb.g) / d) / 6f; }
-            if (h < 0f) { h += 1f; }
-        }
-
-        public static Color HSVToRGB(float h, float s, float v)
-        {
-            if (s == 0f) { return new Color(v, v, v, 1f); }
-            float hh = (h - (float)Math.Floor(h)) * 6f;
-            int i = (int)hh;
-            float f = hh - i;
-            float p = v * (1f - s), q = v * (1f - s * f), t = v * (1f - s * (1f - f));
-            switch (i)
-            {
-                case 0: return new Color(v, t, p);
-                case 1: return new Color(q, v, p);
-                case 2: return new Color(p, v, t);
-                case 3: return new Color(p, q, v);
-                case 4: return new Color(t, p, v);
-                default: return new Color(v, p, q);
-            }
-        }
-
         public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
         public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
         public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }

@@ -316,21 +316,6 @@ namespace UnityEngine
             return s_Live.FirstOrDefault(go => !go.m_Destroyed && go.activeInHierarchy && go.name == name);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return s_Live.Where(go => !go.m_Destroyed && go.activeInHierarchy && go.tag == tag).ToArray();
-        }
-
         // Cloning and destruction
 
         internal static GameObject CloneHierarchy(GameObject source, Dictionary<object, object> map)

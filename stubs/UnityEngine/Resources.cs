@@ -208,12 +208,5 @@ namespace UnityEngine
                 s_Cache.Remove(pair.Key);
             }
         }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
     }
 }

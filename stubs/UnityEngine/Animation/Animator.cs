@@ -1,9 +1,8 @@
 // Stand-in for Unity's animation system (the Unity engine is not rebuilt here): Animator,
-// AnimatorControllerParameter, AnimatorStateInfo, AnimatorClipInfo, AnimationClip, AnimatorUpdateMode,
+// AnimatorControllerParameter, AnimatorClipInfo, AnimationClip, AnimatorUpdateMode,
 // AnimationCurve and Keyframe. No animation plays: with no controller asset, the Animator keeps the
-// parameters and triggers set on it (a parameter exists once it is set) and the state named by Play.
-// As in Unity, it is initialized while active and enabled, and disabling it resets the parameter
-// values and the state.
+// parameters and triggers set on it (a parameter exists once it is set); Play does nothing. As in
+// Unity, it is initialized while active and enabled, and disabling it resets the parameter values.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,27 +51,12 @@ namespace UnityEngine
         public float weight { get; }
     }
 
-    public struct AnimatorStateInfo
-    {
-        readonly string m_Name;
-
-        internal AnimatorStateInfo(string stateName) { m_Name = stateName; }
-
-        /// <summary>True for the state last played (by its name or "Base Layer.name").</summary>
-        public bool IsName(string name)
-        {
-            string n = m_Name ?? string.Empty;
-            return name == n || name == "Base Layer." + n;
-        }
-    }
-
     public class Animator : Behaviour
     {
         const string BaseLayer = "Base Layer";
 
         readonly List<AnimatorControllerParameter> m_Parameters = new List<AnimatorControllerParameter>();
         readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
-        string m_State = string.Empty;
 
         public AnimatorUpdateMode updateMode { get; set; }
 
@@ -111,9 +95,7 @@ namespace UnityEngine
         public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, true); }
         public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, false); }
 
-        public void Play(string stateName) { m_State = stateName ?? string.Empty; }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_State); }
+        public void Play(string stateName) { }
 
         /// <summary>No clips exist without a controller asset: an empty array.</summary>
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
@@ -135,7 +117,6 @@ namespace UnityEngine
                     default: m_Values[p.name] = p.defaultBool; break;
                 }
             }
-            m_State = string.Empty;
         }
 
         internal override void OnEngineDisable() { ResetValues(); }
@@ -199,6 +180,5 @@ namespace UnityEngine
             return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * dt * a.outTangent
                 + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * dt * b.inTangent;
         }
-
     }
 }

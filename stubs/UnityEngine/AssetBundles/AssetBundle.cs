@@ -1,10 +1,9 @@
 // Stand-in for Unity's asset bundles (the Unity engine is not rebuilt here): AssetBundle,
 // AssetBundleRequest, AssetBundleManifest and Hash128. No asset bundle exists here and none can be
-// read: loading one, from a file (missing or not) or from memory, gives null, as Unity does for a
-// file that is not a bundle; a request for an asset completes at once with none.
+// read: loading one from memory gives null, as Unity does for data that is not a bundle; a request
+// for an asset completes at once with none.
 using System;
 using System.Globalization;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -16,14 +15,6 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         AssetBundle() { }
-
-        public static AssetBundle LoadFromFile(string path)
-        {
-            Debug.LogError(File.Exists(path ?? string.Empty)
-                ? "Unable to read header from archive file: " + path
-                : "Unable to open archive file: " + path);
-            return null;
-        }
 
         public static AssetBundle LoadFromMemory(byte[] binary)
         {

@@ -32,12 +32,6 @@ namespace UnityEngine.EventSystems
         public void Use() { used = true; }
 
         public void Reset() { used = false; }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem.currentSelectedGameObject; }
-            set { m_EventSystem.SetSelectedGameObject(value, this); }
-        }
     }
 
     public class AxisEventData : BaseEventData

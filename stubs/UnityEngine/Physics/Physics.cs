@@ -1,5 +1,5 @@
 // Stand-in for Unity's 3D physics (the Unity engine is not rebuilt here): Physics.Raycast, Collider,
-// BoxCollider, Rigidbody, RaycastHit, ForceMode and Plane. There is no simulation: a ray is tested
+// Rigidbody, RaycastHit, ForceMode and Plane. There is no simulation: a ray is tested
 // against the world bounds of the active, enabled colliders on the layers of the mask, nearest hit
 // first; a Rigidbody keeps its values and turns torques into angular velocity (unit mass and
 // inertia), capped by maxAngularVelocity.
@@ -32,30 +32,6 @@ namespace UnityEngine
 
         /// <summary>The world-space box the collider occupies.</summary>
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-    }
-
-    public class BoxCollider : Collider
-    {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] Vector3 m_Size = Vector3.one;
-
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 h = m_Size * 0.5f;
-                Bounds b = new Bounds(transform.TransformPoint(m_Center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z);
-                    b.Encapsulate(transform.TransformPoint(m_Center + corner));
-                }
-                return b;
-            }
-        }
     }
 
     public static class Physics

@@ -82,21 +82,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return new Scene(s_Active); }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!s_Loaded.Contains(scene.name)) { return false; }
-            Scene previous = GetActiveScene();
-            s_Active = scene.name;
-            activeSceneChanged?.Invoke(previous, scene);
-            return true;
-        }
-
         public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index]); }
-
-        public static Scene GetSceneByName(string name)
-        {
-            return s_Loaded.Contains(name) ? new Scene(name) : default(Scene);
-        }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 

@@ -4,9 +4,7 @@
 // size per character, 1.15 font sizes per line, rich-text tags left out) so a ContentSizeFitter can
 // size it. A TMP_FontAsset is a ScriptableObject: Resources.Load<TMP_FontAsset>("Fonts/<name>")
 // reads Fonts/<name>.json (a blank "{}" is a placeholder font) and gives null when there is none.
-using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,8 +21,6 @@ namespace TMPro
 
     public abstract class TMP_Text : MaskableGraphic, ILayoutElement
     {
-        static readonly Regex s_RichTextTags = new Regex("<[^>]+>");
-
         [SerializeField] protected string m_text = string.Empty;
         [SerializeField] protected float m_fontSize = 36f;
         [SerializeField] protected TMP_FontAsset m_fontAsset;
@@ -61,25 +57,10 @@ namespace TMPro
             if (m_GameObject != null && !m_Destroyed) { GetComponent<ContentSizeFitter>()?.Fit(); }
         }
 
-        string[] VisibleLines
-        {
-            get { return (m_isRichText ? s_RichTextTags.Replace(m_text, string.Empty) : m_text).Split('\n'); }
-        }
-
         public float minWidth { get { return 0f; } }
         public float minHeight { get { return 0f; } }
-
-        public float preferredWidth
-        {
-            get
-            {
-                int longest = 0;
-                foreach (string line in VisibleLines) { longest = Math.Max(longest, line.Length); }
-                return longest * m_fontSize * 0.5f;
-            }
-        }
-
-        public float preferredHeight { get { return VisibleLines.Length * m_fontSize * 1.15f; } }
+        public float preferredWidth { get { return TextMeasure.PreferredWidth(m_text, m_isRichText, m_fontSize); } }
+        public float preferredHeight { get { return TextMeasure.PreferredHeight(m_text, m_isRichText, m_fontSize); } }
     }
 
     public class TextMeshProUGUI : TMP_Text

@@ -23,14 +23,6 @@ namespace UnityEngine
         public float scaleFactor { get; set; } = 1f;
         public bool pixelPerfect { get; set; }
         public bool isRootCanvas { get { return ReferenceEquals(transform.parent, null) || transform.parent.GetComponentInParent<Canvas>() == null; } }
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas[] all = GetComponentsInParent<Canvas>(true);
-                return all.Length > 0 ? all[all.Length - 1] : this;
-            }
-        }
 
         public static void ForceUpdateCanvases() { }
     }

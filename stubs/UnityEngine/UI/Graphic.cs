@@ -32,11 +32,6 @@ namespace UnityEngine.UI
             c.a = alpha;
             m_Color = c;
         }
-
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            m_Color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, m_Color.a);
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -87,8 +82,6 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic, ILayoutElement
     {
-        static readonly Regex s_RichTextTags = new Regex("<[^>]+>");
-
         [SerializeField] string m_Text = string.Empty;
         [SerializeField] int m_FontSize = 14;
 
@@ -115,32 +108,36 @@ namespace UnityEngine.UI
         public HorizontalWrapMode horizontalOverflow { get; set; }
         public VerticalWrapMode verticalOverflow { get; set; }
 
-        string[] VisibleLines
-        {
-            get
-            {
-                string visible = supportRichText ? s_RichTextTags.Replace(m_Text, string.Empty) : m_Text;
-                return visible.Split('\n');
-            }
-        }
-
         public float minWidth { get { return 0f; } }
         public float minHeight { get { return 0f; } }
+        public float preferredWidth { get { return TextMeasure.PreferredWidth(m_Text, supportRichText, m_FontSize); } }
+        public float preferredHeight { get { return TextMeasure.PreferredHeight(m_Text, supportRichText, m_FontSize) * lineSpacing; } }
+    }
 
-        // An average glyph is about half the font size wide; a line is 1.15 font sizes high.
-        public float preferredWidth
+    /// <summary>
+    /// The preferred size of a text without drawing it, for Text and TMPro's TMP_Text: an average
+    /// glyph is about half the font size wide, a line 1.15 font sizes high; rich-text tags are left
+    /// out when rich text is on.
+    /// </summary>
+    internal static class TextMeasure
+    {
+        static readonly Regex s_RichTextTags = new Regex("<[^>]+>");
+
+        static string[] VisibleLines(string aText, bool aRichText)
         {
-            get
-            {
-                int longest = 0;
-                foreach (string line in VisibleLines) { longest = Math.Max(longest, line.Length); }
-                return longest * m_FontSize * 0.5f;
-            }
+            return (aRichText ? s_RichTextTags.Replace(aText, string.Empty) : aText).Split('\n');
         }
 
-        public float preferredHeight
+        public static float PreferredWidth(string aText, bool aRichText, float aFontSize)
         {
-            get { return VisibleLines.Length * m_FontSize * 1.15f * lineSpacing; }
+            int longest = 0;
+            foreach (string line in VisibleLines(aText, aRichText)) { longest = Math.Max(longest, line.Length); }
+            return longest * aFontSize * 0.5f;
+        }
+
+        public static float PreferredHeight(string aText, bool aRichText, float aFontSize)
+        {
+            return VisibleLines(aText, aRichText).Length * aFontSize * 1.15f;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for uGUI's ScrollRect, Mask and layout groups (the Unity engine is not rebuilt here):
+// Stand-in for uGUI's ScrollRect, Mask and LayoutGroup (the Unity engine is not rebuilt here):
 // no drawing, clipping, scrolling physics or automatic layout; they keep their values. A ScrollRect
 // keeps its normalized position in step with its scrollbars and reports changes in onValueChanged.
 using System;
@@ -54,22 +54,6 @@ namespace UnityEngine.UI
             set { Link(ref m_VerticalScrollbar, value, SetVerticalNormalizedPosition, m_NormalizedPosition.y); }
         }
 
-        public Vector2 normalizedPosition
-        {
-            get { return m_NormalizedPosition; }
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.x; }
-            set { SetNormalizedPosition(value, 0); }
-        }
-
         public float verticalNormalizedPosition
         {
             get { return m_NormalizedPosition.y; }
@@ -119,15 +103,4 @@ namespace UnityEngine.UI
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
         public TextAnchor childAlignment { get; set; }
     }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 }

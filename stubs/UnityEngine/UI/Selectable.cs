@@ -106,7 +106,7 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
-        void Set(bool value, bool sendCallback)
+        internal void Set(bool value, bool sendCallback)
         {
             if (m_IsOn == value) { return; }
             m_IsOn = value;
@@ -169,9 +169,7 @@ namespace UnityEngine.UI
         {
             foreach (Toggle other in m_Toggles.ToArray())
             {
-                if (other == toggle) { continue; }
-                if (sendCallback) { other.isOn = false; }
-                else { other.SetIsOnWithoutNotify(false); }
+                if (other != toggle) { other.Set(false, sendCallback); }
             }
         }
 
@@ -185,18 +183,6 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
 
         public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle toggle in m_Toggles.ToArray())
-            {
-                if (sendCallback) { toggle.isOn = false; }
-                else { toggle.SetIsOnWithoutNotify(false); }
-            }
-            m_AllowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable
@@ -231,12 +217,6 @@ namespace UnityEngine.UI
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
         }
 
         public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
@@ -291,26 +271,22 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, ISubmitHandler
+    /// <summary>
+    /// What InputField and TMPro's TMP_InputField share: the text kept (cut to the character
+    /// limit), its change and end-of-edit events, and the focus.
+    /// </summary>
+    public abstract class TextInputField<TChangeEvent, TSubmitEvent> : Selectable, ISubmitHandler
+        where TChangeEvent : UnityEvent<string>, new()
+        where TSubmitEvent : UnityEvent<string>, new()
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
         [SerializeField] string m_Text = string.Empty;
-        [SerializeField] Text m_TextComponent;
-        [SerializeField] Graphic m_Placeholder;
         [SerializeField] int m_CharacterLimit;
-        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] TChangeEvent m_OnValueChanged = new TChangeEvent();
+        [SerializeField] TSubmitEvent m_OnEndEdit = new TSubmitEvent();
 
-        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
-        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
         public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public TChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public TSubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public bool isFocused { get; private set; }
 
         public string text
@@ -342,10 +318,28 @@ namespace UnityEngine.UI
             else { ActivateInputField(); }
         }
 
-        void UpdateLabel()
+        /// <summary>Shows the text in the label.</summary>
+        protected abstract void UpdateLabel();
+    }
+
+    public class InputField : TextInputField<InputField.OnChangeEvent, InputField.SubmitEvent>
+    {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+
+        [SerializeField] Text m_TextComponent;
+        [SerializeField] Graphic m_Placeholder;
+
+        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
+        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
+
+        protected override void UpdateLabel()
         {
-            if (m_TextComponent != null) { m_TextComponent.text = m_Text; }
-            if (m_Placeholder != null) { m_Placeholder.enabled = string.IsNullOrEmpty(m_Text); }
+            if (m_TextComponent != null) { m_TextComponent.text = text; }
+            if (m_Placeholder != null) { m_Placeholder.enabled = string.IsNullOrEmpty(text); }
         }
     }
 }

@@ -112,7 +112,7 @@ namespace Allalor.Igloo.AssetBundle
 			onRelease = null;
 		}
 
-		private sealed class Handle<T> : IEnumerator, ILoadAsset<T> where T : Object
+		private sealed class Handle<T> : CustomYieldInstruction, ILoadAsset<T> where T : Object
 		{
 			private AssetLoader loader;
 
@@ -150,18 +150,9 @@ namespace Allalor.Igloo.AssetBundle
 				}
 			}
 
-			public object Current
+			public override bool keepWaiting
 			{
-				get { return null; }
-			}
-
-			public bool MoveNext()
-			{
-				return !IsDone && !(loader.CanLoadSync && loader.Asset != null);
-			}
-
-			public void Reset()
-			{
+				get { return !IsDone && !(loader.CanLoadSync && loader.Asset != null); }
 			}
 		}
 	}

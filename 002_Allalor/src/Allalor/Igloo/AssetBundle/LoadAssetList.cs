@@ -1,6 +1,6 @@
-using System.Collections;
 using System.Collections.Generic;
 using Allalor.Igloo.AssetBundle.Actions;
+using UnityEngine;
 using Object = UnityEngine.Object;
 
 namespace Allalor.Igloo.AssetBundle
@@ -9,7 +9,7 @@ namespace Allalor.Igloo.AssetBundle
 	/// The handles of several assets requested together; a coroutine may yield it until all are
 	/// done.
 	/// </summary>
-	internal sealed class LoadAssetList : IEnumerator, IAssetList
+	internal sealed class LoadAssetList : CustomYieldInstruction, IAssetList
 	{
 		private readonly List<ILoadAsset<Object>> handles;
 
@@ -36,18 +36,9 @@ namespace Allalor.Igloo.AssetBundle
 			}
 		}
 
-		public object Current
+		public override bool keepWaiting
 		{
-			get { return null; }
-		}
-
-		public bool MoveNext()
-		{
-			return !IsDone;
-		}
-
-		public void Reset()
-		{
+			get { return !IsDone; }
 		}
 	}
 }

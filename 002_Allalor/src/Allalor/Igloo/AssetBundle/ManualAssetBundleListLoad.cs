@@ -1,12 +1,12 @@
-using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Allalor.Igloo.AssetBundle
 {
 	/// <summary>
 	/// Several bundles preloaded by hand, done when all are; Release drops them all.
 	/// </summary>
-	internal sealed class ManualAssetBundleListLoad : IEnumerator, IPreloadBundleList
+	internal sealed class ManualAssetBundleListLoad : CustomYieldInstruction, IPreloadBundleList
 	{
 		private readonly List<IAssetBundle> bundles;
 
@@ -28,18 +28,9 @@ namespace Allalor.Igloo.AssetBundle
 			}
 		}
 
-		public object Current
+		public override bool keepWaiting
 		{
-			get { return null; }
-		}
-
-		public bool MoveNext()
-		{
-			return !IsDone;
-		}
-
-		public void Reset()
-		{
+			get { return !IsDone; }
 		}
 	}
 }

@@ -1,4 +1,4 @@
-using System.Collections;
+using UnityEngine;
 
 namespace Allalor.Igloo.AssetBundle
 {
@@ -6,7 +6,7 @@ namespace Allalor.Igloo.AssetBundle
 	/// A bundle preloaded by hand: it stays loaded until Release drops the reference taken when it
 	/// was requested.
 	/// </summary>
-	internal sealed class ManualAssetBundleLoad : IEnumerator, IAssetBundle
+	internal sealed class ManualAssetBundleLoad : CustomYieldInstruction, IAssetBundle
 	{
 		private AssetBundleInstance bundle;
 
@@ -34,18 +34,9 @@ namespace Allalor.Igloo.AssetBundle
 			}
 		}
 
-		public object Current
+		public override bool keepWaiting
 		{
-			get { return null; }
-		}
-
-		public bool MoveNext()
-		{
-			return !IsDone;
-		}
-
-		public void Reset()
-		{
+			get { return !IsDone; }
 		}
 	}
 }
