@@ -110,6 +110,8 @@ public class CarouselGeneric<T> : BaseCarousel, IBeginDragHandler, IEndDragHandl
             m_ElementList.Insert(aIndex, aElement);
         }
         aElement.InitCarouselElement(this);
+        // Hidden until the layout shows it: a recycled view gets its data as it turns visible.
+        aElement.SetVisible(false);
         m_LayoutDirty = true;
     }
 

@@ -50,11 +50,11 @@ public class GameCheatsTests
         Run(l_Cheats, "Agency", "Add one random agent");
         Assert.Equal(l_Agents + 1, Manager.Inventory.TryGetItems(EItemCategory.Agent).Count);
 
-        DBlueprint l_Blueprint = Manager.Inventory.TryGetItem("BLUEPRINT_Alloy").GetData<DBlueprint>();
+        DBlueprint l_Blueprint = Manager.Inventory.TryGetItem("BLUEPRINT_Gear006").GetData<DBlueprint>();
         Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, new FactoryProductionAction(l_Blueprint.GetProduction()));
         Run(l_Cheats, "Time", "Complete Factory productions");
         World.Pass(0.1f);
-        Assert.Equal(1, World.Qty("RESOURCE_Alloy"));
+        Assert.Equal(1, World.Qty("EQUIPMENT_Gear006"));
 
         Run(l_Cheats, "Production", "Show All Recipes", true);
         Assert.True(HabitatRaceScreen.ShowAllRecipes);

@@ -11,21 +11,19 @@ public class ProgressJobsTests
     public void G12_CraftInTheFactory()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
-        DBlueprint l_Blueprint = Manager.Inventory.TryGetItem("BLUEPRINT_Alloy").GetData<DBlueprint>();
+        DBlueprint l_Blueprint = Manager.Inventory.TryGetItem("BLUEPRINT_Gear006").GetData<DBlueprint>();
         TRecipe l_Recipe = l_Blueprint.GetRecipe();
-        int l_Metal = World.Qty("RESOURCE_Metal");
-        int l_Soft = World.Qty(World.SOFT);
+        int l_Alloy = World.Qty("RESOURCE_Alloy");
 
         // The factory's craft button: the recipe's ingredients, then the production.
         World.PayAndDo(l_Recipe.In, () => Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, new FactoryProductionAction(l_Blueprint.GetProduction())));
 
-        Assert.Equal(l_Metal - 5, World.Qty("RESOURCE_Metal"));
-        Assert.Equal(l_Soft - 50, World.Qty(World.SOFT));
+        Assert.Equal(l_Alloy - 2, World.Qty("RESOURCE_Alloy"));
         Assert.NotNull(World.Find<FactoryProductionAction>());
 
         World.Pass((float)l_Blueprint.GetProduction().TimeSpanCompletion.TotalSeconds + 1);
 
-        Assert.Equal(1, World.Qty("RESOURCE_Alloy"));
+        Assert.Equal(1, World.Qty("EQUIPMENT_Gear006"));
         Assert.Null(World.Find<FactoryProductionAction>());
         Assert.True(((DispatchAddItemContent)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.ITEM_ADD).m_Params[0]).m_IsCrafted);
     }
