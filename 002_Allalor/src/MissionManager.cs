@@ -448,7 +448,21 @@ public class MissionManager : AbstractManager, ICDCommandListener, ISave
 			return;
 		}
 
-		Manager.CDCore.BroadcastCommand(CDDispatchId.ITEM_ADD, new DispatchAddItemContent(Manager.Inventory.Create(item), aLot.Quantity, EventReasons.BonusFeatures, aMissionData.SubZoneId, "Mission reward " + aMissionData.Id));
+		// An agent-tier reward stands for a new random agent of that tier, as in loot boxes.
+		BaseItem reward;
+		TAgentTierReward agentReward = item as TAgentTierReward;
+		if (agentReward != null)
+		{
+			TAgentTier agentTier;
+			TemplateConfig.GetAgentTier(agentReward.AgentTier.Id, out agentTier);
+			reward = Agent.CreateRandomAgent(agentTier.Rarity);
+		}
+		else
+		{
+			reward = Manager.Inventory.Create(item);
+		}
+
+		Manager.CDCore.BroadcastCommand(CDDispatchId.ITEM_ADD, new DispatchAddItemContent(reward, aLot.Quantity, EventReasons.BonusFeatures, aMissionData.SubZoneId, "Mission reward " + aMissionData.Id));
 	}
 
 	#endregion

@@ -148,6 +148,25 @@ public class WorldRulesTests
     }
 
     [Fact]
+    public void AnAgentTierRewardInAMissionsLootHiresARandomAgent()
+    {
+        World.Boot();
+        Shuttle l_Shuttle = World.FirstShuttle();
+        World.Crew(l_Shuttle, (Agent)Manager.Inventory.TryGetItems(EItemCategory.Agent)[0]);
+        World.Fly(l_Shuttle, World.SUBZONE);
+        Mission l_Mission = Manager.Mission.CreateMission(Manager.SpaceMap.GetSubZone(World.SUBZONE), null);
+        int l_Agents = Manager.Inventory.TryGetItems(EItemCategory.Agent).Count;
+
+        Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_START, l_Mission.MissionData, l_Shuttle);
+        DChoice l_Flee = l_Mission.CurrentSituation.Choices.Find(aX => aX.IsAutoSuccess);
+        // The option's forced loot (the templates are read again at each boot).
+        ((TChoice)l_Flee.Template).ForcedLoot = new TemplateItemLot(new TemplateId(ETemplateType.AgentTierReward, "AGENTTIERREWARD_Rare"), 1);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_SELECT_CHOICE, l_Mission.CurrentSituation.Choices.IndexOf(l_Flee));
+
+        Assert.Equal(l_Agents + 1, Manager.Inventory.TryGetItems(EItemCategory.Agent).Count);
+    }
+
+    [Fact]
     public void TheRollFollowsTheDangerOfItsOption()
     {
         World.Boot();

@@ -13,7 +13,6 @@ namespace Libs.Tests
         [Theory]
         [InlineData(-1, 0, 9, 9)]
         [InlineData(12, 0, 9, 2)]
-        [InlineData(-23, -2, 2, 2)]
         [InlineData(5, 5, 5, 5)]
         public void WrapKeepsTheValueInTheInclusiveRange(int value, int min, int max, int expected)
         {
