@@ -101,7 +101,8 @@ public class ButtonRace : MonoBehaviour
     public void Setup(Race aRace, EName aName, EQty aQty, EState aState, EIsReputation aIsReputation = EIsReputation.No)
     {
         OnRaceClickEvent = new ButtonRaceEvent();
-        // The culture handler added here is removed in OnDestroy.
+        // The culture handler added here is removed in OnDestroy; a button set up again keeps one.
+        Singleton<LocalizationDriver>.Instance.OnCultureChanged -= OnCultureChange;
         Singleton<LocalizationDriver>.Instance.OnCultureChanged += OnCultureChange;
         RaceId = aRace.Data.Id;
         m_TxtRaceName.text = Singleton<LocalizationDriver>.Instance.GetString(ELocSections.content, aRace.Data.Name);

@@ -147,6 +147,13 @@ public class ClusterManager : AbstractManager, ICDCommandListener, ICDReportList
 
                 }
                 break;
+            case CDDispatchId.GAME_FEATURE_UNLOCKED:
+                // Productions started while grid production was locked wait for it.
+                if ((EGameFeature)aDispatch.m_Params[0] == EGameFeature.GridProduction)
+                {
+                    m_ClusterProductionHandler.ResumeProductions();
+                }
+                break;
         }
     }
 

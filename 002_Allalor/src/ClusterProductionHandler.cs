@@ -65,6 +65,22 @@ public class ClusterProductionHandler
 		}
 	}
 
+	/// <summary>
+	/// Starts the productions that waited for the GridProduction feature; the full ones keep
+	/// waiting to be gathered.
+	/// </summary>
+	public void ResumeProductions()
+	{
+		foreach (BaseTimedAction action in Manager.TimedAction.FindAll(aX => aX is GridProductionAction && aX.IsPaused))
+		{
+			GridProductionAction production = (GridProductionAction)action;
+			if (production.WaitingToBeGatheredQty < production.ProductionLimit)
+			{
+				production.Resume();
+			}
+		}
+	}
+
 	public void RemoveAllProductionFromCluster(Cluster aCluster)
 	{
 		List<GridProductionAction> actions = Manager.Cluster.GetGridProductionActions(aCluster);

@@ -27,7 +27,30 @@ public class DSubZone : DBase
     [JsonProperty("markerSpawnIndexList")]
     public List<int> MarkerSpawnIndexList = new List<int>();
 
-    public Shuttle Shuttle { get; set; }
+    /// <summary>
+    /// Saved by unique id, found again in the inventory when first read after a load.
+    /// </summary>
+    [JsonProperty("shuttle")]
+    private string m_ShuttleId;
+
+    private Shuttle m_Shuttle;
+
+    public Shuttle Shuttle
+    {
+        get
+        {
+            if (m_Shuttle == null && !string.IsNullOrEmpty(m_ShuttleId))
+            {
+                m_Shuttle = Manager.Inventory.GetItemByUniqueId(m_ShuttleId) as Shuttle;
+            }
+            return m_Shuttle;
+        }
+        set
+        {
+            m_Shuttle = value;
+            m_ShuttleId = value != null ? value.UniqueId : null;
+        }
+    }
 
     public DSubZone()
     {

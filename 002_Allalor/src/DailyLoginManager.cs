@@ -105,8 +105,11 @@ public class DailyLoginManager : AbstractManager, ICDReportListener, ISave
 			return false;
 		}
 
-		Save.m_DaysClaimed++;
-		Save.m_LastClaimDate = Manager.Time.ServerTime;
+		// Save is read once: its pack-end check, run between the two writes, would end the pack
+		// whose last reward is being claimed.
+		DailyLoginSave save = Save;
+		save.m_DaysClaimed++;
+		save.m_LastClaimDate = Manager.Time.ServerTime;
 		return true;
 	}
 

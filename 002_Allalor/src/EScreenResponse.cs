@@ -7,5 +7,9 @@ public enum EScreenResponse
     Okay,
     Close,
     Buy,
-    ConfirmTransaction
+    /// <summary>
+    /// The same answer as Buy: the energy refill popup answers Buy, and the energy button that
+    /// opened it goes on with its transaction on ConfirmTransaction.
+    /// </summary>
+    ConfirmTransaction = Buy
 }

@@ -497,7 +497,8 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 
 	/// <summary>
 	/// The habitat's race leaves the node, which the race's sell price (at its current habitat
-	/// count) pays back in soft currency.
+	/// count) pays back in soft currency. The sale is reported (GRID_NODE_SELL [Grid, positions])
+	/// while the node still holds the race.
 	/// </summary>
 	private void SellRace(Node aNode)
 	{
@@ -510,6 +511,7 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 		Race race = Manager.Race.GetRace(raceId);
 		int refund = race != null ? Mathf.FloorToInt(race.Template.SellPrice.GetValueFloat(race.Data.NodeUseCount)) : 0;
 
+		Manager.CDCore.BroadcastReport(CDDispatchId.GRID_NODE_SELL, aNode.Grid, new HashSet<int>() { aNode.PositionId });
 		aNode.SellRace();
 		RefreshNode(aNode);
 
@@ -567,7 +569,7 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 		if (grid != null && grid.State == Grid.EState.Locked)
 		{
 			grid.State = Grid.EState.Unlocked;
-			Manager.CDCore.BroadcastReport(CDDispatchId.GRID_UNLOCK, grid);
+			Manager.CDCore.BroadcastReport(CDDispatchId.GRID_UNLOCK, aGridTemplateId);
 		}
 	}
 

@@ -183,7 +183,8 @@ public class InputManager : AbstractManager
 
     /// <summary>
     /// Two fingers down: reports the change of the distance between them each frame it changes,
-    /// then INPUT_PINCH_END when one lifts.
+    /// as the previous distance less the new one (negative when the fingers spread, as the grid's
+    /// pinch zoom reads it), then INPUT_PINCH_END when one lifts.
     /// </summary>
     private void UpdatePinch()
     {
@@ -192,7 +193,7 @@ public class InputManager : AbstractManager
             float l_Distance = Vector2.Distance(m_TouchExtItems[0].Position, m_TouchExtItems[1].Position);
             if (m_IsPinching && !BlockInput && l_Distance != m_PinchDistance)
             {
-                Manager.CDCore.BroadcastReportNoTrace(CDDispatchId.INPUT_PINCH_UPDATE, l_Distance - m_PinchDistance);
+                Manager.CDCore.BroadcastReportNoTrace(CDDispatchId.INPUT_PINCH_UPDATE, m_PinchDistance - l_Distance);
             }
             m_IsPinching = true;
             m_PinchDistance = l_Distance;

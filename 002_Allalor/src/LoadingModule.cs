@@ -218,8 +218,9 @@ public class LoadingModule : AbstractManager, ICDReportListener
             Debug.LogError("LoadingModule :: AlphaManager has no scene name for " + l_Alpha.CurrentAlphaLevel);
         }
 
-        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.AlphaView);
+        // The HUD first, so that it hears the hub open as it does every later screen.
         OpenHudScreens();
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.AlphaView);
 
         m_IsGameStarted = true;
         Manager.CDCore.BroadcastReport(CDDispatchId.GAME_STARTED);

@@ -272,7 +272,15 @@ public class MissionManager : AbstractManager, ICDCommandListener, ISave
 		}
 
 		data.Completed = completed;
-		m_ActiveMissions.Remove(aMission);
+		// A failed epic mission keeps its marker on the map (SpaceMapController) to be tried again.
+		if (!completed && data.Epic)
+		{
+			aMission.CurrentSituationIndex = -1;
+		}
+		else
+		{
+			m_ActiveMissions.Remove(aMission);
+		}
 		if (m_CurrentMission == aMission)
 		{
 			m_CurrentMission = null;

@@ -56,6 +56,8 @@ public class NotificationManager : AbstractManager, ICDCommandListener
                 break;
 
             case CDDispatchId.NOTIFICATION_REMOVE:
+                // A toaster tapped ends before its time: its pending end must not end the next one.
+                StopAllCoroutines();
                 m_Current = null;
                 StartNext();
                 break;

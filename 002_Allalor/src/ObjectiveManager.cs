@@ -67,6 +67,12 @@ public class ObjectiveManager : AbstractManager, ICDReportListener, ISave
 
 	public void OnReport(CDDispatch aCDDispatch)
 	{
+		// A milestone left done but not confirmed is shown again when the game starts.
+		if (aCDDispatch.m_DispatchID == CDDispatchId.GAME_STARTED && m_ObjectiveData.m_IsCompleted)
+		{
+			Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.PopupNewMilestone);
+		}
+
 		Milestone milestone = m_ObjectiveData.m_Current;
 		if (milestone == null || m_ObjectiveData.m_IsCompleted || m_IsCounting)
 		{

@@ -76,10 +76,10 @@ public class PoolManager : AbstractManager
 
     /// <summary>
     /// A world-space object leaves the pool's container for the scene root; any other stays under
-    /// it until the caller parents it. It is activated only when asked. Null when the pool has no
-    /// prefab.
+    /// it until the caller parents it. It comes out active unless asked otherwise. Null when the
+    /// pool has no prefab.
     /// </summary>
-    public PoolObject GetFromPool(PoolObjectId aId, bool worldSpaceObject = false, bool activate = false)
+    public PoolObject GetFromPool(PoolObjectId aId, bool worldSpaceObject = false, bool activate = true)
     {
         PoolObject l_Object = null;
         Stack<PoolObject> l_Available;

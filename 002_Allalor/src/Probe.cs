@@ -19,5 +19,17 @@ public class Probe : BaseContainerEquipable
 	{
 		return new Probe(aBaseItemData);
 	}
+
+	/// <summary>
+	/// A new probe waits in Alpha, where the space map launches probes from.
+	/// </summary>
+	public override void OnInventoryAdd()
+	{
+		DProbe data = GetData<DProbe>();
+		if (data.SubZoneId == TemplateConfig.NULL_ID)
+		{
+			data.SubZoneId = SpaceMapManager.ALPHA_ID;
+		}
+	}
 	#endregion ----
 }

@@ -381,6 +381,10 @@ public class ScreenManager : AbstractManager, ICDCommandListener, ICDReportListe
                 l_Transform = l_LayerObject.transform;
                 l_Transform.SetParent(m_MainCanvas.transform, false);
             }
+            if (l_Transform.GetComponent<Canvas>() == null)
+            {
+                l_Transform.gameObject.AddComponent<Canvas>();
+            }
             m_Layers[l_Layer] = l_Transform;
         }
 
@@ -395,10 +399,14 @@ public class ScreenManager : AbstractManager, ICDCommandListener, ICDReportListe
         m_Blocker.transform.SetAsLastSibling();
     }
 
+    /// <summary>
+    /// The main UI is the game screens, which the full-screen screens of the Overlay layer
+    /// (factory, black market, loot box...) cover: those and the HUD stay rendered.
+    /// </summary>
     private void SetMainUiRendered(bool aRendered)
     {
         m_IsMainUiRendered = aRendered;
-        m_MainCanvas.enabled = aRendered;
+        GetLayerTransform(ELayer.GameScreen).GetComponent<Canvas>().enabled = aRendered;
     }
 
     private void Set3DRendered(bool aRendered)

@@ -153,12 +153,16 @@ public class Shuttle : CharacteristicContainerEquipable
 	}
 
 	/// <summary>
-	/// The crew's level in every skill its agents hold, their own or given by equipment: the sum
-	/// over the agents of each agent's level including equipment bonuses.
+	/// The crew's level in every skill, 0 in those no agent holds (their own or given by
+	/// equipment): the sum over the agents of each agent's level including equipment bonuses.
 	/// </summary>
 	public void GetCrewSkillLevel(out Dictionary<string, int> aSkillLevels)
 	{
 		aSkillLevels = new Dictionary<string, int>();
+		foreach (TSkill skill in TemplateConfig.GetAllSkill())
+		{
+			aSkillLevels[skill.Id] = 0;
+		}
 		List<Agent> agents = GetAgents();
 		for (int i = 0; i < agents.Count; i++)
 		{

@@ -290,10 +290,14 @@ public class TransactionButton : MonoBehaviour, ICDReportListener
     {
         switch (aCDDispatch.m_DispatchID)
         {
-            // Holdings changed: the price may have become (un)affordable.
+            // Holdings changed: the price may have become (un)affordable. A refund is always
+            // affordable, and its price text is the caller's (BuySellResourcePanel writes "+N").
             case CDDispatchId.ITEM_ADD:
             case CDDispatchId.ITEM_REMOVE:
-                UpdateCurrencyPriceText();
+                if (!m_IsRefund)
+                {
+                    UpdateCurrencyPriceText();
+                }
                 break;
         }
     }

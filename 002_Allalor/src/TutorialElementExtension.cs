@@ -34,14 +34,15 @@ public static class TutorialElementExtension
     }
 
     /// <summary>
-    /// Removes the tutorial elements injected on the object (they unregister their ids).
+    /// Removes the tutorial elements injected on the object at once (they unregister their ids), so
+    /// the same ids can be injected again in the same frame.
     /// </summary>
     public static void RemoveTutorialElements(this GameObject aGameObject)
     {
         TutorialElement[] elements = aGameObject.GetComponents<TutorialElement>();
         for (int i = 0; i < elements.Length; i++)
         {
-            Object.Destroy(elements[i]);
+            Object.DestroyImmediate(elements[i]);
         }
     }
 }

@@ -5,7 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: CDCore's delivery and ScreenManager's screen state and transitions.
+/// The rules the jobs rest on: CDCore's delivery, ScreenManager's screen state, transitions and
+/// rendering, the HUD at the start, the pinch and the in-game notifications' timing.
 /// </summary>
 public class CoreRulesTests
 {
@@ -152,5 +153,106 @@ public class CoreRulesTests
         Assert.Equal(new object[] { EScreen.AgencyScreen, EScreen.HangarScreen, "info" }, l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.SCENE_TRANSITION_IN).m_Params);
         Assert.Same(l_Hangar, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.SCREEN_CHANGE_CURRENT).m_Params[0]);
         Assert.Equal(new[] { l_Hangar }, Manager.Screen.GetScreensInLayer(ELayer.GameScreen));
+    }
+
+    private sealed class HudScreen : BaseScreen
+    {
+        public readonly List<EScreen> Opened = new List<EScreen>();
+
+        public override void OnReport(CDDispatch aCDDispatch) { if (aCDDispatch.m_DispatchID == CDDispatchId.SCREEN_OPEN) { Opened.Add(((BaseScreen)aCDDispatch.m_Params[0]).ScreenType); } }
+    }
+
+    [Fact]
+    public void G1_TheHudHearsTheHubOpenAtTheStart()
+    {
+        GameBoot.Reset();
+        HudScreen l_Hud = null;
+        Action<AbstractManager> l_Build = null;
+        l_Build = aModule =>
+        {
+            Starter.OnManagerInited -= l_Build;
+            // The scene's HUD (quick access menu) and the hub screen.
+            l_Hud = new GameObject("QuickAccess").AddComponent<HudScreen>();
+            l_Hud.transform.SetParent(Manager.Screen.GetLayerTransform(ELayer.Hud), false);
+            AddScreen(EScreen.AlphaView);
+        };
+        Starter.OnManagerInited += l_Build;
+        try
+        {
+            Assert.True(GameBoot.Boot(out _));
+        }
+        finally
+        {
+            Starter.OnManagerInited -= l_Build;
+        }
+        Assert.Contains(EScreen.AlphaView, l_Hud.Opened);
+    }
+
+    [Fact]
+    public void AFullScreenOverlayStopsRenderingOnlyTheGameScreensUnderIt()
+    {
+        GameBoot.Reset();
+        Assert.True(GameBoot.Boot(out _));
+        Func<ELayer, bool> Rendered = aLayer => Array.TrueForAll(Manager.Screen.GetLayerTransform(aLayer).GetComponentsInParent<Canvas>(), aX => aX.enabled);
+
+        // As the factory, the black market or a loot box opens (Overlay layer).
+        Manager.CDCore.BroadcastCommand(CDDispatchId.ENABLE_MAIN_UI_RENDERING, false);
+        Assert.False(Manager.Screen.IsMainUiRendered);
+        Assert.False(Rendered(ELayer.GameScreen));
+        Assert.True(Rendered(ELayer.Overlay) && Rendered(ELayer.Hud));
+    }
+
+    [Fact]
+    public void G2_SpreadingTwoFingersOnTheHubGoesDownToTheDistrict()
+    {
+        World.Boot();
+        Ui.Screen<AlphaScreen>(EScreen.AlphaView);
+        AddScreen(EScreen.DistrictScreen);
+        AddScreen(EScreen.GridScreen);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.AlphaView);
+        // Past the first tutorial, which blocks the 3D inputs.
+        Manager.Input.BlockInput = false;
+        EngineLoop.Step(1f);
+
+        UnityEngine.Input.BeginTouch(0, new Vector2(140f, 140f));
+        UnityEngine.Input.BeginTouch(1, new Vector2(160f, 160f));
+        EngineLoop.Step();
+        UnityEngine.Input.MoveTouch(0, new Vector2(50f, 50f));
+        UnityEngine.Input.MoveTouch(1, new Vector2(250f, 250f));
+        EngineLoop.Step();
+        UnityEngine.Input.EndTouch(1);
+        EngineLoop.Run(2);
+
+        Assert.True(Manager.Screen.IsScreenOpen(EScreen.DistrictScreen));
+        Assert.False(Manager.Screen.IsScreenOpen(EScreen.AlphaView));
+    }
+
+    [Fact]
+    public void G24_ATappedToasterEndsAndTheNextNotificationKeepsItsWholeDuration()
+    {
+        World.Boot();
+        // The toaster pool and the HUD's notification screen, as the scene holds them.
+        NotificationToaster l_Prefab = Ui.Build<NotificationToaster>();
+        World.Link(Manager.Pool, "m_Pools", new List<PoolManager.PoolSettings>
+        {
+            new PoolManager.PoolSettings { m_Id = PoolObjectId.NotificationToaster, m_Prefab = l_Prefab.gameObject.AddComponent<PoolObject>() },
+        });
+        NotificationScreen l_Screen = Ui.Build<NotificationScreen>();
+        l_Screen.Setup(null);
+        l_Screen.Open();
+        NotificationData l_First = new NotificationData(TemplateConfig.GetNotification(FacadeNotification.TEMPLATE_ID_CREW_ARRIVED));
+        NotificationData l_Second = new NotificationData(TemplateConfig.GetNotification(FacadeNotification.TEMPLATE_ID_ITEM_COMPLETE));
+        Manager.CDCore.BroadcastCommand(CDDispatchId.NOTIFICATION_ADD, l_First);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.NOTIFICATION_ADD, l_Second);
+        Func<NotificationToaster> Shown = () => Array.Find(l_Screen.GetComponentsInChildren<NotificationToaster>(), aX => aX.gameObject.activeInHierarchy);
+        Assert.Same(l_First, Shown().Data);
+
+        World.Pass(1f);
+        Shown().GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.Same(l_Second, Shown().Data);
+        World.Pass(l_First.Duration - 0.5f);
+        Assert.Same(l_Second, Shown().Data);
+        World.Pass(1f);
+        Assert.Null(Shown());
     }
 }

@@ -66,14 +66,24 @@ public class EconomyJobsTests : IDisposable
         Assert.Equal(PurchaseFailureReason.PaymentDeclined.ToString(), l_Answer.m_Params[3]);
         Assert.Equal(l_Hard - 10, World.Qty(World.HARD));
 
-        // A paid bundle opens its rewards: its currency, its shuttle and its loot box's contents.
-        StandInBilling.SetPaid("com.allalor.bundle01");
+        // The bundle page's purchase: its price, its shuttle and its loot box's contents, then its
+        // rewards shown one after the other as each screen closes, the shuttle's last.
+        World.Give(World.HARD, 300);
+        BlackMarketPageBundle l_Page = Ui.Build<BlackMarketPageBundle>(3);
+        l_Page.Setup(TemplateConfig.GetTransaction("TRANSACTION_Bundle_01"));
         int l_Shuttles = Manager.Inventory.TryGetItems(EItemCategory.Shuttle).Count;
-        Manager.CDCore.BroadcastCommand(CDDispatchId.IAP_BUY, TemplateConfig.GetTransaction("TRANSACTION_Bundle_01"));
-        Assert.True((bool)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.IAP_BUY).m_Params[1]);
-        Assert.Equal(l_Hard - 10 + 500, World.Qty(World.HARD));
+        l_Page.GetComponentInChildren<TransactionButton>().OnButtonClicked();
+        Assert.Equal(l_Hard - 10, World.Qty(World.HARD));
         Assert.Equal(l_Shuttles + 1, Manager.Inventory.TryGetItems(EItemCategory.Shuttle).Count);
         Assert.Equal(2, Added(l_Recorder).Count(a => a.m_Location == "Bundle"));
+        Assert.Equal(EScreen.LootBoxScreen, (EScreen)l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.SCREEN_OPEN).m_Params[0]);
+        foreach (EScreen l_Closed in new[] { EScreen.LootBoxScreen, EScreen.PopupPreview })
+        {
+            BaseScreen l_Screen = Ui.Build<BaseScreen>();
+            l_Screen.ScreenType = l_Closed;
+            Manager.CDCore.BroadcastReport(CDDispatchId.SCREEN_CLOSE, l_Screen);
+        }
+        Assert.IsType<Shuttle>(((object[])l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.SCREEN_OPEN).m_Params[1])[0]);
     }
 
     [Fact]
@@ -90,7 +100,10 @@ public class EconomyJobsTests : IDisposable
         Assert.Equal(new[] { LootBoxPreviewItem.ECategory.Agent, LootBoxPreviewItem.ECategory.Equipment, LootBoxPreviewItem.ECategory.Resource, LootBoxPreviewItem.ECategory.SoftCurrency }, l_Categories);
 
         // Its buy button: the cost, then two rewards rolled into the inventory and the loot box
-        // screen to show them.
+        // screen to show them, each on its card.
+        LootBoxScreen l_LootScreen = Ui.Screen<LootBoxScreen>(EScreen.LootBoxScreen);
+        LootBoxScreen.LootContainerInfo l_Slots = new LootBoxScreen.LootContainerInfo { UIContainers = new[] { new GameObject().AddComponent<RectTransform>(), new GameObject().AddComponent<RectTransform>() } };
+        World.Link(l_LootScreen, "m_ContainersInfo", new List<LootBoxScreen.LootContainerInfo> { l_Slots });
         int l_AddsBefore = Added(l_Recorder).Count;
         l_Preview.GetComponentInChildren<TransactionButton>().OnButtonClicked();
         DispatchRemoveItemContent l_Paid = (DispatchRemoveItemContent)l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.ITEM_REMOVE).m_Params[0];
@@ -99,6 +112,7 @@ public class EconomyJobsTests : IDisposable
         LootBoxScreen.SScreenConfig l_Opened = (LootBoxScreen.SScreenConfig)l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.SCREEN_OPEN).m_Params[1];
         Assert.Equal(2, l_Opened.m_LootResults.Count);
         Assert.Equal(l_AddsBefore + 2, Added(l_Recorder).Count);
+        Assert.True(Manager.Screen.IsScreenOpen(EScreen.LootBoxScreen));
 
         // The hacking event: its tag opens the popup, which starts the player with cards; five
         // hack steps of 10 cards open the box.
@@ -252,19 +266,23 @@ public class EconomyJobsTests : IDisposable
     }
 
     [Fact]
-    public void AnUnpaidPurchaseGrantsNothingAndAStarterKitIsLeftToItsPopup()
+    public void APaidPurchaseIsGrantedAndAStarterKitIsLeftToItsPopup()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         int l_Hard = World.Qty(World.HARD);
 
-        Manager.CDCore.BroadcastCommand(CDDispatchId.IAP_BUY, TemplateConfig.GetTransaction("TRANSACTION_Bundle_01"));
-        Assert.Equal(l_Hard, World.Qty(World.HARD));
+        StandInBilling.SetPaid("com.allalor.hardpack01");
+        Manager.CDCore.BroadcastCommand(CDDispatchId.IAP_BUY, TemplateConfig.GetTransaction("TRANSACTION_HardPack_01"));
+        Assert.Equal(l_Hard + 100, World.Qty(World.HARD));
 
-        // Even paid, the starter kit's rewards are the popup's to open, not the shop's.
+        // The starter kit is not the shop's to grant: its popup's purchase grants each of its
+        // lots once (its 200 hard currency among them).
         StandInBilling.SetPaid("com.allalor.starterkit");
-        Manager.CDCore.BroadcastCommand(CDDispatchId.IAP_BUY, TemplateConfig.GetTransaction("TRANSACTION_StarterKit"));
-        Assert.True((bool)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.IAP_BUY).m_Params[1]);
-        Assert.Equal(l_Hard, World.Qty(World.HARD));
+        PopupStarterKit l_Popup = Ui.Screen<PopupStarterKit>(EScreen.PopupStarterKit);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.PopupStarterKit, World.Find<StarterKitAction>());
+        l_Popup.OnClickBtnPurchase();
+        Assert.Equal(l_Hard + 100 + 200, World.Qty(World.HARD));
+        Assert.Equal(TemplateConfig.GetBundle("BUNDLE_Starter").Items.Count, Added(l_Recorder).Count(a => a.m_Location == "StarterKitPopup"));
     }
 
     [Fact]
@@ -306,5 +324,23 @@ public class EconomyJobsTests : IDisposable
         l_Event.InitialCardsAmount = 50;
         l_Event.DailyBonusCardsAmount = 10;
         return l_Event;
+    }
+
+    [Fact]
+    public void ThePacksLastDailyRewardLeavesTodayClaimed()
+    {
+        World.Boot();
+        int l_Days = Manager.DailyLogin.CurrentRewardList.Count;
+        for (int i = 1; i < l_Days; i++)
+        {
+            Assert.True(Manager.DailyLogin.UpdateDaily());
+            Manager.Time.Sync(Manager.Time.ServerTime.AddDays(1));
+        }
+
+        // Claiming the last reward does not start the next pack the same day.
+        Assert.True(Manager.DailyLogin.UpdateDaily());
+        Assert.True(Manager.DailyLogin.IsTodaysRewardClaimed);
+        Assert.Equal(l_Days, Manager.DailyLogin.DaysClaimed);
+        Assert.False(Manager.DailyLogin.UpdateDaily());
     }
 }

@@ -123,4 +123,20 @@ public class GridJobsTests
         Assert.Equal(1, World.Qty("LORE_Human_01"));
         Assert.Equal(RaceManager.LORE_XP_BONUS_PERCENT, Manager.Race.GetRaceXpBonus(World.HUMAN));
     }
+
+    [Fact]
+    public void G6_AProductionWaitingForGridProductionStartsWhenItUnlocks()
+    {
+        World.Boot();
+        World.BuildHabitat(World.HUMAN, 0, 1);
+        World.Pass(11f);
+        GridProductionAction l_Production = World.Find<GridProductionAction>();
+        Assert.True(l_Production.IsPaused);
+
+        // The end of the first tutorial, as TutorialManager reports it, unlocks grid production.
+        Manager.CDCore.BroadcastReport(CDDispatchId.TUTORIAL_FINISHED, "TUTORIAL_SET_01");
+        World.Pass(61f);
+
+        Assert.Equal(10, l_Production.WaitingToBeGatheredQty);
+    }
 }

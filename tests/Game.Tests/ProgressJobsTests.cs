@@ -75,4 +75,30 @@ public class ProgressJobsTests
         Assert.Equal("MILESTONE_002", Manager.Objective.CurrentMilestone.Data.Id);
         Assert.Equal(2705, Manager.Objective.GetCurrentYear());
     }
+
+    [Fact]
+    public void G19_AMilestoneLeftUnconfirmedIsShownAgainAtTheNextStart()
+    {
+        string l_DataPath = GameBoot.Reset();
+        GameBoot.Recorder l_Recorder;
+        using (GameBoot.StartPingServer())
+        {
+            Assert.True(GameBoot.Boot(out _));
+            Assert.True(UnityEngine.EngineLoop.RunUntil(() => Manager.PingServerManager.IsConnectedToServer, 600));
+            World.BuildHabitat(World.HUMAN, 0, 1);
+            World.Pass(11f);
+            World.PayAndDo(Manager.Grid[0].WasteCleanPrice, () => Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, World.Node(1, 2)));
+            World.Pass(31f);
+            World.Give("RESOURCE_Metal", 10);
+            Manager.CDCore.BroadcastCommand(CDDispatchId.TUTORIAL_SAVE_GAME);
+
+            // The game is left with the milestone popup open.
+            GameBoot.Reset(l_DataPath);
+            Assert.True(GameBoot.Boot(out l_Recorder));
+        }
+
+        Assert.True(l_Recorder.Dispatches.Exists(aX => aX.m_DispatchType == CDDispatchType.COMMAND && aX.m_DispatchID == CDDispatchId.SCREEN_OPEN && (EScreen)aX.m_Params[0] == EScreen.PopupNewMilestone));
+        Manager.Objective.OnMilestoneUnlockShow();
+        Assert.Equal("MILESTONE_002", Manager.Objective.CurrentMilestone.Data.Id);
+    }
 }

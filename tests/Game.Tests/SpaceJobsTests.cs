@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -31,19 +30,21 @@ public class SpaceJobsTests
         Assert.Equal(SpaceMapManager.ALPHA_ID, l_Shuttle.Data.SubZoneId);
         Assert.Null(World.Find<DiscoverMissionAction>());
 
-        // The energy refill popup: its transaction button pays, then the shuttle is repaired.
+        // A launch button costing more energy than is left opens the refill popup: its transaction
+        // button pays, the shuttle is repaired, then the launch goes on.
         l_Shuttle.ChangeEnergy(-40);
-        PopupEnergyRefill l_Popup = new GameObject("PopupEnergyRefill").AddComponent<PopupEnergyRefill>();
-        TransactionButton l_Pay = new GameObject("BtnTransaction").AddComponent<TransactionButton>();
-        World.Link(l_Popup, "m_BtnTransaction", l_Pay);
-        World.Link(l_Popup, "m_CancelButton", new GameObject("Cancel").AddComponent<Button>());
-        World.Link(l_Popup, "m_ConfirmButton", new GameObject("Confirm").AddComponent<Button>());
-        l_Popup.Setup(new object[] { new PopupConfig(), l_Shuttle });
+        PopupEnergyRefill l_Popup = Ui.Screen<PopupEnergyRefill>(EScreen.PopupEnergyRefill);
+        EnergyTransactionButton l_Launch = Ui.Build<EnergyTransactionButton>();
+        bool l_Launched = false;
+        l_Launch.Setup(80, l_Shuttle, () => l_Launched = true, null);
+        l_Launch.BtnConfirm_OnClicked();
+        TransactionButton l_Pay = l_Popup.GetComponentInChildren<TransactionButton>();
         int l_Hard = World.Qty(World.HARD);
         int l_Cost = l_Pay.CurrentPrice != null ? (int)l_Pay.CurrentPrice.Quantity : 0;
         l_Pay.OnButtonClicked();
 
-        Assert.Equal(l_Shuttle.MaxEnergy, l_Shuttle.Energy);
+        Assert.True(l_Launched);
+        Assert.Equal(l_Shuttle.MaxEnergy - 80, l_Shuttle.Energy);
         Assert.Equal(l_Hard - l_Cost, World.Qty(World.HARD));
         Assert.Same(l_Shuttle, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.SHUTTLE_REPAIR).m_Params[0]);
     }
@@ -54,7 +55,8 @@ public class SpaceJobsTests
         GameBoot.Recorder l_Recorder = World.Boot();
         Probe l_Probe = (Probe)Manager.Inventory.TryGetItems(EItemCategory.Probe)[0];
 
-        // The space map's probe button.
+        // The space map's probe button, which takes a probe waiting in Alpha.
+        Assert.Equal(SpaceMapManager.ALPHA_ID, l_Probe.GetData<DProbe>().SubZoneId);
         TTimedAction l_Travel = new TTimedAction(0, 0, 0, Manager.SpaceMap.GetTravelTime(l_Probe, World.SUBZONE), 0, false, true);
         Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, new TravelProbeAction(l_Travel, l_Probe, World.SUBZONE));
         World.Pass(6f);
@@ -86,6 +88,12 @@ public class SpaceJobsTests
         World.Pass(Manager.SpaceMap.GetZoneBySubZone(World.SUBZONE).MissionSpawnTime + 1);
         Mission l_Mission = (Mission)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_ADD).m_Params[0];
         Assert.NotNull(l_Mission.TimedAction);
+
+        // The mission tapped: its panel shows the crew's level in each of its skills.
+        PanelMission l_Panel = Ui.Build<PanelMission>();
+        l_Panel.CreateDisplay();
+        l_Panel.UpdateDisplay(l_Mission.MissionData, null, null);
+        Assert.Same(l_Mission, l_Panel.CurrentMission);
 
         // The mission panel's start button.
         Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_START, l_Mission.MissionData, l_Shuttle);
@@ -178,5 +186,38 @@ public class SpaceJobsTests
         World.Pass((float)l_Template.TimeSpanCompletion.TotalSeconds + 1);
         Assert.False(l_Cancelled.IsFinished);
         Assert.Equal(l_Shuttles + 1, Manager.Inventory.TryGetItems(EItemCategory.Shuttle).Count);
+    }
+
+    [Fact]
+    public void AFailedEpicMissionWaitsInItsSubZoneToBeTriedAgainAfterAReload()
+    {
+        string l_DataPath = GameBoot.Reset();
+        using (GameBoot.StartPingServer())
+        {
+            Assert.True(GameBoot.Boot(out _));
+            Assert.True(EngineLoop.RunUntil(() => Manager.PingServerManager.IsConnectedToServer, 600));
+            Shuttle l_Shuttle = World.FirstShuttle();
+            World.Crew(l_Shuttle, (Agent)Manager.Inventory.TryGetItems(EItemCategory.Agent)[0]);
+            World.Fly(l_Shuttle, World.SUBZONE);
+            DSubZone l_SubZone = Manager.SpaceMap.GetSubZone(World.SUBZONE);
+            Mission l_Mission = Manager.Mission.CreateMission(l_SubZone, TemplateConfig.GetMission("MISSION_Tutorial_01").GenerateData(World.SUBZONE, l_SubZone.Race));
+            Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_START, l_Mission.MissionData, l_Shuttle);
+
+            // An option without any chance of success is lost.
+            DChoice l_Choice = l_Mission.CurrentSituation.Choices.Find(aX => !aX.IsAutoSuccess);
+            l_Choice.DangerLevel = EDangerLevel.None;
+            Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_SELECT_CHOICE, l_Mission.CurrentSituation.Choices.IndexOf(l_Choice));
+            Assert.False(l_Mission.MissionData.Completed);
+            Assert.False(l_Mission.IsStarted);
+            Assert.Same(l_Mission, Manager.Mission.GetMission(l_Mission.MissionData));
+
+            // After a reload, the mission panel's start button: the subzone's shuttle takes it again.
+            Manager.CDCore.BroadcastCommand(CDDispatchId.TUTORIAL_SAVE_GAME);
+            GameBoot.Reset(l_DataPath);
+            Assert.True(GameBoot.Boot(out _));
+            DMission l_Data = Assert.Single(Manager.Mission.ActiveMissions).MissionData;
+            Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_START, l_Data, Manager.SpaceMap.GetSubZone(l_Data.SubZoneId).Shuttle);
+            Assert.True(Manager.Mission.GetMission(l_Data).IsStarted);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using allalor.localization.driver;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -101,5 +102,27 @@ public class TutorialJobsTests
         Assert.Equal("TUTORIALSTEP_01_Welcome", CurrentStepId());
         Assert.Equal(20, World.Qty("RESOURCE_Metal"));
         Assert.Equal(0, Manager.Tutorial.CompletedTutorialsCount);
+    }
+
+    [Fact]
+    public void ARowShowingItsRaceAgainKeepsTheTutorialElementsOfThatRace()
+    {
+        World.Boot();
+        // A reputation row shown while the tutorial plays: its bar gets elements whose ids are
+        // formed from the race (ReputationPanel shows the rows again on each energy tab click).
+        ReputationRaceDisplayer l_Row = Ui.Build<ReputationRaceDisplayer>(3);
+        foreach (string l_Field in new[] { "m_ProgressBarTutorialElement", "m_ClaimRewardTutorialElement", "m_NextHabitatTutorialElement" })
+        {
+            TutorialElement l_Template = new GameObject(l_Field).AddComponent<TutorialElement>();
+            l_Template.Id = l_Field + "_{0}";
+            World.Link(l_Row, l_Field, l_Template);
+        }
+        Race l_Human = Manager.Race.GetRace(World.HUMAN);
+        l_Row.DisplayRace(l_Human);
+        l_Row.DisplayRace(l_Human);
+        EngineLoop.Run(2);
+
+
+        Assert.NotNull(Manager.Tutorial.GetTutorialElement("m_ClaimRewardTutorialElement_" + World.HUMAN));
     }
 }
