@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 
 /// <summary>
 /// Fisher-Yates shuffles on the engine's Random, so a seeded Random.InitState repeats them.
@@ -10,13 +9,7 @@ public static class ShuffleUtil
     /// </summary>
     public static T[] ShuffleArray<T>(T[] aArray)
     {
-        for (int i = aArray.Length - 1; i > 0; i--)
-        {
-            int j = UnityEngine.Random.Range(0, i + 1);
-            T temp = aArray[i];
-            aArray[i] = aArray[j];
-            aArray[j] = temp;
-        }
+        aArray.Shuffle();
         return aArray;
     }
 }
