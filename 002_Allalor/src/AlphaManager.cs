@@ -203,7 +203,7 @@ public class AlphaManager : AbstractManager, ISave, ICDCommandListener, ICDRepor
 			Manager.AlphaManager.SavedSectors = null;
 			AssetBundleAndSceneName bundleAndScene = new AssetBundleAndSceneName { bundleName = null, sceneName = Manager.AlphaManager.AlphaSceneNames[aLevel] };
 			Manager.Resource.UnloadPreviousScene();
-			Manager.Resource.LoadSceneAsync(bundleAndScene, true);
+			Manager.AlphaManager.StartCoroutine(Manager.Resource.LoadSceneAsync(bundleAndScene, true));
 		}
 	}
 

@@ -4,10 +4,11 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the reward carried by the deep link the game was opened with (Application.absoluteURL),
-/// in the form "scheme://reward?id=TEMPLATE_ID&amp;qty=N". DeepLinkPopup shows it and grants it,
-/// then calls Clear. A link without a known item id carries no reward.
+/// in the form "scheme://reward?id=TEMPLATE_ID&amp;qty=N", read once the templates are loaded
+/// (CONFIG_GAME_UPDATE). When the game starts with a reward, DeepLinkPopup opens; it shows the
+/// reward and grants it, then calls Clear. A link without a known item id carries no reward.
 /// </summary>
-public class DeepLinkManager : AbstractManager
+public class DeepLinkManager : AbstractManager, ICDCommandListener, ICDReportListener
 {
     string m_RewardId;
     int m_RewardQuantity;
@@ -25,11 +26,27 @@ public class DeepLinkManager : AbstractManager
 
     public override IEnumerator Init()
     {
-        ReadDeepLink(Application.absoluteURL);
+        Manager.CDCore.Register(this);
 
         yield return base.Init();
 
         Manager.CDCore.BroadcastReport(CDDispatchId.MANAGER_READY_TO_RUN, "DeepLinkManager");
+    }
+
+    public void OnCommand(CDDispatch aCDDispatch)
+    {
+        if (aCDDispatch.m_DispatchID == CDDispatchId.CONFIG_GAME_UPDATE)
+        {
+            ReadDeepLink(Application.absoluteURL);
+        }
+    }
+
+    public void OnReport(CDDispatch aCDDispatch)
+    {
+        if (aCDDispatch.m_DispatchID == CDDispatchId.GAME_STARTED && HasReward)
+        {
+            Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.DeepLinkPopup, new PopupConfig());
+        }
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ using Allalor.Igloo.CheatManager;
 using UnityEngine;
 
 /// <summary>
-/// The districts (the save's "grids") and what happens on their nodes: buying a district,
+/// The districts (the save's "grids") and what happens on their nodes: unlocking a district,
 /// building a habitat (GRID_NODE_RACE_CONSTRUCTION_START/END), cleaning space waste or a sold
 /// habitat (GRID_NODE_CLEANING_START/END), selling (GRID_NODE_SELL), gathering a cluster's
 /// production (CLUSTER_GATHERED), and the grid shown (GRID_SHOW/GRID_HIDE). Each command is
@@ -349,10 +349,6 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 				GatherCluster((Cluster)p[0]);
 				break;
 
-			case CDDispatchId.GRID_PURCHASE:
-				BuyGrid((int)p[0], (TemplateItemLot)p[1]);
-				break;
-
 			case CDDispatchId.GRID_UNLOCK:
 				UnlockGrid((string)p[0]);
 				break;
@@ -528,36 +524,6 @@ public class GridManager : AbstractManager, ICDCommandListener, ISave
 			Manager.Cluster.ProdHandler.GatherCluster(aCluster);
 			Manager.CDCore.BroadcastCommand(CDDispatchId.SAVE_GAME);
 		}
-	}
-
-	/// <summary>
-	/// Buys an unlocked district for aPrice (its soft or its hard price): refused when it is not
-	/// for sale or the inventory lacks the price, else the price is taken and the district bought
-	/// (Grid.Buy reports GRID_PURCHASE).
-	/// </summary>
-	public bool BuyGrid(int aGridIndex, TemplateItemLot aPrice)
-	{
-		Grid grid = GetGridByIndex(aGridIndex);
-		if (grid == null || grid.State != Grid.EState.Unlocked)
-		{
-			Debug.LogWarning("GridManager :: district " + aGridIndex + " is not for sale");
-			return false;
-		}
-
-		if (aPrice != null && aPrice.Quantity > 0)
-		{
-			if (!Manager.Inventory.HasItemLotConfigs(aPrice))
-			{
-				Debug.LogWarning("GridManager :: not enough " + aPrice.TemplateId.Id + " to buy district " + aGridIndex);
-				return false;
-			}
-
-			Manager.CDCore.BroadcastCommand(CDDispatchId.ITEM_REMOVE, new DispatchRemoveItemContent(Manager.Inventory.TryGetItem(aPrice.TemplateId.Id), (int)aPrice.Quantity, EventReasons.ItemBought, "Alpha Screen", "Buying district " + grid.Name));
-		}
-
-		grid.Buy();
-		Manager.CDCore.BroadcastCommand(CDDispatchId.SAVE_GAME);
-		return true;
 	}
 
 	/// <summary>

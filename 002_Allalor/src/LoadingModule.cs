@@ -15,7 +15,7 @@ using UnityEngine;
 /// it loads the Alpha scene, opens the hub and HUD screens, reports GAME_STARTED and resumes the
 /// tutorial.
 /// </summary>
-public class LoadingModule : AbstractManager, ICDReportListener
+public class LoadingModule : AbstractManager, ICDReportListener, ICDCommandListener
 {
     /// <summary>
     /// The loading screen's steps: MANAGERS_REGISTER_ENDED, the five LOADERS_STEP_END of the
@@ -28,6 +28,7 @@ public class LoadingModule : AbstractManager, ICDReportListener
     private int m_ReadyCount;
     private bool m_IsLoadingScreenEnded;
     private bool m_IsGameStarted;
+    private bool m_IsVideoDownloadFailed;
 
     public bool IsGameStarted
     {
@@ -192,11 +193,16 @@ public class LoadingModule : AbstractManager, ICDReportListener
         yield return l_Bundles.WaitInitComplete();
     }
 
+    /// <summary>
+    /// The videos are optional: when a download fails (the video manager opens its retry popup)
+    /// the game goes on without them, and playing one ends in PLAYVIDEO_ERROR.
+    /// </summary>
     private IEnumerator DownloadVideos()
     {
         bool l_Done = false;
+        m_IsVideoDownloadFailed = false;
         Manager.Video.DownloadVideos(null, () => l_Done = true);
-        while (!l_Done)
+        while (!l_Done && !m_IsVideoDownloadFailed)
         {
             yield return null;
         }
@@ -253,6 +259,14 @@ public class LoadingModule : AbstractManager, ICDReportListener
     }
 
     #endregion
+
+    public void OnCommand(CDDispatch aCDDispatch)
+    {
+        if (aCDDispatch.m_DispatchID == CDDispatchId.SCREEN_OPEN && (EScreen)aCDDispatch.m_Params[0] == EScreen.PopupError)
+        {
+            m_IsVideoDownloadFailed = true;
+        }
+    }
 
     public void OnReport(CDDispatch aCDDispatch)
     {

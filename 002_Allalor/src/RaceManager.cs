@@ -249,7 +249,7 @@ public class RaceManager : AbstractManager, ICDCommandListener, ISave
 		}
 
 		bool wasClaimable = race.IsLeveUpAvailable();
-		int amount = aAmount > 0 ? (int)Math.Floor(aAmount * (1f + GetRaceXpBonus(aRaceId) / 100f)) : aAmount;
+		int amount = aAmount > 0 ? (int)Math.Floor(aAmount * (100m + (decimal)GetRaceXpBonus(aRaceId)) / 100m) : aAmount;
 		race.Data.Reputation = Math.Max(0, race.Data.Reputation + amount);
 
 		Manager.CDCore.BroadcastReport(CDDispatchId.RACE_REPUTATION_CHANGE, aRaceId, amount);

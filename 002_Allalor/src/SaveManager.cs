@@ -206,6 +206,8 @@ public class SaveManager : AbstractManager, ICDCommandListener, ICDReportListene
 			};
 			lPopupConfig.OnClose += OnGameDeserializationFailed;
 			Manager.CDCore.BroadcastCommand( CDDispatchId.SCREEN_OPEN, EScreen.PopupError, lPopupConfig);
+			// Not loaded: the popup's answer reads the save again.
+			m_AlreadyLoaded = false;
 			return;
 		}
 		
@@ -440,15 +442,11 @@ public class SaveManager : AbstractManager, ICDCommandListener, ICDReportListene
 		SpilGames.Unity.Spil.Instance.SendCustomEvent("saveGameDelete", customEventData);
 		if(aScreenResponse == EScreenResponse.Okay)
 		{
-			// Delete save
-			m_GameState = new GameState(true);
-			Manager.CDCore.BroadcastReport(CDDispatchId.SAVE_INITIAL_LOADING_DONE);
+			// Delete save: the load below starts a new game as a first run does.
+			DeleteSave();
 		}
-		else
-		{
-			// Retry
-			LoadSaveState();
-		}
+		// Retry
+		LoadSaveState();
 	}
 
 	private string SerializeSaveStateToJson()

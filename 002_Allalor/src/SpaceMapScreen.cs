@@ -4,8 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Space map screen. Taps on subzones, missions and shuttles open one detail panel each. Each open
-/// panel registers a back-button handle so Back folds it away.
+/// Space map screen. Taps on subzones, missions and shuttles open one detail panel each, a tap on
+/// a merchant its special offer popup. Each open panel registers a back-button handle so Back
+/// folds it away.
 /// </summary>
 public class SpaceMapScreen : BaseScreen {
   //Enum
@@ -131,6 +132,7 @@ public class SpaceMapScreen : BaseScreen {
         break;
 
       case CDDispatchId.SPACEMAP_MERCHANT_TAP :
+        Manager.CDCore.BroadcastCommand( CDDispatchId.SCREEN_OPEN, EScreen.PopupSpecialOffer, (TMerchant)aCDDispatch.m_Params[0] );
         break;
 
       case CDDispatchId.SPACEMAP_BATTERY_TAP :

@@ -83,12 +83,14 @@ public class TimedActionManager : AbstractManager, ICDCommandListener, ISave
 
 	private void RemoveAction(BaseTimedAction aAction)
 	{
-		if (aAction == null || !m_TimedActionList.Remove(aAction))
+		if (aAction == null || !m_TimedActionList.Contains(aAction))
 		{
 			return;
 		}
 
+		// OnRemoved runs while the action is still held, so it can still be found.
 		aAction.OnRemoved();
+		m_TimedActionList.Remove(aAction);
 		Manager.CDCore.BroadcastReport(CDDispatchId.TIMED_ACTION_REMOVE, aAction);
 	}
 

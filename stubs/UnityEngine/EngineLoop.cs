@@ -134,6 +134,7 @@ namespace UnityEngine
             Exceptions.Clear();
             Input.ResetInputAxes();
             Application.IsQuitRequested = false;
+            Application.absoluteURL = string.Empty;
             GUIRecorder.Clear();
             Time.ResetClock();
             SceneManager.ResetScenes();

@@ -160,8 +160,12 @@ public class EconomyJobsTests : IDisposable
         int l_Currency = World.Qty(l_Offer.Cost.TemplateId.Id);
         int l_Owned = World.Qty(l_Offer.Item.TemplateId.Id);
 
-        PopupSpecialOffer l_Popup = Ui.Build<PopupSpecialOffer>();
-        l_Popup.Setup(l_Merchant);
+        // Its marker tapped on the open space map opens the offer, bought with its button.
+        PopupSpecialOffer l_Popup = Ui.Screen<PopupSpecialOffer>(EScreen.PopupSpecialOffer);
+        Ui.Screen<SpaceMapScreen>(EScreen.SpaceMapScreen);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.SpaceMapScreen);
+        Manager.CDCore.BroadcastReport(CDDispatchId.SPACEMAP_MERCHANT_TAP, l_Merchant);
+        Assert.True(Manager.Screen.IsScreenOpen(EScreen.PopupSpecialOffer));
         l_Popup.GetComponentInChildren<TransactionButton>().OnButtonClicked();
 
         Assert.Equal(l_Currency - (int)l_Offer.Cost.Quantity, World.Qty(l_Offer.Cost.TemplateId.Id));
@@ -221,13 +225,16 @@ public class EconomyJobsTests : IDisposable
     [Fact]
     public void G25_ADeepLinkRewardIsGrantedFromItsPopup()
     {
-        GameBoot.Recorder l_Recorder = World.Boot();
+        // The game opened by a link carrying 15 metal.
+        GameBoot.Reset();
+        Application.absoluteURL = "allalor://reward?id=RESOURCE_Metal&qty=15";
+        Assert.True(GameBoot.Boot(out GameBoot.Recorder l_Recorder));
         int l_Metal = World.Qty("RESOURCE_Metal");
 
-        // An item reward.
-        Manager.DeepLinkManager.ReadDeepLink("allalor://reward?id=RESOURCE_Metal&qty=15");
-        DeepLinkPopup l_Popup = Ui.Build<DeepLinkPopup>();
-        l_Popup.Setup(new PopupConfig());
+        // The start opened the popup (no prefab here); its command opens it on a scene instance.
+        CDDispatch l_Open = l_Recorder.Dispatches.Find(aD => aD.m_DispatchID == CDDispatchId.SCREEN_OPEN && EScreen.DeepLinkPopup.Equals(aD.m_Params[0]));
+        DeepLinkPopup l_Popup = Ui.Screen<DeepLinkPopup>(EScreen.DeepLinkPopup);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, l_Open.m_Params);
         l_Popup.BtnConfirm_OnClick();
         Assert.Equal(l_Metal + 15, World.Qty("RESOURCE_Metal"));
         Assert.Equal(EventReasons.Deeplink, Added(l_Recorder).Last().m_Reason);

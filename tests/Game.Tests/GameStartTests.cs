@@ -69,7 +69,7 @@ public class GameStartTests
     }
 
     [Fact]
-    public void DamagedSaveOpensTheSaveErrorPopupAndDeleteStartsANewGame()
+    public void DamagedSaveOpensTheSaveErrorPopupWhoseRetryReadsAgainAndDeleteStartsANewGame()
     {
         GameBoot.Reset();
         File.WriteAllText(GameBoot.SavePath, "{ \"ver\": 12, \"items\": [ broken");
@@ -79,10 +79,17 @@ public class GameStartTests
         Assert.Equal(EScreen.PopupError, (EScreen)l_Open.m_Params[0]);
         Assert.False(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.SAVE_INITIAL_LOADING_DONE));
 
-        // The popup's delete button: a new game.
-        ((PopupConfig)l_Open.m_Params[1]).OnClose(EScreenResponse.Okay);
+        // The popup's retry button reads the save again: still damaged, the popup again.
+        ((PopupConfig)l_Open.m_Params[1]).OnClose(EScreenResponse.Close);
+        CDDispatch l_Again = l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.SCREEN_OPEN);
+        Assert.NotSame(l_Open, l_Again);
+        Assert.Equal(EScreen.PopupError, (EScreen)l_Again.m_Params[0]);
+
+        // The delete button: a new game, its modules started as on a first run.
+        ((PopupConfig)l_Again.m_Params[1]).OnClose(EScreenResponse.Okay);
         Assert.True(EngineLoop.RunUntil(() => l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.GAME_STARTED), 1000));
-        Assert.NotNull(Manager.Save.GameState);
+        Assert.NotEmpty(Manager.Grid.GetUnlockedGridList());
+        Assert.NotNull(Manager.Objective.CurrentMilestone);
     }
 
     [Fact]

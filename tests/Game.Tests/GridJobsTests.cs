@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -9,13 +11,44 @@ using Xunit;
 public class GridJobsTests
 {
     [Fact]
-    public void G3_BuyADistrictSpendsItsPrice()
+    public void G3_BuyADistrictAfterItsMilestone()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Grid l_District = Manager.Grid[1];
-        int l_Soft = World.Qty(World.SOFT);
+        BuyPopup l_Popup = Ui.Screen<BuyPopup>(EScreen.BuyPopup);
+        Ui.Screen<DistrictScreen>(EScreen.DistrictScreen);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.DistrictScreen);
+        // The district's label in Alpha, in front of the camera, as AlphaController names it.
+        new GameObject("Camera").AddComponent<Camera>();
+        DistrictLabel3D l_Label = new GameObject("Label").AddComponent<DistrictLabel3D>();
+        l_Label.gameObject.AddComponent<Collider>();
+        l_Label.transform.position = new Vector3(0f, 0f, 10f);
+        l_Label.GridId = 1;
+        Action Tap = () =>
+        {
+            Manager.Input.BlockInput = false;
+            UnityEngine.Input.BeginTouch(0, new Vector2(540f, 960f));
+            EngineLoop.Step();
+            UnityEngine.Input.EndTouch(0);
+            EngineLoop.Run(2);
+        };
 
-        Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_PURCHASE, 1, l_District.SoftPrice);
+        // Locked until the first milestone is done and confirmed.
+        Tap();
+        Assert.False(Manager.Screen.IsScreenOpen(EScreen.BuyPopup));
+        World.BuildHabitat(World.HUMAN, 0, 1);
+        World.Pass(11f);
+        World.PayAndDo(Manager.Grid[0].WasteCleanPrice, () => Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, World.Node(1, 2)));
+        World.Pass(31f);
+        World.Give("RESOURCE_Metal", 10);
+        Manager.Objective.OnMilestoneUnlockShow();
+        Assert.Equal(Grid.EState.Unlocked, l_District.State);
+
+        // Tapped, then paid in soft currency in the buy popup.
+        Tap();
+        Assert.True(Manager.Screen.IsScreenOpen(EScreen.BuyPopup));
+        int l_Soft = World.Qty(World.SOFT);
+        l_Popup.transform.Find("m_BtnBuySoftCurrency").GetComponent<TransactionButton>().Button.onClick.Invoke();
 
         Assert.Equal(Grid.EState.Bought, l_District.State);
         Assert.Equal(l_Soft - (int)l_District.SoftPrice.Quantity, World.Qty(World.SOFT));
@@ -122,6 +155,11 @@ public class GridJobsTests
         Assert.Equal(2, (int)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.RACE_REPUTATION_LEVEL_UP).m_Params[1]);
         Assert.Equal(1, World.Qty("LORE_Human_01"));
         Assert.Equal(RaceManager.LORE_XP_BONUS_PERCENT, Manager.Race.GetRaceXpBonus(World.HUMAN));
+
+        // The lore's bonus raises what the race gains: +100 at 5% is +105.
+        int l_Reputation = l_Human.Data.Reputation;
+        Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_REPUTATION_CHANGE, World.HUMAN, 100);
+        Assert.Equal(l_Reputation + 105, l_Human.Data.Reputation);
     }
 
     [Fact]

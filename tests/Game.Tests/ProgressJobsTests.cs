@@ -68,9 +68,11 @@ public class ProgressJobsTests
         Assert.Same(l_First, l_Recorder.Dispatches.Single(aX => aX.m_DispatchID == CDDispatchId.MILESTONE_COMPLETE).m_Params[0]);
         Assert.Equal(EScreen.PopupNewMilestone, (EScreen)l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.SCREEN_OPEN).m_Params[0]);
 
-        // The milestone popup's confirm.
+        // The milestone popup's confirm: its reward puts the next district up for sale.
+        Assert.Equal(Grid.EState.Locked, Manager.Grid[1].State);
         Manager.Objective.OnMilestoneUnlockShow();
 
+        Assert.Equal(Grid.EState.Unlocked, Manager.Grid[1].State);
         Assert.True(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.ALPHA_UPGRADE));
         Assert.Equal("MILESTONE_002", Manager.Objective.CurrentMilestone.Data.Id);
         Assert.Equal(2705, Manager.Objective.GetCurrentYear());

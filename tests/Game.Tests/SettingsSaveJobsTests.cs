@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Allalor.Igloo.CheatManager;
 using allalor.localization.driver;
 using Newtonsoft.Json;
@@ -63,34 +62,28 @@ public class SettingsSaveJobsTests
     }
 
     [Fact]
-    public void G21_TheCutsceneButtonPlaysTheDownloadedVideoAndAMissingFileIsAnError()
+    public void G21_TheCutsceneButtonPlaysTheDownloadedVideoAndWithoutTheVideoServerIsAnError()
     {
-        GameBoot.Reset();
-        Assert.True(GameBoot.Boot(out GameBoot.Recorder l_Recorder));
-        VideoManager l_Videos = Manager.Video;
-        l_Videos.DisableVideos = false;
-        using (GameBoot.StartPingServer())
+        foreach (bool l_Served in new[] { true, false })
         {
-            // The download address is a setting: the server on this machine answers it.
-            World.Link(l_Videos, "m_DownloadVideosUrl", new Uri(new Uri(Manager.PingServerManager.PingServerUrl), "videos/").ToString());
-            bool l_Downloaded = false;
-            l_Videos.DownloadVideos(null, () => l_Downloaded = true);
-            // The download answers in real time, the frames in game time.
-            Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(10); return l_Downloaded; }, 600));
+            GameBoot.Reset();
+            GameBoot.Recorder l_Recorder;
+            // The download address is a setting: served, it points at a server on this machine;
+            // otherwise nothing answers it and the loading goes on without the video.
+            Action<AbstractManager> l_Point = aModule => { if (aModule is VideoManager) { World.Link(aModule, "m_DownloadVideosUrl", new Uri(new Uri(Manager.PingServerManager.PingServerUrl), "videos/").ToString()); } };
+            using (l_Served ? GameBoot.StartPingServer() : null)
+            {
+                Starter.OnManagerInited += l_Point;
+                Assert.True(GameBoot.Boot(out l_Recorder));
+                Starter.OnManagerInited -= l_Point;
+            }
+            Assert.True(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.TUTORIAL_STARTED));
+            int l_Played = Handheld.MoviesPlayed;
+
+            Ui.Build<SettingScreen>().OnCutsceneButtonClicked();
+            Assert.True(EngineLoop.RunUntil(() => l_Recorder.Has(CDDispatchType.REPORT, l_Served ? CDDispatchId.PLAYVIDEO_OVER : CDDispatchId.PLAYVIDEO_ERROR), 10));
+            Assert.Equal(l_Played + (l_Served ? 1 : 0), Handheld.MoviesPlayed);
         }
-        string l_File = Path.Combine(Application.persistentDataPath, TemplateConfig.VideoConfig.GetVideo("CUTSCENE_00").GetFileName());
-        Assert.True(File.Exists(l_File));
-        SettingScreen l_Screen = Ui.Build<SettingScreen>();
-        int l_Played = Handheld.MoviesPlayed;
-
-        l_Screen.OnCutsceneButtonClicked();
-        Assert.True(EngineLoop.RunUntil(() => l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.PLAYVIDEO_OVER), 10));
-        Assert.Equal(l_Played + 1, Handheld.MoviesPlayed);
-
-        File.Delete(l_File);
-        l_Screen.OnCutsceneButtonClicked();
-        Assert.Equal(Path.GetFileName(l_File), l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.PLAYVIDEO_ERROR).m_Params[0]);
-        Assert.Equal(l_Played + 1, Handheld.MoviesPlayed);
     }
 
     /// <summary>
@@ -212,7 +205,7 @@ public class SettingsSaveJobsTests
                 Assert.False(Manager.Achievement.IsConnected);
 
                 // A district bought is an achievement; signed out, its progress is dropped.
-                Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_PURCHASE, 1, Manager.Grid[1].SoftPrice);
+                Manager.Grid[1].Buy();
                 Assert.Equal("ACHIEVEMENT_ID_VENUSVIEWS", l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.ACHIEVEMENT_PROGRESS).m_Params[0]);
                 EngineLoop.Step();
                 Assert.False(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.ACHIEVEMENT_PROGRESS));

@@ -55,15 +55,24 @@ public class SpaceJobsTests
         GameBoot.Recorder l_Recorder = World.Boot();
         Probe l_Probe = (Probe)Manager.Inventory.TryGetItems(EItemCategory.Probe)[0];
 
-        // The space map's probe button, which takes a probe waiting in Alpha.
+        // The second milestone opens Zone001; the space map's probe button, which takes a probe
+        // waiting in Alpha, sends it there.
+        const string l_SubZone = "SPACEMAP_Zone001_SubZone01";
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_UNLOCK_ZONE, "SPACEMAP_Zone001");
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_UNLOCK_SUBZONE, l_SubZone);
         Assert.Equal(SpaceMapManager.ALPHA_ID, l_Probe.GetData<DProbe>().SubZoneId);
-        TTimedAction l_Travel = new TTimedAction(0, 0, 0, Manager.SpaceMap.GetTravelTime(l_Probe, World.SUBZONE), 0, false, true);
-        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, new TravelProbeAction(l_Travel, l_Probe, World.SUBZONE));
-        World.Pass(6f);
+        TTimedAction l_Travel = new TTimedAction(0, 0, 0, Manager.SpaceMap.GetTravelTime(l_Probe, l_SubZone), 0, false, true);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, new TravelProbeAction(l_Travel, l_Probe, l_SubZone));
+        World.Pass((float)l_Travel.TimeSpanCompletion.TotalSeconds + 1);
 
         Assert.True(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.TRAVEL_PROBE_COMPLETE));
         Assert.Same(l_Probe, World.Find<ProbeExpireAction>().Probe);
         Assert.True(World.Find<DiscoverMissionAction>().ContainsOwner(l_Probe));
+
+        // The probe alone outlives the zone's spawn time: a mission spawns before it expires.
+        World.Pass(Manager.SpaceMap.GetZoneBySubZone(l_SubZone).MissionSpawnTime);
+        Assert.Equal(l_SubZone, ((Mission)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_ADD).m_Params[0]).MissionData.SubZoneId);
+        Assert.False(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.PROBE_EXPIRE_COMPLETE));
 
         World.Pass(l_Probe.GetData<DProbe>().LifeSpan);
         Assert.True(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.PROBE_EXPIRE_COMPLETE));
@@ -89,14 +98,26 @@ public class SpaceJobsTests
         Mission l_Mission = (Mission)l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_ADD).m_Params[0];
         Assert.NotNull(l_Mission.TimedAction);
 
-        // The mission tapped: its panel shows the crew's level in each of its skills.
-        PanelMission l_Panel = Ui.Build<PanelMission>();
-        l_Panel.CreateDisplay();
-        l_Panel.UpdateDisplay(l_Mission.MissionData, null, null);
-        Assert.Same(l_Mission, l_Panel.CurrentMission);
+        // The mission tapped on the space map, its race met: its panel shows the crew's level in
+        // each of its skills.
+        SpaceMapScreen l_Map = Ui.Screen<SpaceMapScreen>(EScreen.SpaceMapScreen);
+        DialogueScreen l_Dialogue = Ui.Screen<DialogueScreen>(EScreen.DialogueScreen);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.SpaceMapScreen);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_DISCOVER, World.ASPAN);
+        Manager.CDCore.BroadcastReport(CDDispatchId.SPACEMAP_MISSION_TAP, l_Mission.MissionData);
+        Assert.Same(l_Mission, l_Map.GetComponentInChildren<PanelMission>().CurrentMission);
 
-        // The mission panel's start button.
-        Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_START, l_Mission.MissionData, l_Shuttle);
+        // The panel's start button plays the mission's start dialogue, one part a frame on its
+        // button; the mission starts once it ends.
+        l_Map.BtnStartMission_OnClick();
+        TDialogueConfig l_Briefing = TemplateConfig.GetDialogue(l_Mission.MissionData.StartDialogId);
+        foreach (DialoguePart l_Part in l_Briefing.DialogueParts)
+        {
+            Assert.False(l_Recorder.Has(CDDispatchType.REPORT, CDDispatchId.MISSION_START));
+            EngineLoop.Step();
+            l_Dialogue.BtnNext_OnClick();
+        }
+        Assert.Equal(l_Briefing.Id, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.DIALOGUE_END).m_Params[0]);
         CDDispatch l_Start = l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.MISSION_START);
         Assert.Same(l_Mission, l_Start.m_Params[0]);
         Assert.Same(l_Shuttle, l_Start.m_Params[1]);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using allalor.localization.driver;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -33,5 +34,30 @@ public class TemplateConfigTests
             .Select(o => o.ToObject<TemplateId>())
             .Where(t => t.Type != ETemplateType.Tutorial);
         Assert.All(l_References, t => Assert.NotEqual(typeof(TBase), TemplateConfig.GetTemplate(t).GetType()));
+    }
+
+    [Fact]
+    public void EveryTextKeyOfTemplateConfigJsonHasTextInEnglishAndFrench()
+    {
+        GameBoot.Reset();
+        Assert.True(GameBoot.Boot(out _));
+        // The section the code reads each field from: the toaster, GetCategoryLoc, the main menu and
+        // local notifications read general; names, descriptions, choice, lore, dialogue and
+        // tutorial texts read content.
+        string[] l_Fields = { "name", "description", "TextSuccess", "TextFailure", "LoresPreview", "TitleId", "TextsId", "TextLoc", "TextId", "Title", "Content" };
+        var l_Keys = JObject.Parse(File.ReadAllText(Path.Combine(GameBoot.ResourcesRoot, "TemplateConfig.json"))).Descendants().OfType<JProperty>()
+            .Where(p => l_Fields.Contains(p.Name))
+            .SelectMany(p => p.Value.Type == JTokenType.Array ? p.Value.Values<string>() : new[] { (string)p.Value }, (p, k) => new
+            {
+                Section = new[] { "TextId", "Title", "Content" }.Contains(p.Name) || new[] { "TNotification", "TItemCategories" }.Contains(p.Ancestors().OfType<JProperty>().Last().Name) ? ELocSections.general : ELocSections.content,
+                Key = k,
+            })
+            .Where(k => !string.IsNullOrEmpty(k.Key)).ToList();
+
+        foreach (ELanguage l_Language in new[] { ELanguage.French, ELanguage.English })
+        {
+            LocalizationDriver.Instance.ChangeLanguage(l_Language);
+            Assert.All(l_Keys, k => Assert.NotEqual(k.Key, LocalizationDriver.Instance.GetStringOrElse(k.Section.ToString(), k.Key)));
+        }
     }
 }

@@ -24,6 +24,7 @@ public class TutorialJobsTests
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         BaseScreen l_Grid = Ui.Screen<BaseScreen>(EScreen.GridScreen);
+        DialogueScreen l_Dialogue = Ui.Screen<DialogueScreen>(EScreen.DialogueScreen);
 
         // TUTORIAL_CONTINUE_SAVED on a new game starts the first tutorial; the steps that need
         // nothing run at once and the welcome text waits for its button.
@@ -35,9 +36,19 @@ public class TutorialJobsTests
         Assert.Equal("TUTO_01_Welcome", ((TutorialTextConfig)l_Recorder.Last(CDDispatchType.COMMAND, CDDispatchId.TUTORIAL_DISPLAY_TEXT).m_Params[0]).TextLoc);
         Assert.True(Manager.Input.BlockInput);
 
-        // The text's button: the humans are met, then the grid becomes the current screen.
+        // The text's button: the humans are met, their briefing is read to its end, one part a
+        // tap, then the grid becomes the current screen.
         Manager.CDCore.BroadcastReport(CDDispatchId.TUTORIAL_TEXT_BUTTON_CLICKED);
         Assert.True(Manager.Race.IsRaceDiscovered(World.HUMAN));
+        Assert.True(EngineLoop.RunUntil(() => l_Dialogue.IsIntroCompleted, 200));
+        Assert.Equal("TUTORIALSTEP_01_Briefing", CurrentStepId());
+        for (int i = 0; i < 2; i++)
+        {
+            UnityEngine.Input.BeginTouch(0, Vector2.zero);
+            EngineLoop.Step();
+            UnityEngine.Input.EndTouch(0);
+            EngineLoop.Run(2);
+        }
         Assert.True(EngineLoop.RunUntil(() => CurrentStepId() == "TUTORIALSTEP_01_OpenFactory", 200));
         Assert.Same(l_Grid, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.SCREEN_CHANGE_CURRENT).m_Params[0]);
 

@@ -46,23 +46,6 @@ public class WorldRulesTests
     }
 
     [Fact]
-    public void DistrictsAreRefusedWhenLockedOrNotAffordable()
-    {
-        World.Boot();
-        Grid l_District = Manager.Grid[1];
-        Manager.CDCore.BroadcastCommand(CDDispatchId.ITEM_REMOVE, new DispatchRemoveItemContent(TemplateConfig.GetSoftCurrency(), World.Qty(World.SOFT), EventReasons.ItemSold, "Test", "Test"));
-
-        Assert.False(Manager.Grid.BuyGrid(1, l_District.SoftPrice));
-        Assert.Equal(Grid.EState.Unlocked, l_District.State);
-        Assert.False(Manager.Grid.BuyGrid(2, Manager.Grid[2].HardPrice));
-        Assert.Equal(Grid.EState.Locked, Manager.Grid[2].State);
-
-        int l_Hard = World.Qty(World.HARD);
-        Assert.True(Manager.Grid.BuyGrid(1, l_District.HardPrice));
-        Assert.Equal(l_Hard - (int)l_District.HardPrice.Quantity, World.Qty(World.HARD));
-    }
-
-    [Fact]
     public void ConstructionIsRefusedOnAnOccupiedNodeOrPastTheRaceLimit()
     {
         World.Boot();
