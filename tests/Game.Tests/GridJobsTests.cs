@@ -36,11 +36,7 @@ public class GridJobsTests
         // Locked until the first milestone is done and confirmed.
         Tap();
         Assert.False(Manager.Screen.IsScreenOpen(EScreen.BuyPopup));
-        World.BuildHabitat(World.HUMAN, 0, 1);
-        World.Pass(11f);
-        World.PayAndDo(Manager.Grid[0].WasteCleanPrice, () => Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, World.Node(1, 2)));
-        World.Pass(31f);
-        World.Give("RESOURCE_Metal", 10);
+        World.DoFirstMilestoneTasks();
         Manager.Objective.OnMilestoneUnlockShow();
         Assert.Equal(Grid.EState.Unlocked, l_District.State);
 

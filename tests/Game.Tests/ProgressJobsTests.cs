@@ -87,11 +87,7 @@ public class ProgressJobsTests
         {
             Assert.True(GameBoot.Boot(out _));
             Assert.True(UnityEngine.EngineLoop.RunUntil(() => Manager.PingServerManager.IsConnectedToServer, 600));
-            World.BuildHabitat(World.HUMAN, 0, 1);
-            World.Pass(11f);
-            World.PayAndDo(Manager.Grid[0].WasteCleanPrice, () => Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, World.Node(1, 2)));
-            World.Pass(31f);
-            World.Give("RESOURCE_Metal", 10);
+            World.DoFirstMilestoneTasks();
             Manager.CDCore.BroadcastCommand(CDDispatchId.TUTORIAL_SAVE_GAME);
 
             // The game is left with the milestone popup open.
