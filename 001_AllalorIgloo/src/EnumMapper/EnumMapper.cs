@@ -73,7 +73,8 @@ namespace Allalor.Igloo.EnumMapper
                     // the same index to keep pairs aligned.
                     int index = m_SerializedT.IndexOf(enumValue);
                     m_SerializedT.RemoveAt(index);
-                    m_SerializedU.RemoveAt(index);
+                    if (index < m_SerializedU.Count)
+                        m_SerializedU.RemoveAt(index);
                 }
             }
 
@@ -131,7 +132,7 @@ namespace Allalor.Igloo.EnumMapper
             // After Unity deserialized the values, rebuild the dictionary
             m_Mapping = new Dictionary<T, U>(m_SerializedT.Count);
             for (int i = 0; i < m_SerializedT.Count; i++)
-                m_Mapping.Add(m_SerializedT[i], m_SerializedU[i]);
+                m_Mapping[m_SerializedT[i]] = m_SerializedU[i];
         }
 
         /// <summary>
