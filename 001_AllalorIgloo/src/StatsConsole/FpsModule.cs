@@ -50,7 +50,7 @@ namespace Allalor.Igloo.StatsConsole
 		private float m_FrameCounter;
 		private float m_TimeCounter;
 
-		private bool m_ResetValues;
+		private bool m_ResetValues = true;
 
 		public FpsModule()
 		{
@@ -80,11 +80,10 @@ namespace Allalor.Igloo.StatsConsole
 			// Example: 30 frames in 0.5 s gives 60 fps, and ComputeFpsLine turns the same counts
 			// into 16.67 ms per frame.
 			m_LastFramerate = m_FrameCounter / m_TimeCounter;
+			m_FrameTime = m_TimeCounter * 1000.0f / m_FrameCounter;
 
 			m_InfoStrBuilder.Length = 0;
 
-			// Order matters here. The average line sums m_FrameTime, and only ComputeFpsLine
-			// refreshes that value.
 			if (m_Fps.NeedTocompute())
 			{
 				ComputeFpsLine();
