@@ -108,7 +108,8 @@ namespace Allalor.Igloo.StatsConsole
 				var startIndexOnZero = indexList.Count - aMaxLogSessionToKeep + 1;
 				// Removes only the span between the first and cut sessions, so the system header
 				// before the first session stays.
-				logFileString = logFileString.Remove(indexList[0], indexList[startIndexOnZero] - indexList[0]);
+				var cutIndex = startIndexOnZero < indexList.Count ? indexList[startIndexOnZero] : logFileString.Length;
+				logFileString = logFileString.Remove(indexList[0], cutIndex - indexList[0]);
 				m_LogFilestream.Position = 0x0;
 				WriteToLogFile(new StringBuilder(logFileString));
 				// Truncates the leftover tail, because the rewritten content is shorter than the
