@@ -51,7 +51,7 @@ namespace Allalor.Igloo.StatsConsole
 		private int m_MinAlloc;
 		private float m_TimeCounter;
 
-		private bool m_ResetValues;
+		private bool m_ResetValues = true;
 
 		public MemoryStatsModule()
 		{
