@@ -35,12 +35,14 @@ namespace TMPro
 
 		public void Call()
 		{
-			// Callbacks run in add order. Ones added during the pass are reached in it, but a
-			// callback that removes its own node leaves Next null and ends the pass.
-			for (var current = delegates.First; current != null; current = current.Next)
+			// Callbacks run in add order. Ones added during the pass are reached in it, and a
+			// callback that removes its own node does not end the pass.
+			for (var current = delegates.First; current != null; )
 			{
+				var next = current.Next;
 				var curr = current.Value;
 				curr();
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
@@ -72,10 +74,12 @@ namespace TMPro
 
 		public void Call(A a)
 		{
-			for (var current = delegates.First; current != null; current = current.Next)
+			for (var current = delegates.First; current != null; )
 			{
+				var next = current.Next;
 				var curr = current.Value;
 				curr(a);
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
@@ -107,10 +111,12 @@ namespace TMPro
 
 		public void Call(A a, B b)
 		{
-			for (var current = delegates.First; current != null; current = current.Next)
+			for (var current = delegates.First; current != null; )
 			{
+				var next = current.Next;
 				var curr = current.Value;
 				curr(a, b);
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
@@ -142,10 +148,12 @@ namespace TMPro
 		
 		public void Call(A a, B b, C c)
 		{
-			for (var current = delegates.First; current != null; current = current.Next)
+			for (var current = delegates.First; current != null; )
 			{
+				var next = current.Next;
 				var curr = current.Value;
 				curr(a, b, c);
+				current = current.List != null ? current.Next : next;
 			}
 		}
 	}
