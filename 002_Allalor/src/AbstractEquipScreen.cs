@@ -74,6 +74,8 @@ public abstract class AbstractEquipScreen : BaseScreen
 	{
 		m_Carousel.Clear( false, true );
 		m_Carousel.OnDataFocusChange -= OnDataFocusChange;
+		m_Carousel.OnViewInstanceCreated -= OnViewInstanceCreated;
+		m_Carousel.OnViewInstanceRemoved -= OnViewInstanceRemoved;
 		base.Close();
 	}
 
@@ -113,11 +115,23 @@ public abstract class AbstractEquipScreen : BaseScreen
 				{
 
 					DispatchRemoveItemContent content = (DispatchRemoveItemContent) aCDDispatch.m_Params[0];
-					// A removed blueprint drops its single entry, matched by UniqueId. Other
+					// A removed blueprint recounts its shared entry, matched by Id, and drops it at zero. Other
 					// removals of the current slot's category rebuild the whole list.
 					if( content.m_Item != null && content.m_Item.Category == EItemCategory.Blueprint && Manager.Screen.IsScreenOpen( EScreen.FactoryScreen ) )
 					{
-						TryRemoveItemFromList( content.m_Item );
+						PanelItemData blueprintData = m_Carousel.FindDataById( content.m_Item.Id );
+						if( blueprintData != null )
+						{
+							blueprintData.UpdateAmount();
+							if( blueprintData.Amount == 0 )
+							{
+								RemoveItemFromList( blueprintData );
+							}
+							else
+							{
+								m_Carousel.RefreshElement( blueprintData );
+							}
+						}
 					}
 					else if( content.m_ItemTemplate != null && content.m_ItemTemplate.Category == GetCurrentSlotCategory() && Manager.Screen.IsScreenOpen( EScreen.FactoryScreen ) )
 					{
@@ -239,12 +253,12 @@ public abstract class AbstractEquipScreen : BaseScreen
 	protected virtual void RefreshAllCharacteristics()
 	{
 		if( m_SelectedEquipPanelData != null &&
-			m_EquippedItemPanel.Item is CharacteristicContainerEquipable &&
+			GetItemAtSlot( m_SelectedEquipmentSlot ) is CharacteristicContainerEquipable &&
 			m_SelectedEquipPanelData.Item is CharacteristicContainerEquipable )
 		{
 			foreach( PanelItemContent panel in m_Carousel.ElementList )
 			{
-				panel.DisplayComparedStats( (CharacteristicContainerEquipable) m_SelectedEquipPanelData.Item );
+				panel.DisplayComparedStats( (CharacteristicContainerEquipable) GetItemAtSlot( m_SelectedEquipmentSlot ) );
 			}
 		}
 	}
