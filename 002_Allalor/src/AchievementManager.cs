@@ -305,6 +305,11 @@ public class AchievementManager : AbstractManager, ICDCommandListener, ICDReport
 
 		// Uses the thread-safe broadcast so the callback can arrive on any thread.
 		Manager.CDCore.BroadcastReportThreadSafe(CDDispatchId.ACHIEVEMENT_CONNECT, aSuccess);
+
+		if (aSuccess)
+		{
+			Social.LoadAchievements(OnAchievementsLoaded);
+		}
 	}
 
 	/// <summary>
