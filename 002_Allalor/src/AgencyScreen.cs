@@ -46,6 +46,9 @@ public class AgencyScreen : BaseScreen
     {
         base.Close();
 
+        m_SortingFiltersGroup.OnButtonClicked -= OnSortingFilterButtonClicked;
+        m_Carousel.OnViewInstanceCreated -= OnAgentViewCreated;
+
         Manager.CDCore.Unregister(this);
     }
 
@@ -80,6 +83,8 @@ public class AgencyScreen : BaseScreen
         // Clicking a sort button re-sorts and saves the choice, so the next Setup restores it.
         m_SortingFiltersGroup.OnButtonClicked += OnSortingFilterButtonClicked;
 
+        m_Carousel.Clear();
+        m_HireAgentPanels.Clear();
         PopulateCarousel();
 
         m_Carousel.OnViewInstanceCreated += OnAgentViewCreated;
@@ -291,8 +296,11 @@ public class AgencyScreen : BaseScreen
     private void UpdateAgentEquip(Agent aAgent)
     {
         PanelAgentAgency panelAgent = m_Carousel.GetAgentById(aAgent.UniqueId);
-        panelAgent.SetEquipment(aAgent);
-        panelAgent.UpdateSkill();
+        if (panelAgent != null)
+        {
+            panelAgent.SetEquipment(aAgent);
+            panelAgent.UpdateSkill();
+        }
     }
 
     private void OnSortingFilterButtonClicked(IButtonGroupElement aButtonClicked)
@@ -445,7 +453,10 @@ public class AgencyScreen : BaseScreen
     private void OnRollSkillAgent(Agent aAgent)
     {
         PanelAgentAgency panelAgentRandom = m_Carousel.GetAgentById(aAgent.UniqueId);
-        panelAgentRandom.UpdateSkill();
+        if (panelAgentRandom != null)
+        {
+            panelAgentRandom.UpdateSkill();
+        }
     }
 
     /// <summary>
