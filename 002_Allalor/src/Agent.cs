@@ -277,6 +277,13 @@ public class Agent : CharacteristicContainerEquipable, ICDCommandListener
 				{
 					SkillGivenFromEquipment.Remove( skill );
 
+					// Another equipped item may still give the same skill.
+					DSkill remaining = FindSkillInOtherEquipment( aItem, data.Type, skill.Id );
+					if( remaining != null )
+					{
+						SkillGivenFromEquipment.Add( remaining );
+					}
+
 					Manager.CDCore.BroadcastReport( CDDispatchId.AGENT_SKILL_UPDATE, this, skill );
 				}
 			}
@@ -288,10 +295,44 @@ public class Agent : CharacteristicContainerEquipable, ICDCommandListener
 				{
 					SkillAugmentedFromEquipment.Remove( skill );
 
+					DSkill remaining = FindSkillInOtherEquipment( aItem, data.Type, skill.Id );
+					if( remaining != null )
+					{
+						SkillAugmentedFromEquipment.Add( remaining );
+					}
+
 					Manager.CDCore.BroadcastReport( CDDispatchId.AGENT_SKILL_UPDATE, this, skill );
 				}
 			}
 		}
+	}
+
+	private DSkill FindSkillInOtherEquipment( BaseContainerEquipable aExcluded, ECharacteristic aType, string aSkillId )
+	{
+		if( EquippedItemArray == null )
+		{
+			return null;
+		}
+
+		for( int i = 0; i < EquippedItemArray.Length; i++ )
+		{
+			var other = EquippedItemArray[i].Item as CharacteristicContainerEquipable;
+
+			if( other == null || other == aExcluded )
+			{
+				continue;
+			}
+
+			foreach( DBaseCharacteristic data in other.GetData<DCharacteristic>().BonusSkillList )
+			{
+				if( data.Type == aType && data.BonusSkill.Id == aSkillId )
+				{
+					return data.BonusSkill;
+				}
+			}
+		}
+
+		return null;
 	}
 
 	public void AddSkill( DSkill aSkill )
