@@ -530,9 +530,23 @@ public class AgentSkillsScreen : BaseScreen
         var skillsRace = Manager.Race.GetRace( m_Agent.RaceId ).Skills;
         int index = UnityEngine.Random.Range( 0, skillsRace.Count );
 
+        int missingCount = 0;
+        for (int i = 0; i < skillsRace.Count; ++i)
+        {
+            if (!m_Agent.HasSkill( skillsRace[i].Id, false ))
+            {
+                ++missingCount;
+            }
+        }
+
+        if (missingCount == 0)
+        {
+            return null;
+        }
+
         // Redraws until it hits a race skill the agent lacks that is not the one just highlighted,
-        // so two highlights in a row never show the same button.
-        while (m_Agent.HasSkill( skillsRace[index].Id, false ) || m_LastSkillHighlightedForRoll == skillsRace[index].Id)
+        // so two highlights in a row show the same button only when a single skill is missing.
+        while (m_Agent.HasSkill( skillsRace[index].Id, false ) || (missingCount > 1 && m_LastSkillHighlightedForRoll == skillsRace[index].Id))
         {
             index = UnityEngine.Random.Range( 0, skillsRace.Count );
         }
