@@ -17,6 +17,7 @@ namespace Allalor.Igloo.AssetBundle
         private UnityEngine.AssetBundle assetBundle;
         private Func<AssetBundleInstance[]> getDependencies;
         private bool keepActive;
+        private bool unloadedWhileLoading;
         private short loadCount;
         private string url;
         private WWW webRequest;
@@ -54,6 +55,7 @@ namespace Allalor.Igloo.AssetBundle
 			Error = string.Empty;
 			IsDone = false;
 			IsLoading = true;
+			unloadedWhileLoading = false;
 
 			// The cache is keyed by URL and hash, so a new hash forces a fresh download.
 			webRequest = WWW.LoadFromCacheOrDownload(url, hash);
@@ -125,6 +127,7 @@ namespace Allalor.Igloo.AssetBundle
 			HasError = false;
 			Error = string.Empty;
 			IsDone = false;
+			unloadedWhileLoading |= IsLoading;
 			IsLoading = false;
 			if (Dependencies != null)
 			{
@@ -148,6 +151,11 @@ namespace Allalor.Igloo.AssetBundle
 			}
 			if (IsLoading == false)
 			{
+				if (unloadedWhileLoading)
+				{
+					unloadedWhileLoading = false;
+					return false;
+				}
 				throw new Exception("Trying to update a bundle which load wasn't started");
 			}
 
