@@ -147,6 +147,11 @@ public class AssetBundleManager : AbstractManager
 
         yield return ProcessMasterVersion(config);
 
+        if (m_UpdateError)
+        {
+            yield break;
+        }
+
         // Equal versions mean nothing to do, and the version file is left untouched.
         if (localVersion == m_MasterVersion)
         {
