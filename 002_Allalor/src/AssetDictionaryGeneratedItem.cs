@@ -93,7 +93,7 @@ public class AssetDictionaryGeneratedItem
 	{
 		get
 		{
-			return Key;
+			return GetContent().name;
 		}
 	}
 
