@@ -85,6 +85,7 @@ public class AssignCrewScreen : BaseScreen
     private PanelShuttleCrew m_ShuttleDisplayer;
     private PanelAgentCrew m_EquippedAgent;
     private PowerEfficiencyPanel m_PowerEfficiencyPanel;
+    private bool m_IsEventRegistered;
 
     public override void Setup(object aInfo)
     {
@@ -126,7 +127,11 @@ public class AssignCrewScreen : BaseScreen
 
         // Listeners are attached before SetupShip so a ship display raised while it runs reaches
         // OnShuttleDisplayed.
-        RegisterEvent();
+        if (!m_IsEventRegistered)
+        {
+            RegisterEvent();
+            m_IsEventRegistered = true;
+        }
 
         SetupShip();
         SetupInitialLayout();
@@ -223,6 +228,13 @@ public class AssignCrewScreen : BaseScreen
 
     private void CreateButtonSkill()
     {
+        if (m_ButtonSkillArray != null)
+        {
+            for (int i = 0; i < m_ButtonSkillArray.Length; i++)
+            {
+                Destroy(m_ButtonSkillArray[i].gameObject);
+            }
+        }
         m_ButtonSkillArray = new ButtonSkill[4];
         for (int i = 0; i < m_ButtonSkillArray.Length; i++)
         {
@@ -289,6 +301,7 @@ public class AssignCrewScreen : BaseScreen
 
     private void RefreshLaunchButton()
     {
+        if (m_Ships.Count <= 0) { return; }
         Shuttle shuttle = (Shuttle)m_Ships[m_ShipIndex];
         m_LaunchButton.Setup(Manager.SpaceMap.GetTravelCost(shuttle, m_SubZoneData.Id), shuttle, BtnLaunch_OnClick, OnRecallShuttleEnergyPopup, IsLaunchBtnInteractable);
     }
@@ -358,6 +371,7 @@ public class AssignCrewScreen : BaseScreen
     private void FillAvailableAgentsList()
     {
         List<BaseItem> agents = Manager.Inventory.TryGetItems(EItemCategory.Agent);
+        m_AvailableAgentsCarousel.DataList.Clear();
 
         for (int i = 0; i < agents.Count; i++)
         {
@@ -470,9 +484,9 @@ public class AssignCrewScreen : BaseScreen
                 {
                     Shuttle equippedShuttle = (Shuttle)curEquippedAgentContainer;
                     agentData.Locked = !equippedShuttle.IsAvailable;
-                } else if (agentData.Agent.TrainingAction != null)
+                } else
                 {
-                    agentData.Locked = true;
+                    agentData.Locked = agentData.Agent.TrainingAction != null;
                 }
             }
         }
@@ -611,7 +625,7 @@ public class AssignCrewScreen : BaseScreen
         // agent slot. For example, removing slot 2 with agents in slots 3 and 4 moves 3 into 2,
         // then 4 into 3. Each agent is unequipped before being equipped again, so it never sits in
         // two slots.
-        for (int newAgentIndex = aAgentIndex + 1; newAgentIndex < aShuttle.EquippedItemArray.Length - 1; newAgentIndex++)
+        for (int newAgentIndex = aAgentIndex + 1; newAgentIndex < aShuttle.EquippedItemArray.Length; newAgentIndex++)
         {
             bool hasItemNeqAgentEquipIndex = (aShuttle.EquippedItemArray[newAgentIndex].AllowedCategory & EItemCategory.Agent) != 0;
             if (hasItemNeqAgentEquipIndex)
