@@ -93,6 +93,7 @@ public class ButtonItemLootBox : MonoBehaviour
     {
         // Keeps the instance for the preview popup, then resolves its template by id.
         m_Item = aItem;
+        m_OnButtonClicked = aOnButtonClick;
         TItem itemData = TemplateConfig.GetItem(aItem.GetData().TemplateId.Id);
         Setup(itemData, aQty, aTransition, aIsDupe, aAllowPreview);
     }
