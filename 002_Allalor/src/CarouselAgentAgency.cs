@@ -100,6 +100,7 @@ public class CarouselAgentAgency : DataDrivenCarousel<PanelAgentAgency, PanelAge
                 }
 
                 m_FilteredList.Add(m_FullDataList[i]);
+                break;
             }
         }
     }
