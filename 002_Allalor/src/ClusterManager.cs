@@ -459,8 +459,9 @@ public class ClusterManager : AbstractManager, ICDCommandListener, ICDReportList
             // gets owned through EnsureClusterHasNodes.
             var nodes = GetContinuousPositionThatHaveRace(aNode, null);
             //create a cluster with nodes from that race, but skip the original one
-
-            cluster = CreateNewCluster(aNode);
+            var filledClusters = GetClustersInNodeList(nodes.ToList());
+            cluster = filledClusters.Count > 0 ? GetBiggestCluster(filledClusters) : CreateNewCluster(aNode);
+            MergeClustersInto(filledClusters, cluster);
             EnsureClusterHasNodes(cluster, nodes);
         }
         else if (clusters.Count == 1)
@@ -572,7 +573,7 @@ public class ClusterManager : AbstractManager, ICDCommandListener, ICDReportList
         {
             foreach (var kvp2 in kvp.Value)
             {
-                count += kvp2.Value.Count;
+                count++;
             }
         }
         return count;
