@@ -196,7 +196,7 @@ public class DMission : DBase
 					}
 				}
 
-				while (m_Situations.Count < situationNb)
+				while (m_Situations.Count < situationNb && validSituationTemplates.Count > 0)
 				{ 
 					int chosen = UnityEngine.Random.Range(0, validSituationTemplates.Count);
 
