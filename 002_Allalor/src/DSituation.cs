@@ -97,14 +97,14 @@ public class DSituation : DBase
 				}
 
 				createAvailableChoiceList.Clear();
-				// Second pass collects unselected entries whose template id appears in the
+				// Second pass collects unselected entries whose required skill appears in the
 				// sub-zone's RecommendedSkills list.
 				List<string> recommendedSkillsBySubZone = Manager.SpaceMap.GetSubZone(aSubZoneId).RecommendedSkills;
 				for (int i = 0; i < choicesWithoutFleeChoice.Count; i++)
 				{
 					if (choicesWithoutFleeChoice[i] != null && choicesWithoutFleeChoice[i].Id != "NULL")
 					{
-						if (!selectedChoices.Contains(choicesWithoutFleeChoice[i]) && recommendedSkillsBySubZone.Find(x => x == choicesWithoutFleeChoice[i].Id) != null)
+						if (!selectedChoices.Contains(choicesWithoutFleeChoice[i]) && recommendedSkillsBySubZone.Contains(TemplateConfig.GetChoice(choicesWithoutFleeChoice[i].Id).RequiredSkill.Id))
 						{
 							createAvailableChoiceList.Add(choicesWithoutFleeChoice[i]);
 						}
@@ -114,10 +114,11 @@ public class DSituation : DBase
 						Debug.LogWarning("A TChoice in the TSituation[" + TemplateId.Id + "] is null");
 					}
 				}
-				// The target excludes the forced first slot when AlwaysDisplayFirstChoice is set.
-				if (createAvailableChoiceList.Count >= aNbChoice - (!aTemplate.AlwaysDisplayFirstChoice ? 0 : 1))
+				// The target is the number of slots still free after the earlier picks.
+				int nbRemaining = aNbChoice - Choices.Count;
+				if (createAvailableChoiceList.Count >= nbRemaining)
 				{
-					for (int i = 0; i < aNbChoice - (!aTemplate.AlwaysDisplayFirstChoice ? 0 : 1); i ++)
+					for (int i = 0; i < nbRemaining; i ++)
 					{
 						if (createAvailableChoiceList.Count > 0)
 						{
@@ -145,6 +146,7 @@ public class DSituation : DBase
 							}
 						}
 					}
+					createAvailableChoiceList.Clear();
 					for (int i = 0; i < choicesWithoutFleeChoice.Count; i++)
 					{
 						if (choicesWithoutFleeChoice[i] != null && choicesWithoutFleeChoice[i].Id != "NULL")
@@ -160,8 +162,8 @@ public class DSituation : DBase
 						}
 					}
 					// maxLoop is fixed before the loop starts, because Choices.Count grows inside
-					// it.
-					for (int i = 0, maxLoop = aNbChoice - Choices.Count; i < maxLoop; i ++)
+					// it. Null entries can leave fewer candidates than slots.
+					for (int i = 0, maxLoop = aNbChoice - Choices.Count; i < maxLoop && createAvailableChoiceList.Count > 0; i ++)
 					{
 						int rnd = UnityEngine.Random.Range(0, createAvailableChoiceList.Count);
 						selectedChoices.Add(createAvailableChoiceList[rnd]);
@@ -174,7 +176,14 @@ public class DSituation : DBase
 			{
 				foreach (TemplateId x in choicesWithoutFleeChoice)
 				{
-					Choices.Add(TemplateConfig.GetChoice(x.Id).GenerateData());
+					if (x != null && x.Id != "NULL")
+					{
+						Choices.Add(TemplateConfig.GetChoice(x.Id).GenerateData());
+					}
+					else
+					{
+						Debug.LogWarning("A TChoice in the TSituation[" + TemplateId.Id + "] is null");
+					}
 				}
 			}
 		}
