@@ -211,10 +211,11 @@ public class DataDrivenCarousel<T, D> : CarouselGeneric<T> where T : CarouselEle
         {
             for (int i = ElementList.Count - 1; i > elementCount; i--)
             {
-                this.RemoveElement(ElementList[i]);
+                T removedElement = ElementList[i];
+                this.RemoveElement(removedElement);
                 if (OnViewInstanceRemoved != null)
                 {
-                    OnViewInstanceRemoved(ElementList[i]);
+                    OnViewInstanceRemoved(removedElement);
                 }
             }
         }
