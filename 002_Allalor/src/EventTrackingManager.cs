@@ -149,7 +149,7 @@ public class EventTrackingManager : AbstractManager, ICDReportListener {
             //this event is still passed an item, which can be either a currency or an normal item
             if (rmi.m_ItemTemplate is TCurrency){
               SpilGames.Unity.Helpers.GameData.TrackingCurrency currency = new SpilGames.Unity.Helpers.GameData.TrackingCurrency();
-              currency.name = "name:"+ ((TCurrency)rmi.m_ItemTemplate).Id+", id:"+rmi.m_Quantity;
+              currency.name = "name:"+ ((TCurrency)rmi.m_ItemTemplate).Id+", id:"+(int)((TCurrency)rmi.m_ItemTemplate).Category;
               if (rmi.m_ItemTemplate.Category == EItemCategory.HardCurrency) {
                 currency.type = 0; // 0 = paid currency, as per spil tracking needs
               } else {
@@ -180,7 +180,7 @@ public class EventTrackingManager : AbstractManager, ICDReportListener {
             {
               SpilGames.Unity.Helpers.GameData.TrackingCurrency currency = new SpilGames.Unity.Helpers.GameData.TrackingCurrency();
               currency.name = "name:"+ rmi.m_Item.Id+", id:"+(int)rmi.m_Item.Category;
-              currency.type = (int) rmi.m_Item.Category;
+              currency.type = (rmi.m_Item.Category == EItemCategory.HardCurrency) ? 0 : (int) rmi.m_Item.Category; // 0 = paid currency, as per spil tracking needs
               // Quantity 4 removed is sent as -4; 0 or less is sent as 0.
               currency.delta = (rmi.m_Quantity <= 0) ? 0 : (-1)*rmi.m_Quantity;
               currency.currentBalance = Manager.Inventory.GetItemQuantityById(rmi.m_Item.Id);
