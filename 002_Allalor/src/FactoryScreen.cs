@@ -254,6 +254,7 @@ public class FactoryScreen : BaseScreen
 	public override void Close()
 	{
 		base.Close();
+		m_Carousel.OnElementFocusChange -= OnCarouselFocusChange;
 		m_Carousel.Clear();
 		Manager.CDCore.BroadcastCommand(CDDispatchId.ENABLE_MAIN_UI_RENDERING, true);
 		Manager.CDCore.BroadcastCommand(CDDispatchId.ENABLE_3D_RENDERING, true);
@@ -265,6 +266,11 @@ public class FactoryScreen : BaseScreen
 			m_PanelResourceContentList[i].ReturnToPool();
 		}
 		m_PanelResourceContentList = null;
+
+		for (int i = 0; i < m_PanelConstructionSlots.Length; i++)
+		{
+			m_PanelConstructionSlots[i].ReturnToPool();
+		}
 	}
 
 	public void BtnOnClose()
