@@ -88,8 +88,8 @@ public class FontManager : AbstractManager
         }
 
         // The previous special font is unloaded after the new one is loaded, including when no
-        // config matched.
-        if (m_CurrentSpecialFont != null)
+        // config matched, unless it is the same asset as the new one.
+        if (m_CurrentSpecialFont != null && m_CurrentSpecialFont != tmpFontToUse)
         {
             Resources.UnloadAsset(m_CurrentSpecialFont);
         }
