@@ -488,8 +488,8 @@ public class Grid : IGrid, IEnumerable<Node>, IEnumerable
 
 			m_Nodes.ResizeIfNeededToFit(lowestX, highestX, lowestY, highestY);
 
-			// The all-or-none flag also serves as the skip-existing check.
-			AddNodes(aNodeEnumerable, aAllOrNone);
+			// Positions that already hold a cell are skipped.
+			AddNodes(aNodeEnumerable, true);
 		}
 
 		return nodeCreationSuccess;
@@ -518,7 +518,7 @@ public class Grid : IGrid, IEnumerable<Node>, IEnumerable
 
 			m_Nodes.ResizeIfNeededToFit(lowestX, highestX, lowestY, highestY);
 
-			AddNodes(aNodeEnumerable, aAllOrNone);
+			AddNodes(aNodeEnumerable, true);
 		}
 
 		return nodeCreationSuccess;
