@@ -189,9 +189,11 @@ public class GridRotationHandler : MonoBehaviour, ICDCommandListener, ICDReportL
 		m_LerpTime = aDelay;
 		m_LerpTimeRemaining = aDelay;
 
-		// Reads the angle at the screen-centre hit. It is NaN when the raycast misses, and that
-		// NaN then spreads through every lerped angle.
+		// Reads the angle at the screen-centre hit. It is NaN when the raycast misses, and the end
+		// angle is then used as the start, so no X rotation is applied.
 		m_LerpCameraStartPosXAxis = GetCameraLookAtDistanceToEquator();
+		if (float.IsNaN(m_LerpCameraStartPosXAxis))
+			m_LerpCameraStartPosXAxis = aXLevel;
 		m_LerpCameraEndPosXAxis = aXLevel;
 		// Starting from the start angle makes the first frame rotate only by its delta.
 		m_LastLerpedAngleXAxis = m_LerpCameraStartPosXAxis;
@@ -384,7 +386,7 @@ public class GridRotationHandler : MonoBehaviour, ICDCommandListener, ICDReportL
 		Vector3 fromVector = m_GridCamera.transform.position - m_ContainerTransform.position;
 		Vector3 crossVector = Vector3.Cross(fromVector, toVector);
 		float signedAngle = Vector3.Angle(fromVector, toVector);
-		m_GridCameraRotater.transform.Rotate(crossVector, signedAngle);
+		m_GridCameraRotater.transform.Rotate(crossVector, signedAngle, Space.World);
 
 		m_WantedPositionRotater.transform.rotation = m_GridCameraRotater.transform.rotation;
 	}
@@ -403,7 +405,7 @@ public class GridRotationHandler : MonoBehaviour, ICDCommandListener, ICDReportL
 		Vector3 toVector = aNewPos - m_ContainerTransform.position;
 		Vector3 crossVector = Vector3.Cross(fromVector, toVector);
 		float signedAngle = Vector3.Angle(fromVector, toVector);
-		m_GhostRotater.transform.Rotate(crossVector, signedAngle);
+		m_GhostRotater.transform.Rotate(crossVector, signedAngle, Space.World);
 
 		Quaternion rot = m_GhostRotater.transform.rotation;
 		rot.z = 0;
