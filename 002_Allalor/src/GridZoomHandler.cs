@@ -68,7 +68,7 @@ public class GridZoomHandler : MonoBehaviour, ICDCommandListener
 
 		if (Physics.Raycast(ray, out hit, 100f, 256))
 		{
-			return (m_GridCamera.transform.position - hit.point).magnitude;
+			return (aCamera.transform.position - hit.point).magnitude;
 		}
 
 		Debug.LogError("Couldn't raycast Grid Camera to sphere");
