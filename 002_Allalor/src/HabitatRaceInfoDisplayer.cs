@@ -24,6 +24,7 @@ public class HabitatRaceInfoDisplayer : MonoBehaviour {
     m_ProgressBarReputation.Setup(aRaceId, ProgressBarReputation.EState.Visit, false);
 
     // This is subscribed only after m_Race is set, so OnCultureChange always has a race to read.
+    Singleton<LocalizationDriver>.Instance.OnCultureChanged -= OnCultureChange;
     Singleton<LocalizationDriver>.Instance.OnCultureChanged += OnCultureChange;
   }
 
