@@ -264,6 +264,8 @@ public class HabitatRaceScreen : BaseScreen {
         if (m_SelectedRace != null) {
           m_SelectedRace.Select(false);
           m_SelectedRace = null;
+          UpdateRaceAnimator();
+          UpdateButtons();
         }
         break;
 			
@@ -349,13 +351,14 @@ public class HabitatRaceScreen : BaseScreen {
     m_ButtonEnergyType.Setup(aRace.Energy.EnergyType, ButtonEnergyType.EState.NormalEmpty);
 
     // Panels are pooled: the list only grows, and panels past the current requirement count are
-    // left untouched.
+    // hidden.
     for (int i = 0; i < productionRequirementList.Count; ++i) {
       if (i >= m_PanelClusterRecipeList.Count) {
         m_PanelClusterRecipeList.Add(Instantiate(m_PanelClusterRecipePrefab));
         m_PanelClusterRecipeList[i].transform.SetParent(m_PanelClusterRecipeContainer, false);
       }
 
+      m_PanelClusterRecipeList[i].gameObject.SetActive(true);
       m_PanelClusterRecipeList[i].Setup(aRace, aCluster, productionRequirementList[i]);
 
 			// Tutorial hints go on the first recipe only, on its first requirement if there is one
@@ -368,6 +371,10 @@ public class HabitatRaceScreen : BaseScreen {
 
         m_PanelClusterRecipeList[i].PanelResourceContainer.InjectTutorialElement(m_FirstResourceTutorialElement);
       }
+    }
+
+    for (int i = productionRequirementList.Count; i < m_PanelClusterRecipeList.Count; ++i) {
+      m_PanelClusterRecipeList[i].gameObject.SetActive(false);
     }
   }
 
