@@ -264,8 +264,11 @@ public class HangarScreen : BaseScreen
                 // panel in place.
                 ShipBuildAction claimedAction = aCDDispatch.m_Params[1] as ShipBuildAction;
                 PanelShuttleHangar p = m_BuildingShuttlePanels.Find(aX => aX.ShipBuildAction == claimedAction);
-                p.SetState(PanelShuttleHangar.EState.Normal);
-                p.Display((Shuttle)aCDDispatch.m_Params[0]);
+                if (p != null)
+                {
+                    p.SetState(PanelShuttleHangar.EState.Normal);
+                    p.Display((Shuttle)aCDDispatch.m_Params[0]);
+                }
                 break;
             case CDDispatchId.TRAVEL_SHUTTLE_COMPLETE:
                 OnTravelShuttleComplete((TravelShuttleAction)aCDDispatch.m_Params[0]);
@@ -277,7 +280,10 @@ public class HangarScreen : BaseScreen
                 if (timedAction is ShipBuildAction)
                 {
                     p = m_BuildingShuttlePanels.Find(aX => aX.ShipBuildAction == timedAction);
-                    p.RefreshClaim(timedAction);
+                    if (p != null)
+                    {
+                        p.RefreshClaim(timedAction);
+                    }
                     Manager.CDCore.BroadcastCommand(CDDispatchId.PLAYSOUND, SoundStringHolder.HANGAR_SHUTTLE_CONSTRUCTION_END);
                 }
                 break;
