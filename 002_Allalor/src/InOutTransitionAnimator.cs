@@ -126,9 +126,8 @@ public class InOutTransitionAnimator : MonoBehaviour
 		{
 			return 0;
 		}
-		// The length is scaled by frameRate / 60. A 1 s clip at 30 fps waits 0.5 s, while at 60
-		// fps it waits 1 s.
-		return lAnimClips[0].clip.length * (lAnimClips[0].clip.frameRate / 60);
+		// The length is already in seconds, so a 1 s clip waits 1 s at any frame rate.
+		return lAnimClips[0].clip.length;
     }
 
     private bool CanPlayAnim(string aAnimState)
