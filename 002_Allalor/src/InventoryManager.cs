@@ -288,7 +288,14 @@ public class InventoryManager : AbstractManager, ISave, ICDCommandListener, ICDR
                 l_RemovedItem = TryGetItem(l_Content.m_ItemTemplate.Id, false);
             }
 
-            RemoveItem(l_RemovedItem, l_Content.m_Quantity);
+            if (l_RemovedItem != null)
+            {
+                RemoveItem(l_RemovedItem, l_Content.m_Quantity);
+            }
+            else
+            {
+                Debug.LogError("ERROR :: Impossible to Remove Item from command, item not found in inventory");
+            }
         }
         else
         {
