@@ -172,7 +172,7 @@ public class MainMenuScreen : BaseScreen
 				break;
 
 			default:
-				base.OnCommand(aCDDispatch);
+				base.OnReport(aCDDispatch);
 				break;
 		}
     }
