@@ -60,7 +60,7 @@ public class Node
 		Manager.CDCore.BroadcastCommand(CDDispatchId.PLAYSOUND, SoundStringHolder.GRID_WASTE_CLEAN_START);
 		m_Data = new CleaningNodeData();
 		// Broadcast only after m_Data holds cleaning data, so listeners see the node as Cleaning.
-		Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, new HashSet<int>() { PositionId }, m_Grid);
+		Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, new HashSet<int>() { PositionId }, Grid);
 
 		var timedAction = new CleaningAction(TemplateConfig.GetTimedAction(JSON_TIMEDACTION_CLEAN), this);
 		Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, timedAction);
@@ -189,7 +189,7 @@ public class Node
 
 	public List<int> GetNonNeighbors()
 	{
-		return m_Grid.GetNonNeighbors(m_X, m_Y);
+		return Grid.GetNonNeighbors(m_X, m_Y);
 	}
 
 	public int GetDistanceToNode(Node aAnotherNode)
