@@ -6,8 +6,11 @@ using TMPro;
 using allalor.common.patterns;
 using allalor.localization.driver;
 
+[System.Serializable]
 public class AgentSkillSlotEvent : UnityEngine.Events.UnityEvent<Agent, int> { }
+[System.Serializable]
 public class AgentEquipSlotEvent : UnityEngine.Events.UnityEvent<Agent, int> { }
+[System.Serializable]
 public class PanelAgentAgencyDataEvent : UnityEngine.Events.UnityEvent<PanelAgentAgencyData> { }
 
 public class PanelAgentAgencyData : CarouselElementData
@@ -455,7 +458,10 @@ public class PanelAgentAgency : CarouselElementGeneric<PanelAgentAgencyData>, IC
     private void OnEndTraining()
     {
         Manager.Update.Unregister(EUpdateType.Normal, TrainingStandardUpdate);
-        Destroy(m_CurrentTrainingSkill);
+        if (m_CurrentTrainingSkill != null)
+        {
+            Destroy(m_CurrentTrainingSkill.gameObject);
+        }
         m_CurrentTrainingSkill = null;
         SetState(EState.Normal);
         UpdateSkill();
