@@ -152,7 +152,7 @@ public class PanelItemContent : CarouselElementGeneric<PanelItemData>, ICDComman
     /// </summary>
     public override string GetElementId()
     {
-        return Data != null ? Item.Id : string.Empty;
+        return Data != null && Item != null ? Item.Id : string.Empty;
     }
 
     #region Events
@@ -220,6 +220,7 @@ public class PanelItemContent : CarouselElementGeneric<PanelItemData>, ICDComman
         if (Data != null)
         {
             RefreshContent();
+            LocalizationDriver.Instance.OnCultureChanged -= OnCultureChange;
             LocalizationDriver.Instance.OnCultureChanged += OnCultureChange;
             // Equipment shows its total base Power and a category icon. It never shows a quantity.
             if (Item is CharacteristicContainerEquipable)
@@ -383,6 +384,11 @@ public class PanelItemContent : CarouselElementGeneric<PanelItemData>, ICDComman
 
     private void OnCultureChange(LanguageAndCulture aPreviousLanguage, LanguageAndCulture aNewLanguage)
     {
+        if (Data != null && Item != null)
+        {
+            Setup();
+            return;
+        }
         m_NameText.text = LocalizationDriver.Instance.GetString(ELocSections.general.ToString(), "UI_PREFAB_ItemCard_EmptyName");
         m_PowerText.text = LocalizationDriver.Instance.GetString(ELocSections.general.ToString(),
             "UI_PREFAB_PowerEfficiency_UnrevealedPower");
