@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using allalor.common.patterns;
 
 //-------------------------------------------------------------------------
+[System.Serializable]
 public class ShuttleEquipSlotEvent : UnityEvent<Shuttle, int>
 {
 }
@@ -137,6 +138,12 @@ public class PanelShuttleHangar : BasePanelShuttle
 
     private void SetEquipment(Shuttle aShuttle)
     {
+        foreach (Transform child in m_ShuttlePartsContainer)
+        {
+            Destroy(child.gameObject);
+        }
+        m_EquipmentPanels.Clear();
+
         for (int i = 0; i < aShuttle.EquippedItemArray.Length; ++i)
         {
             // Slots whose allowed category excludes ShuttleEquipment get no panel. The index i is
