@@ -64,7 +64,7 @@ public class PopupEventLootboxHacking : BaseScreen
                     break;
                 }
             default:
-                base.OnCommand(aCDDispatch);
+                base.OnReport(aCDDispatch);
                 break;
         }
     }
