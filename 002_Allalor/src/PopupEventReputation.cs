@@ -61,7 +61,7 @@ public class PopupEventReputation : BaseScreen
                     break;
                 }
             default:
-                base.OnCommand(aCDDispatch);
+                base.OnReport(aCDDispatch);
                 break;
         }
     }
