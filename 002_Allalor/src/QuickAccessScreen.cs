@@ -327,6 +327,7 @@ public class QuickAccessScreen : BaseScreen
 	{
 		bool autoNavigationEnabled = AutoNavigationEnabled;
 		AutoNavigationEnabled = false;
+		m_AlphaNavigationBarState = aState;
 		for (int i = 0; i < m_AlphaNavigationToggles.Count; i++)
 		{
 			m_AlphaNavigationToggles[i].isOn = i == (int)aState;
