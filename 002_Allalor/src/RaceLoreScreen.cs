@@ -59,6 +59,10 @@ public class RaceLoreScreen : BaseScreen
 
     private System.Collections.Generic.List<PanelResourceContent> m_PanelResourceContents;
 
+    private ButtonRace m_ButtonRace;
+
+    private ButtonEnergyType m_ButtonEnergy;
+
     public override void Setup(object aInfo)
     {
         base.Setup(aInfo);
@@ -99,12 +103,22 @@ public class RaceLoreScreen : BaseScreen
 
         m_RawImgRaceLore.texture = AssetDictionaryUtil.GetBackgroundBig(lRace.Data.AssetDictKey);
 
+        if (m_ButtonRace != null)
+        {
+            Destroy(m_ButtonRace.gameObject);
+        }
         ButtonRace lButtonRace = Instantiate(m_ButtonRacePrefab);
+        m_ButtonRace = lButtonRace;
         lButtonRace.transform.SetParent(m_ButtonRaceContainer, false);
         lButtonRace.Setup(lRace, ButtonRace.EName.NoName, ButtonRace.EQty.NoQty, ButtonRace.EState.Normal, ButtonRace.EIsReputation.No);
         lButtonRace.DisableButton();
 
+        if (m_ButtonEnergy != null)
+        {
+            Destroy(m_ButtonEnergy.gameObject);
+        }
         ButtonEnergyType lButtonEnergy = Instantiate(m_ButtonEnergyTypePrefab);
+        m_ButtonEnergy = lButtonEnergy;
         lButtonEnergy.transform.SetParent(m_ButtonEnergyTypeContainer, false);
         lButtonEnergy.Setup(lRace.Energy.EnergyType, ButtonEnergyType.EState.NormalEmpty);
 
