@@ -156,7 +156,7 @@ public class ReputationPanel : MonoBehaviour
     {
         if (m_TitleText != null)
         {
-            m_TitleText.text = string.Format(Singleton<LocalizationDriver>.Instance.GetString(ELocSections.general, "UI_Reputation_Title"), Manager.Race.GetEnergyLocText(m_SelectedEnergy));
+            m_TitleText.text = string.Format(Singleton<LocalizationDriver>.Instance.GetString(ELocSections.general, "UI_SCREEN_Reputation_Title"), Manager.Race.GetEnergyLocText(m_SelectedEnergy));
         }
     }
 }
