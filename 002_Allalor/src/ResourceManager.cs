@@ -244,7 +244,10 @@ public class ResourceManager : AbstractManager
             // not change it.
             LoadedAsset newAsset = new LoadedAsset(loadAsset, aPersistent);
 
-            m_LoadedAssets.Add(aAssetInfo, newAsset);
+            if (IsResourceLoaded(aAssetInfo))
+                loadAsset.Release();
+            else
+                m_LoadedAssets.Add(aAssetInfo, newAsset);
         }
     }
 
