@@ -29,15 +29,18 @@ public class SaveConverterV4 : ISaveConverter
 				// reroll.
 				float _power = _agent.GetData<DAgent> ().GetBaseStatValue (ECharacteristic.Power);
 				TAgentTier _tAgentTier = TemplateConfig.GetAgentTier(_agent.GetData<DAgent>().Rarity);
-				// A reroll happens for each weighted range that does not contain the power, so a
-				// single agent can be rerolled several times.
+				// A reroll happens once when no weighted range contains the power.
+				bool _inRange = false;
 				for (int i = 0; i < _tAgentTier.WeightedPowersList.Count; i++)
 				{
 					WeightedPowerRange _weightedRange = _tAgentTier.WeightedPowersList[i];
 					// Power is truncated to an int before the check, so 12.9 is checked as 12.
-					if (!_weightedRange.Value.IsValueInRange ((int)_power)) {
-						_agent.RollPowerLevel (_agent.GetData<DAgent> (), _tAgentTier, true);
+					if (_weightedRange.Value.IsValueInRange ((int)_power)) {
+						_inRange = true;
 					}
+				}
+				if (!_inRange) {
+					_agent.RollPowerLevel (_agent.GetData<DAgent> (), _tAgentTier, true);
 				}
 			}
 		}
@@ -110,8 +113,8 @@ public class SaveConverterV4 : ISaveConverter
 		if (aActionA is BaseProductionAction) {
 			BaseProductionAction _productionAction = (aActionA as BaseProductionAction);
 			BaseProductionAction _itActionList = (aActionB as BaseProductionAction);
-			// A matching template or a matching production type is enough on its own.
-			return _productionAction.ProdTemplate.TemplateId.Id == _itActionList.ProdTemplate.TemplateId.Id ||
+			// Both the template and the production type must match.
+			return _productionAction.ProdTemplate.TemplateId.Id == _itActionList.ProdTemplate.TemplateId.Id &&
 			_productionAction.ProductionActionType == _itActionList.ProductionActionType; 
 		} else if(aActionA is CleaningAction) {
 			CleaningAction _cleaningAction = (aActionA as CleaningAction);
@@ -136,8 +139,8 @@ public class SaveConverterV4 : ISaveConverter
 		}else if(aActionA is TrainingAction) {
 			TrainingAction _trainingAction = (aActionA as TrainingAction);
 			TrainingAction _itActionList = (aActionB as TrainingAction);
-			// The same agent or the same skill is enough on its own.
-			return _trainingAction.Agent == _itActionList.Agent ||
+			// Both the agent and the skill must match.
+			return _trainingAction.AgentId == _itActionList.AgentId &&
 			_trainingAction.SkillId == _itActionList.SkillId;
 		}else if(aActionA is TravelShuttleAction) {
 			TravelShuttleAction _regenEnergyAction = (aActionA as TravelShuttleAction);
