@@ -80,6 +80,9 @@ public class SelectAgentHireScreen : BaseScreen
         // Reset to Idle with selection disabled before rolling, so nothing from a previous opening
         // can be picked while the new buttons animate in.
         SetState(EState.Idle);
+        m_RevealedCount = 0;
+        m_ChosenAgent = null;
+        if (m_ButtonAgentRevealList != null) ClearAgents();
         
         m_BtnSelect.interactable = false;
         
