@@ -332,10 +332,10 @@ public class ShallowTileOutliner : MonoBehaviour
         m_FaceTileRenderer.material.SetColor("_FactionColor", aColor);
 
         // Buildings
-        foreach (Material material in m_BuildingMeshHolderRenderer.sharedMaterials)
-        {
-            material.SetColor("_FactionColor", aColor);
-        }
+        MaterialPropertyBlock buildingPropertyBlock = new MaterialPropertyBlock();
+        m_BuildingMeshHolderRenderer.GetPropertyBlock(buildingPropertyBlock);
+        buildingPropertyBlock.SetColor("_FactionColor", aColor);
+        m_BuildingMeshHolderRenderer.SetPropertyBlock(buildingPropertyBlock);
 
         // Traffic fx
         for (int i = 0; i < m_TrafficFxRenderers.Length; i++)

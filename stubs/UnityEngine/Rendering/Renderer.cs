@@ -1,7 +1,7 @@
 // Stand-in for Unity's renderers and meshes (the Unity engine is not rebuilt here): Renderer,
-// MeshRenderer, MeshFilter, Mesh, RenderSettings and Gizmos. Nothing is drawn: they keep the values
-// set on them. Renderer.material gives the renderer its own copy of the shared material, as in
-// Unity; with no material set, a blank placeholder material stands in.
+// MeshRenderer, MaterialPropertyBlock, MeshFilter, Mesh, RenderSettings and Gizmos. Nothing is
+// drawn: they keep the values set on them. Renderer.material gives the renderer its own copy of
+// the shared material, as in Unity; with no material set, a blank placeholder material stands in.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -9,6 +9,7 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
         bool m_OwnsFirstMaterial;
+        readonly MaterialPropertyBlock m_PropertyBlock = new MaterialPropertyBlock();
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
@@ -48,6 +49,24 @@ namespace UnityEngine
                 return m_Materials[0];
             }
             set { sharedMaterial = value; }
+        }
+
+        public void GetPropertyBlock(MaterialPropertyBlock properties) { properties.CopyFrom(m_PropertyBlock); }
+
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { m_PropertyBlock.CopyFrom(properties); }
+    }
+
+    /// <summary>Values a renderer draws with over its materials' own; kept, as nothing is drawn.</summary>
+    public class MaterialPropertyBlock
+    {
+        readonly System.Collections.Generic.Dictionary<string, object> m_Properties = new System.Collections.Generic.Dictionary<string, object>();
+
+        public void SetColor(string name, Color value) { m_Properties[name] = value; }
+
+        internal void CopyFrom(MaterialPropertyBlock other)
+        {
+            m_Properties.Clear();
+            foreach (var pair in other.m_Properties) { m_Properties[pair.Key] = pair.Value; }
         }
     }
 
