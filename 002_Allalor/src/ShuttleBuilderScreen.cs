@@ -159,12 +159,15 @@ public class ShuttleBuilderScreen : BaseScreen
         RefreshShuttlePartSlots();
         RefreshImage();
         m_StatsDisplayer.Setup(TemplateConfig.GetShuttle(m_CurrentRecipeTemplate.Out.TemplateId.Id), false);
-        UpdateArrowButtons();
+        if (!m_CancelPanelActive)
+        {
+            UpdateArrowButtons();
+        }
     }
 
     private void RefreshImage()
     {
-        TRecipe recipe = GetTRecipe(m_CurrentShownIndex);
+        TRecipe recipe = m_CurrentRecipeTemplate;
         TShuttle shuttle = (TShuttle)recipe.GetTItemOut();
         m_ShuttleImage.texture = AssetDictionaryUtil.GetBigTexture(shuttle.AssetDictKey); 
     }
