@@ -135,7 +135,7 @@ public class SpaceMapCameraController : MonoBehaviour, ICDCommandListener, ICDRe
         Vector3 aForward = m_Camera.transform.forward;
 
         // Offset first focus angle because of new drop down list UI
-        if (m_FocusType != EFocusType.Alpha)
+        if (m_FocusType == EFocusType.Alpha)
         {
             aForward = Quaternion.AngleAxis(m_OffsetFocusAngle, Vector3.forward) * m_Camera.transform.forward;
         }
