@@ -293,7 +293,10 @@ public class SpaceMapController : MonoBehaviour, ICDReportListener, ICDCommandLi
         // Cleared so the unlock animation does not play again for this subzone.
         aSubzone.IsNew = false;
         
-        Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_CAMERA_FOCUS, aSubZone.transform, EFocusType.Alpha);
+        if (aSubZone != null)
+        {
+            Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_CAMERA_FOCUS, aSubZone.transform, EFocusType.Alpha);
+        }
     }
     
     #endregion
@@ -424,6 +427,10 @@ public class SpaceMapController : MonoBehaviour, ICDReportListener, ICDCommandLi
 
         string aShuttleId = GetShuttleId(aParams[1]);
         ShuttleMarker aShuttleMarker = GetShuttleMarkerById(aShuttleId);
+        if (aShuttleMarker == null)
+        {
+            return;
+        }
         Manager.CDCore.BroadcastReport(CDDispatchId.SPACEMAP_SHUTTLE_TAP, aShuttleMarker.Shuttle);
         Manager.CDCore.BroadcastCommand(
                          CDDispatchId.SPACEMAP_CAMERA_FOCUS, 
@@ -442,6 +449,10 @@ public class SpaceMapController : MonoBehaviour, ICDReportListener, ICDCommandLi
 
         // When no active mission matches the template, this is null.
         Mission aMission = GetMission(aParams[1]);
+        if (aMission == null)
+        {
+            return;
+        }
         MissionMarker aMissionMarker = GetMissionMarker(aMission);
         Manager.CDCore.BroadcastReport(CDDispatchId.SPACEMAP_MISSION_TAP, aMissionMarker.Data);
         Manager.CDCore.BroadcastCommand(
