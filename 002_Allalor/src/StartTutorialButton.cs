@@ -92,6 +92,7 @@ public class StartTutorialButton : MonoBehaviour, ICDReportListener
         // Disarms the button and removes the badge after broadcasting, so one click starts the
         // tutorial once.
         SetButtonEnable(false);
+        m_StartButton.onClick.RemoveListener(StartTutorial);
         Destroy(m_BadgeInstance);
     }
 
