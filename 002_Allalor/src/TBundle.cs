@@ -115,11 +115,12 @@ public class TBundle : TBase
                 continue;
             }
 
-            // The loop below makes one call and one entry per unit. Example: a lot of 3 produces
-            // three entries that all point at the same lot.
+            // For agents and lootboxes the loop below makes one call and one entry per unit. Example:
+            // a lot of 3 produces three entries that all point at the same lot. Other items make one
+            // call that adds the whole lot quantity.
             float lQuantity = Items[lItemLotIdx].Quantity;
 
-            if ((lTemplate.Category & EItemCategory.Equipment) != 0)
+            if (lTemplate.Category != EItemCategory.Lootbox && !TemplateConfig.GetAgentTier(Items[lItemLotIdx].TemplateId.Id, out TAgentTier lAgentTier))
             {
                 //Equipment category is an exception, a valid lootbox recipe with equipment template should make TLootBox.LootResult
                 //with lResult.Quantity > 1, will not create equipment, so we force for creating another equipment below (with 1 quantity) instead
