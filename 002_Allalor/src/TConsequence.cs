@@ -85,6 +85,7 @@ public class TConsequence : TBase
 							// Removed so the filler loop below cannot pick the same template
 							// twice.
 							lTemplateList.RemoveAt(i);
+							break;
 						}
 					}
 				}
