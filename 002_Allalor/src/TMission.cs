@@ -96,11 +96,11 @@ public class TMission : TBase
 			}
 		}
 
-		// No zone match falls back to every non-epic mission. An empty set makes the index 0
+		// No zone match falls back to every named non-epic mission. An empty set makes the index 0
 		// lookup throw.
 		if (templateFinal.Count == 0)
 		{
-			templateFinal = templateAll;
+			templateFinal = templateAll.FindAll(t => t != null && t.TemplateId.Id != "NULL" && t.TemplateId.Id != string.Empty);
 		}
 
 		return templateFinal[UnityEngine.Random.Range(0, templateFinal.Count)].GenerateData(aSubZoneId, aRaceId, aRecommendedSkills);
