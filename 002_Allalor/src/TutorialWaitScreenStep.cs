@@ -9,13 +9,13 @@ public class TutorialWaitScreenStep : TutorialStep<DTutorialWaitScreenStep>
 
 
     /// <summary>
-    /// If the screen is already open, the step finishes at once, whatever WaitType is set.
+    /// If the screen is already open and WaitType is OpenScreen, the step finishes at once.
     /// </summary>
     public override void Execute()
     {
         base.Execute();
 
-        if (Manager.Screen.IsScreenOpen(Data.NewScreen))
+        if (m_Data.WaitType == TTutorialWaitScreenStep.EWaitType.OpenScreen && Manager.Screen.IsScreenOpen(Data.NewScreen))
             NotifyCurrentStepFinished();
     }
 
