@@ -50,6 +50,10 @@ public class UpdateType
         {
             if (m_UpdateList[i] == aFunction)
             {
+                if (m_RemovedDict.Remove(aFunction))
+                {
+                    m_RemovedCounter--;
+                }
                 return;
             }
         }
