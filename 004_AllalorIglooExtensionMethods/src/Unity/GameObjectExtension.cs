@@ -8,9 +8,9 @@ namespace Allalor.Igloo.ExtensionMethods.Unity
         public static T AddComponentIfMissingExt<T>(this GameObject aGo) where T : Component
         {
             T currentComponent = aGo.GetComponent<T>();
-            // ReferenceEquals skips Unity's overloaded null check, so a destroyed but still
-            // referenced component counts as present and is returned.
-            if (ReferenceEquals(currentComponent, null)) currentComponent = aGo.AddComponent<T>();
+            // Unity's overloaded null check treats a missing or destroyed component as null,
+            // so a new one is added in that case.
+            if (currentComponent == null) currentComponent = aGo.AddComponent<T>();
 
             return currentComponent;
         }
