@@ -5,11 +5,19 @@ namespace Allalor.Igloo.ExtensionMethods.Unity
     public static class TransformExtension
     {
         /// <summary>
-        /// LayerMask.value is a bitmask, not a layer index. The mask of layer 3 is 8, so this sets
-        /// layer 8 unless the caller passed a mask whose value is already an index.
+        /// LayerMask.value is a bitmask, not a layer index. The mask of layer 3 is 8, so the index
+        /// of its highest set bit is used as the layer.
         /// </summary>
         public static void SetLayerOnChildrenExt(this UnityEngine.Transform aTarget, UnityEngine.LayerMask aLayerMask, bool aSetOnSelfToo = true)
-            => aTarget.SetLayerOnChildrenExt(aLayerMask.value, aSetOnSelfToo);
+            => aTarget.SetLayerOnChildrenExt(LayerIndexFromMask(aLayerMask.value), aSetOnSelfToo);
+
+        private static int LayerIndexFromMask(int aMask)
+        {
+            uint mask = (uint)aMask;
+            int index = 0;
+            while (mask > 1) { mask >>= 1; index++; }
+            return index;
+        }
 
         /// <summary>
         /// An unknown layer name gives -1 from NameToLayer, and setting layer -1 makes Unity log an
