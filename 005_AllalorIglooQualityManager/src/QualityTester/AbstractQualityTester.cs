@@ -31,7 +31,7 @@ namespace Allalor.Igloo.QualityManager.QualityTester
 			int   frame = Time.frameCount;
 			float time  = Time.realtimeSinceStartup;
 
-			yield return new WaitForSeconds(aTimeToCheck);
+			yield return new WaitForSecondsRealtime(aTimeToCheck);
 
 			frame = Time.frameCount     - frame;
 			time  = Time.realtimeSinceStartup - time;
