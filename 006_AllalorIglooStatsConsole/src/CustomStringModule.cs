@@ -45,8 +45,7 @@ namespace Allalor.Igloo.StatsConsole
             {
                 return m_CustomStringParam.m_LogViewSettings.m_ShowInfo;
             }
-            // Setting this re-appends the fixed line without clearing the builder, so toggling it
-            // repeatedly on a fixed-text module grows the text each time.
+            // Setting this rebuilds the fixed line of a fixed-text module from the stored text.
             set
             {
                 m_CustomStringParam.m_LogViewSettings.m_ShowInfo = value;
@@ -122,6 +121,7 @@ namespace Allalor.Igloo.StatsConsole
         {
             if (!m_UpdatedEveryFrames)
             {
+                m_InfoStrBuilder.Length = 0;
                 m_InfoStrBuilder
                     .AppendFormat(COLORED_LINE_START, m_DefaultColor.ToColorTagExt())
                     .Append(ModuleTag)
