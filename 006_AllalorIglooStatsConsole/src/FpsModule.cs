@@ -81,6 +81,7 @@ namespace Allalor.Igloo.StatsConsole
 
             // Computed before the lines because all three of them read this rate.
             m_LastFramerate = m_FrameCounter / m_TimeCounter;
+            m_FrameTime = m_TimeCounter * 1000.0f / m_FrameCounter;
 
             // Lines are rebuilt only each period, so the text stays as it was between refreshes.
             m_InfoStrBuilder.Length = 0;
