@@ -76,6 +76,10 @@ namespace Allalor.Igloo.StatsConsole {
 
 		// init and prepare unity references
 		protected virtual void Awake() {
+			if (m_Instance != null && m_Instance != this) {
+				Destroy(gameObject);
+				return;
+			}
 			// Survives scene loads, so the console and its log file persist across the whole
 			// session.
 			DontDestroyOnLoad(gameObject);
