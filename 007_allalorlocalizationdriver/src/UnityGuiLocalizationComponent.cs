@@ -49,6 +49,11 @@ public abstract class UnityGuiLocalizationComponent : MonoBehaviour {
     {
         AwakeImpl();
     }
+
+    private void OnDestroy ()
+    {
+        Driver.OnSectionLoaded -= Driver_OnSectionLoaded;
+    }
     #endregion // Unity event handlers
 
     #region Callbacks
