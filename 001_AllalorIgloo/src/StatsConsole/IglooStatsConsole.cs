@@ -74,6 +74,11 @@ namespace Allalor.Igloo.StatsConsole
 
 		protected virtual void Awake()
 		{
+			if (m_Instance != null && m_Instance != this)
+			{
+				Destroy(gameObject);
+				return;
+			}
 			// Persists across scenes so logging sessions and registered modules survive level
 			// changes.
 			DontDestroyOnLoad(gameObject);
