@@ -62,7 +62,9 @@ public class LoreLayout : MonoBehaviour
 				m_RaceLoreItems[raceLoreItem.GetData<DLore>().LoreId] = raceLoreItem;
 			}
 		}
+		m_LeftButton.onClick.RemoveListener(OnLeftButtonClicked);
 		m_LeftButton.onClick.AddListener(OnLeftButtonClicked);
+		m_RightButton.onClick.RemoveListener(OnRightButtonClicked);
 		m_RightButton.onClick.AddListener(OnRightButtonClicked);
 		UpdateVisual(0);
 	}
