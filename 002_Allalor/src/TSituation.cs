@@ -31,10 +31,9 @@ public class TSituation : TBase
 	{
 		foreach (TemplateId x in Choices)
 		{
-			TChoice tChoice = TemplateConfig.GetChoice(x.Id);
 			// The text id "NULL" marks an unset entry. The result is true as soon as one choice's
 			// required skill is in aSkills.
-			if (x != null && x.Id != "NULL" && aSkills.Contains(tChoice.RequiredSkill.Id))
+			if (x != null && x.Id != "NULL" && aSkills.Contains(TemplateConfig.GetChoice(x.Id).RequiredSkill.Id))
 			{
 				return true;
 			}
