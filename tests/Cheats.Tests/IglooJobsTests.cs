@@ -101,5 +101,49 @@ namespace Cheats.Tests
             Assert.Equal("Ada", field.textComponent.text);
             Assert.Equal("Enter value...", ((Text)field.placeholder).text);
         }
+
+        [Fact]
+        public void EnumMapper_DropsAnObsoleteValueBeyondTheValueList()
+        {
+            Host.Reset();
+            var names = ScriptableObject.CreateInstance<FruitNames>();
+
+            // Saved with one value only and an obsolete key 7 after it.
+            JsonUtility.FromJsonOverwrite("{\"m_SerializedT\":[0,1,7],\"m_SerializedU\":[\"apple\"]}", names);
+
+            Assert.Equal("apple", names[EFruit.Apple]);
+            Assert.Null(names[EFruit.Banana]);
+            Assert.Null(names[EFruit.Cherry]);
+        }
+
+        [Fact]
+        public void EnumMapper_MapsAKeyListedTwice()
+        {
+            Host.Reset();
+            var names = ScriptableObject.CreateInstance<FruitNames>();
+
+            // The inspector's "+" duplicated the last element.
+            JsonUtility.FromJsonOverwrite("{\"m_SerializedT\":[0,1,2,2],\"m_SerializedU\":[\"apple\",\"banana\",\"cherry\",\"cherry\"]}", names);
+
+            Assert.Equal("apple", names[EFruit.Apple]);
+            Assert.Equal("banana", names[EFruit.Banana]);
+            Assert.Equal("cherry", names[EFruit.Cherry]);
+        }
+
+        [Fact]
+        public void FastAction_CallsTheLaterListenersWhenOneRemovesItself()
+        {
+            var calls = new List<string>();
+            var action = new FastAction();
+            Action once = null;
+            once = () => { calls.Add("once"); action.Remove(once); };
+            action.Add(once);
+            action.Add(() => calls.Add("always"));
+
+            action.Call();
+            action.Call();
+
+            Assert.Equal(new[] { "once", "always", "always" }, calls);
+        }
     }
 }

@@ -255,4 +255,22 @@ public class CoreRulesTests
         World.Pass(1f);
         Assert.Null(Shown());
     }
+
+    [Fact]
+    public void AnActionUnregisteredThenRegisteredAgainBeforeTheNextRunKeepsRunning()
+    {
+        UpdateType l_Update = new UpdateType();
+        int l_Calls = 0;
+        Action l_Action = () => l_Calls++;
+        l_Update.Register(l_Action);
+        l_Update.RunUpdate();
+
+        // A panel disabled and enabled again in the same frame.
+        l_Update.Unregister(l_Action);
+        l_Update.Register(l_Action);
+        l_Update.RunUpdate();
+        l_Update.RunUpdate();
+
+        Assert.Equal(3, l_Calls);
+    }
 }

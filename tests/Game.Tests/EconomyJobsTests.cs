@@ -350,4 +350,32 @@ public class EconomyJobsTests : IDisposable
         Assert.Equal(l_Days, Manager.DailyLogin.DaysClaimed);
         Assert.False(Manager.DailyLogin.UpdateDaily());
     }
+
+    [Fact]
+    public void ABundleLotGivesItsQuantityOnce()
+    {
+        World.Boot();
+        int l_Metal = World.Qty("RESOURCE_Metal");
+        int l_Agents = Manager.Inventory.TryGetItems(EItemCategory.Agent).Count;
+        TemplateConfig.GetAgentTier("AGENTTIER_Rare", out TAgentTier l_Tier);
+        TBundle l_Bundle = new TBundle();
+        l_Bundle.Items.Add(new TemplateItemLot(TemplateConfig.GetItem("RESOURCE_Metal").TemplateId, 3));
+        l_Bundle.Items.Add(new TemplateItemLot(l_Tier.TemplateId, 2));
+
+        l_Bundle.CreateRewards(TemplateConfig.GetTransaction("TRANSACTION_Bundle_01"), "Test", "Test");
+
+        Assert.Equal(l_Metal + 3, World.Qty("RESOURCE_Metal"));
+        Assert.Equal(l_Agents + 2, Manager.Inventory.TryGetItems(EItemCategory.Agent).Count);
+    }
+
+    [Fact]
+    public void APaymentInSoftCurrencyIsTrackedWithTheCurrencyCategoryAsItsId()
+    {
+        World.Boot();
+        World.PayAndDo(new List<TemplateItemLot> { new TemplateItemLot(new TemplateId(ETemplateType.Currency, World.SOFT), 10) }, null);
+
+        SpilGames.Unity.Base.Implementations.SpilUnityImplementationBase.SpilEvent l_Event = SpilGames.Unity.Spil.Instance.Events.FindLast(e => e.Name == "updatePlayerData");
+        SpilGames.Unity.Helpers.GameData.TrackingCurrency l_Currency = Assert.Single((List<SpilGames.Unity.Helpers.GameData.TrackingCurrency>)l_Event.Data["currencies"]);
+        Assert.Equal(("name:" + World.SOFT + ", id:" + (int)EItemCategory.SoftCurrency, -10), (l_Currency.name, l_Currency.delta));
+    }
 }

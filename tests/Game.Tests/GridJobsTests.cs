@@ -173,4 +173,28 @@ public class GridJobsTests
 
         Assert.Equal(10, l_Production.WaitingToBeGatheredQty);
     }
+
+    [Fact]
+    public void ACleaningStartedWhileARaceIsPickedHidesTheBuyButton()
+    {
+        World.Boot();
+        HabitatRaceScreen l_Screen = Ui.Screen<HabitatRaceScreen>(EScreen.HabitatRaceScreen);
+        World.Link(l_Screen, "m_TutorialId", new TextAsset(string.Empty) { name = "TUTORIAL_SET_01" });
+        // The recipe panel's prefab lies in the scene here: given an icon, it lets go of it and of
+        // the culture change when destroyed, as a panel in use does.
+        World.Link(l_Screen.GetComponentInChildren<PanelClusterRecipe>(true), "m_PanelResourceContent", Ui.Build<PanelResourceContent>());
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.HabitatRaceScreen, new object[] { false, Manager.Grid[0], Grid.GetPositionId(0, 1) });
+        GameObject l_BtnBuy = l_Screen.transform.Find("m_BtnBuy").gameObject;
+
+        // The player picks the human race: the buy button shows.
+        ButtonRace l_Human = l_Screen.GetComponentsInChildren<ButtonRace>(true).First(b => b.RaceId == World.HUMAN);
+        l_Human.BtnRace_Click();
+        Assert.True(l_BtnBuy.activeSelf);
+
+        // The waste is bought clean meanwhile: the selection is dropped, and the buy button with it
+        // (before the mend it stayed, and its click threw on the null selection).
+        World.PayAndDo(Manager.Grid[0].WasteCleanPrice, () => Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, World.Node(1, 2)));
+
+        Assert.False(l_BtnBuy.activeSelf);
+    }
 }

@@ -370,4 +370,32 @@ public class SettingsSaveJobsTests
         Assert.Contains(EGameFeature.SpaceMapReset, l_State.m_UnlockedGameFeatures);
         Assert.IsType<BatterySpawnAction>(Assert.Single(l_State.m_TimedActionList));
     }
+
+    [Fact]
+    public void ConverterV4_TwoAgentsTrainingTheSameSkillAtOnceKeepBothTrainings()
+    {
+        World.Boot();
+        GameState l_State = Old("{'ver':4,'items':[],'timedactions':["
+            + "{'$type':'TrainingAction#','agent':'Agent|AGENT_Human_Starter|a1','skill':'SKILL_Piloting','uid':'t1','start':'2020-01-01T00:00:00+00:00'},"
+            + "{'$type':'TrainingAction#','agent':'Agent|AGENT_Human_Starter|a2','skill':'SKILL_Piloting','uid':'t2','start':'2020-01-01T00:00:00+00:00'},"
+            + "{'$type':'TrainingAction#','agent':'Agent|AGENT_Human_Starter|a2','skill':'SKILL_Piloting','uid':'t3','start':'2020-01-01T00:00:00+00:00'}]}");
+
+        new SaveConverterV4().Convert(ref l_State);
+
+        // Only the true copy (same agent, same skill, same time) goes; the last copy is kept.
+        Assert.Equal(new[] { "t3", "t1" }, l_State.m_TimedActionList.ConvertAll(a => a.UniqueId));
+    }
+
+    [Fact]
+    public void ConverterV4_AnAgentWhosePowerLiesInOneOfItsTierRangesKeepsIt()
+    {
+        World.Boot();
+        GameState l_State = Old("{'ver':4,'items':[{'$type':'Agent#','data':{'$type':'DAgent#','race':'RACE_Human','rarity':'Common',"
+            + "'baseStatList':[{'type':'Power','value':12.5}],'templateId':{'type':'Agent','id':'AGENT_Human_Starter'}},'uid':'agent'}],'timedactions':[]}");
+
+        new SaveConverterV4().Convert(ref l_State);
+
+        // 12.5 lies in the Common tier's 10-15 range (a reroll gives a whole number).
+        Assert.Equal(12.5f, l_State.m_ItemList[0].GetData<DAgent>().GetBaseStatValue(ECharacteristic.Power));
+    }
 }

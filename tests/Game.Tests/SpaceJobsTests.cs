@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -240,5 +242,66 @@ public class SpaceJobsTests
             Manager.CDCore.BroadcastCommand(CDDispatchId.MISSION_START, l_Data, Manager.SpaceMap.GetSubZone(l_Data.SubZoneId).Shuttle);
             Assert.True(Manager.Mission.GetMission(l_Data).IsStarted);
         }
+    }
+
+    /// <summary>
+    /// A concrete row for the skill layout, as the scene's prefab has (LayoutGroup is abstract).
+    /// </summary>
+    private sealed class Row : LayoutGroup { }
+
+    [Fact]
+    public void AnAcquireRollEndsWithANewSkill()
+    {
+        World.Boot();
+        Agent l_Agent = (Agent)Manager.Inventory.TryGetItems(EItemCategory.Agent)[0];
+        int l_Skills = l_Agent.NumberOfSkill;
+        AgentSkillsScreen l_Screen = Ui.Screen<AgentSkillsScreen>(EScreen.AgentSkills);
+        World.Link(l_Screen, "m_RollTime", 1f);
+        // The scene's skill row.
+        World.Link(l_Screen.GetComponentInChildren<AgentSkillsLayoutGroup>(true), "m_SingleRowLayout", new GameObject("Row").AddComponent<Row>());
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.AgentSkills, new object[] { l_Agent, 0 });
+
+        // The acquire button: the race skills light up one a frame until the roll time is over.
+        l_Screen.OnAquireButtonClicked();
+        Assert.True(Task.Run(() => { for (int i = 0; i < 5; i++) { World.Pass(0.3f); } }).Wait(10000));
+
+        Assert.Equal(l_Skills + 1, l_Agent.NumberOfSkill);
+    }
+
+    [Fact]
+    public void UnequippingTheFirstCrewAgentMovesTheSecondUp()
+    {
+        World.Boot();
+        Shuttle l_Shuttle = World.FirstShuttle();
+        Agent l_First = (Agent)Manager.Inventory.TryGetItems(EItemCategory.Agent)[0];
+        Race l_Race = Manager.Race.RollNewAgentRace();
+        Agent l_Second = (Agent)Manager.Inventory.Create(l_Race.Template.GetRandomAgentTemplate());
+        l_Second.RollAgentTier(ERollRarityMethod.Normal);
+        Manager.CDCore.BroadcastCommand(CDDispatchId.ITEM_ADD, new DispatchAddItemContent(l_Second, EventReasons.ItemBought, "Test", "Test"));
+        World.Crew(l_Shuttle, l_First);
+        World.Crew(l_Shuttle, l_Second);
+        int l_FirstSlot = System.Array.FindIndex(l_Shuttle.EquippedItemArray, aX => aX.Item == l_First);
+
+        AssignCrewScreen l_Screen = Ui.Screen<AssignCrewScreen>(EScreen.AssignCrew);
+        // The screen's links to its carousel and card, as the scene sets them.
+        CarouselAgentCrew l_Carousel = l_Screen.GetComponentInChildren<CarouselAgentCrew>(true);
+        World.Link(l_Screen.GetComponentInChildren<AgentCrewCarouselSorter>(true), "m_Carousel", l_Carousel);
+        World.Link(l_Carousel, "m_ElementPrefab", l_Screen.GetComponentInChildren<PanelAgentCrew>(true));
+        foreach (Button l_Button in l_Screen.GetComponentsInChildren<Button>(true))
+        {
+            l_Button.targetGraphic = l_Button.gameObject.AddComponent<Image>();
+        }
+        // The space map's assign button on the sub-zone.
+        SubZone l_SubZone = Ui.Build<SubZone>();
+        l_SubZone.SetData(Manager.SpaceMap.GetSubZone(World.SUBZONE));
+        Manager.CDCore.BroadcastCommand(CDDispatchId.SCREEN_OPEN, EScreen.AssignCrew, l_SubZone);
+
+        // The first crew card, then the equipped card's unequip button.
+        l_Screen.GetComponentInChildren<AssignCrewShuttleCrewDisplayer>(true).OnCrewAgentSelected.Invoke(new PanelAgentCrewData(l_First));
+        PanelAgentCrew l_Equipped = l_Screen.transform.Find("m_EquippedAgentContainer").GetComponentInChildren<PanelAgentCrew>(true);
+        l_Equipped.OnUnequipAgent.Invoke(l_Equipped.Data);
+
+        Assert.Null(l_First.EquippedOnItem);
+        Assert.Same(l_Second, l_Shuttle.EquippedItemArray[l_FirstSlot].Item);
     }
 }

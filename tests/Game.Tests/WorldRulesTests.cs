@@ -262,4 +262,23 @@ public class WorldRulesTests
         }
         Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_REFRESH, l_Positions, aGrid);
     }
+
+    [Fact]
+    public void NewNodesOfABatchJoinTheClusterTheirRegionTouches()
+    {
+        World.Boot();
+        Grid l_Grid = Manager.Grid[0];
+        World.Node(1, 0).Data = NewHabitat(World.HUMAN);
+        Refresh(l_Grid, World.Node(1, 0));
+        Cluster l_Humans = Manager.Cluster.GetClusterAtPos(l_Grid, World.Node(1, 0).PositionId);
+
+        // (0,2) touches only (0,1), which touches the cluster at (1,0); (0,2) comes first.
+        World.Node(0, 2).Data = NewHabitat(World.HUMAN);
+        World.Node(0, 1).Data = NewHabitat(World.HUMAN);
+        Refresh(l_Grid, World.Node(0, 2), World.Node(0, 1));
+
+        Assert.Same(l_Humans, Manager.Cluster.GetClusterAtPos(l_Grid, World.Node(1, 0).PositionId));
+        Assert.Same(l_Humans, Manager.Cluster.GetClusterAtPos(l_Grid, World.Node(0, 2).PositionId));
+        Assert.Equal(3, l_Humans.Count);
+    }
 }

@@ -85,5 +85,33 @@ namespace Libs.Tests
             File.WriteAllText(QualityManager.GetResultsFilePath(), "{ damaged");
             Assert.False(manager.LoadCalibrationResults());
         }
+
+        [Fact]
+        public void CalibrationEndsWhileTheGameIsPaused()
+        {
+            Engine.Fresh();
+            GameObject testerPrefab = new GameObject("QualityTester");
+            testerPrefab.AddComponent<StaticContextTester>();
+            QualityManager manager = new GameObject("QualityManager").AddComponent<QualityManager>();
+            manager.m_QualityTester = testerPrefab.GetComponent<StaticContextTester>();
+            manager.m_TargetFps = 30f;
+            manager.m_BaseQuality = 0;
+            int? ended = null;
+            manager.TestEnded += (level, results) => ended = level;
+            Time.timeScale = 0f;
+            try
+            {
+                manager.StartCalibration();
+                for (int i = 0; i < 3000 && ended == null; i++)
+                {
+                    EngineLoop.Step(1f / 60f);
+                }
+            }
+            finally
+            {
+                Time.timeScale = 1f;
+            }
+            Assert.NotNull(ended);
+        }
     }
 }
