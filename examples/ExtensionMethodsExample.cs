@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Examples
 {
     /// <summary>
-    /// L6: the 004 extension methods on plain values, types, a coroutine and a GameObject tree.
+    /// The 004 extension methods on plain values, types, a coroutine and a GameObject tree.
     /// </summary>
     public static class ExtensionMethodsExample
     {

@@ -11,7 +11,7 @@ using UnityEngine;
 namespace Examples
 {
     /// <summary>
-    /// L3: the localization driver set up as the game sets it up (default configuration, Unity
+    /// The localization driver set up as the game sets it up (default configuration, Unity
     /// Resources loader, the sections PreDownload, general and content from
     /// 002_Allalor/Resources/Localization). Prints the same keys in English and in French, a prefix
     /// search and the replacement tags.

@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Examples
 {
     /// <summary>
-    /// L2: the quality manager runs its tester on a device whose frame rate falls as the quality
+    /// The quality manager runs its tester on a device whose frame rate falls as the quality
     /// level rises, picks the best level that holds the target, writes QualityManager/Results.json;
     /// a second start reads the saved level instead of testing again.
     /// </summary>

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace Examples
 {
     /// <summary>
-    /// L1: the stats console as a first scene holds it (FPS, memory, system info and a custom
+    /// The stats console as a first scene holds it (FPS, memory, system info and a custom
     /// string module on the console's GameObject, the CSV log file on), run for some frames; prints
     /// the overlay text and the CSV report.
     /// </summary>

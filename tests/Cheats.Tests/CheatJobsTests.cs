@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Cheats.Tests
 {
-    /// <summary>L4: the cheats shown by DisplayOnGui and the uGUI console, and run from them.</summary>
+    /// <summary>The cheats shown by DisplayOnGui and the uGUI console, and run from them.</summary>
     public class CheatJobsTests
     {
         [Fact]

@@ -21,7 +21,7 @@ namespace Cheats.Tests
         protected override void Init() { m_InitCount++; }
     }
 
-    /// <summary>L5: EnumMapper, FastAction, MonoSingleton and UGuiFactory.</summary>
+    /// <summary>EnumMapper, FastAction, MonoSingleton and UGuiFactory.</summary>
     public class IglooJobsTests
     {
         [Fact]

@@ -163,7 +163,7 @@ public class CoreRulesTests
     }
 
     [Fact]
-    public void G1_TheHudHearsTheHubOpenAtTheStart()
+    public void TheHudHearsTheHubOpenAtTheStart()
     {
         GameBoot.Reset();
         HudScreen l_Hud = null;
@@ -203,7 +203,7 @@ public class CoreRulesTests
     }
 
     [Fact]
-    public void G2_SpreadingTwoFingersOnTheHubGoesDownToTheDistrict()
+    public void SpreadingTwoFingersOnTheHubGoesDownToTheDistrict()
     {
         World.Boot();
         Ui.Screen<AlphaScreen>(EScreen.AlphaView);
@@ -228,7 +228,7 @@ public class CoreRulesTests
     }
 
     [Fact]
-    public void G24_ATappedToasterEndsAndTheNextNotificationKeepsItsWholeDuration()
+    public void ATappedToasterEndsAndTheNextNotificationKeepsItsWholeDuration()
     {
         World.Boot();
         // The toaster pool and the HUD's notification screen, as the scene holds them.

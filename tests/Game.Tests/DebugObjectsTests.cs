@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job G29, last point (issue 11): the debug objects of the scenes do what their code says.
+/// The debug objects of the scenes do what their code says.
 /// </summary>
 public class DebugObjectsTests
 {

@@ -7,10 +7,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs G13, G14, G16, G17 and G25 (issue 9) through the screens' own buttons: the black market
-/// (soft purchase, unpaid IAP, bundle), a loot box with its preview and the live event's hacking,
-/// the starter kit and the merchant's offer, resources bought and sold, a deep-link reward. Then
-/// the rules they rest on.
+/// The economy's jobs through the screens' own buttons: the black market (soft purchase, unpaid
+/// IAP, bundle), a loot box with its preview and the live event's hacking, the starter kit and the
+/// merchant's offer, resources bought and sold, a deep-link reward. Then the rules they rest on.
 /// </summary>
 public class EconomyJobsTests : IDisposable
 {
@@ -36,7 +35,7 @@ public class EconomyJobsTests : IDisposable
     }
 
     [Fact]
-    public void G13_BuyInTheBlackMarket()
+    public void BuyInTheBlackMarket()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         int l_Hard = World.Qty(World.HARD);
@@ -87,7 +86,7 @@ public class EconomyJobsTests : IDisposable
     }
 
     [Fact]
-    public void G14_OpenALootBoxFromItsPreviewAndHackOneInTheLiveEvent()
+    public void OpenALootBoxFromItsPreviewAndHackOneInTheLiveEvent()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         int l_Soft = World.Qty(World.SOFT);
@@ -142,7 +141,7 @@ public class EconomyJobsTests : IDisposable
     }
 
     [Fact]
-    public void G16_TheStarterKitIsUnpaidAndTheMerchantOfferIsBought()
+    public void TheStarterKitIsUnpaidAndTheMerchantOfferIsBought()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         int l_Hard = World.Qty(World.HARD);
@@ -174,7 +173,7 @@ public class EconomyJobsTests : IDisposable
     }
 
     [Fact]
-    public void G17_BuyAndSellResourcesAndBuyWhatARecipeLacks()
+    public void BuyAndSellResourcesAndBuyWhatARecipeLacks()
     {
         World.Boot();
         BaseItem l_Metal = Manager.Inventory.TryGetItem("RESOURCE_Metal");
@@ -223,7 +222,7 @@ public class EconomyJobsTests : IDisposable
     }
 
     [Fact]
-    public void G25_ADeepLinkRewardIsGrantedFromItsPopup()
+    public void ADeepLinkRewardIsGrantedFromItsPopup()
     {
         // The game opened by a link carrying 15 metal.
         GameBoot.Reset();

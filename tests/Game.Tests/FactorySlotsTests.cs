@@ -5,14 +5,14 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// G12's rule of a full slot list, through the factory screen as the scene holds it: its
+/// The factory's rule of a full slot list, through the factory screen as the scene holds it: its
 /// construction slots come from the profile, each craft takes a free one, and with none free the
 /// craft button crafts nothing.
 /// </summary>
 public class FactorySlotsTests
 {
     [Fact]
-    public void G12_CraftingTakesTheProfilesFreeSlotsThenIsRefused()
+    public void CraftingTakesTheProfilesFreeSlotsThenIsRefused()
     {
         World.Boot();
         // With the starting copy and alloy: three copies of a consumed blueprint (one stays listed

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job G29 (issue 11): the game's [Cheat] entries collected by the CheatManager, one of each
+/// The game's [Cheat] entries collected by the CheatManager, one of each
 /// category run against the booted game, and a cheat taking a typed argument.
 /// </summary>
 public class GameCheatsTests
@@ -22,7 +22,7 @@ public class GameCheatsTests
     }
 
     [Fact]
-    public void G29_TheGamesCheatsAreCollectedAndEachCategoryRuns()
+    public void TheGamesCheatsAreCollectedAndEachCategoryRuns()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         List<CheatManager.MethodCheat> l_Cheats = CheatManager.CollectCheats(new[] { typeof(Manager).Assembly });

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job G1: a new game boots and saves, a second run resumes that save, an old save is converted
+/// A new game boots and saves, a second run resumes that save, an old save is converted
 /// and a damaged one takes the save error popup.
 /// </summary>
 public class GameStartTests

@@ -5,13 +5,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs G3-G6 and G18 (issue 7): a district bought, a habitat built, waste cleaned, a cluster's
+/// A district bought, a habitat built, waste cleaned, a cluster's
 /// production gathered, habitats swapped and sold, a race's reputation levelled up.
 /// </summary>
 public class GridJobsTests
 {
     [Fact]
-    public void G3_BuyADistrictAfterItsMilestone()
+    public void BuyADistrictAfterItsMilestone()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Grid l_District = Manager.Grid[1];
@@ -52,7 +52,7 @@ public class GridJobsTests
     }
 
     [Fact]
-    public void G4_PlaceARaceOnANode()
+    public void PlaceARaceOnANode()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         int l_Soft = World.Qty(World.SOFT);
@@ -73,7 +73,7 @@ public class GridJobsTests
     }
 
     [Fact]
-    public void G5_CleanSpaceWaste()
+    public void CleanSpaceWaste()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Node l_Waste = World.Node(1, 2);
@@ -94,7 +94,7 @@ public class GridJobsTests
     }
 
     [Fact]
-    public void G6_GatherSwapAndSellAHabitat()
+    public void GatherSwapAndSellAHabitat()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         World.BuildHabitat(World.HUMAN, 0, 1);
@@ -134,7 +134,7 @@ public class GridJobsTests
     }
 
     [Fact]
-    public void G18_ReputationLevelUpGivesTheRaceLore()
+    public void ReputationLevelUpGivesTheRaceLore()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Race l_Human = Manager.Race.GetRace(World.HUMAN);
@@ -159,7 +159,7 @@ public class GridJobsTests
     }
 
     [Fact]
-    public void G6_AProductionWaitingForGridProductionStartsWhenItUnlocks()
+    public void AProductionWaitingForGridProductionStartsWhenItUnlocks()
     {
         World.Boot();
         World.BuildHabitat(World.HUMAN, 0, 1);

@@ -12,7 +12,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs G2, G24, G27 and G28 (issue 10): hub navigation, notifications, the back button, pause and
+/// Hub navigation, notifications, the back button, pause and
 /// resume; then the rules they rest on (screen stacking and layers, back-button priority).
 /// </summary>
 public class NavigationJobsTests : IDisposable
@@ -124,7 +124,7 @@ public class NavigationJobsTests : IDisposable
     }
 
     [Fact]
-    public void G2_NavigateBetweenHubScreens()
+    public void NavigateBetweenHubScreens()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         AlphaViewPrefab();
@@ -162,7 +162,7 @@ public class NavigationJobsTests : IDisposable
     }
 
     [Fact]
-    public void G24_NotificationsInGameLocalAndPush()
+    public void NotificationsInGameLocalAndPush()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Shuttle l_Shuttle = World.FirstShuttle();
@@ -191,7 +191,7 @@ public class NavigationJobsTests : IDisposable
     }
 
     [Fact]
-    public void G27_BackOnTheHubAsksToQuit()
+    public void BackOnTheHubAsksToQuit()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         AlphaViewPrefab();
@@ -218,7 +218,7 @@ public class NavigationJobsTests : IDisposable
     }
 
     [Fact]
-    public void G28_ResumeWaitsBehindTheLoadingOverlayForTheServer()
+    public void ResumeWaitsBehindTheLoadingOverlayForTheServer()
     {
         GameBoot.Reset();
         using (GameBoot.StartPingServer())

@@ -3,12 +3,12 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The world parts of jobs G12 (factory production), G15 (daily login) and G19 (milestones).
+/// The world parts of factory production, the daily login and milestones.
 /// </summary>
 public class ProgressJobsTests
 {
     [Fact]
-    public void G12_CraftInTheFactory()
+    public void CraftInTheFactory()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         DBlueprint l_Blueprint = Manager.Inventory.TryGetItem("BLUEPRINT_Gear006").GetData<DBlueprint>();
@@ -29,7 +29,7 @@ public class ProgressJobsTests
     }
 
     [Fact]
-    public void G15_ClaimTodaysDailyReward()
+    public void ClaimTodaysDailyReward()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         int l_Soft = World.Qty(World.SOFT);
@@ -49,7 +49,7 @@ public class ProgressJobsTests
     }
 
     [Fact]
-    public void G19_CompleteAMilestone()
+    public void CompleteAMilestone()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Milestone l_First = Manager.Objective.CurrentMilestone;
@@ -79,7 +79,7 @@ public class ProgressJobsTests
     }
 
     [Fact]
-    public void G19_AMilestoneLeftUnconfirmedIsShownAgainAtTheNextStart()
+    public void AMilestoneLeftUnconfirmedIsShownAgainAtTheNextStart()
     {
         string l_DataPath = GameBoot.Reset();
         GameBoot.Recorder l_Recorder;

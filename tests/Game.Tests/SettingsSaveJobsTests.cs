@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs G20, G21, G22 and G26 (issue 10): settings, a cutscene, saving and reloading (old saves
+/// Settings, a cutscene, saving and reloading (old saves
 /// converted, the save cheats), achievements with a player never signed in.
 /// </summary>
 public class SettingsSaveJobsTests
@@ -24,7 +24,7 @@ public class SettingsSaveJobsTests
     }
 
     [Fact]
-    public void G20_SettingsChangeLanguageVolumesAndAnimatedCharactersAndKeepThem()
+    public void SettingsChangeLanguageVolumesAndAnimatedCharactersAndKeepThem()
     {
         string l_DataPath = GameBoot.Reset();
         using (GameBoot.StartPingServer())
@@ -62,7 +62,7 @@ public class SettingsSaveJobsTests
     }
 
     [Fact]
-    public void G21_TheCutsceneButtonPlaysTheDownloadedVideoAndWithoutTheVideoServerIsAnError()
+    public void TheCutsceneButtonPlaysTheDownloadedVideoAndWithoutTheVideoServerIsAnError()
     {
         foreach (bool l_Served in new[] { true, false })
         {
@@ -108,7 +108,7 @@ public class SettingsSaveJobsTests
     }
 
     [Fact]
-    public void G22_SavesWaitForTheServerRunEvery15SecondsAndReloadIntoEveryModule()
+    public void SavesWaitForTheServerRunEvery15SecondsAndReloadIntoEveryModule()
     {
         string l_DataPath = GameBoot.Reset();
         using (GameBoot.StartPingServer())
@@ -147,7 +147,7 @@ public class SettingsSaveJobsTests
     }
 
     [Fact]
-    public void G22_AnExportedSaveImportedAsEachOldVersionIsConvertedAndLoaded()
+    public void AnExportedSaveImportedAsEachOldVersionIsConvertedAndLoaded()
     {
         string l_DataPath = GameBoot.Reset();
         List<string> l_SaveErrors = new List<string>();
@@ -186,7 +186,7 @@ public class SettingsSaveJobsTests
     }
 
     [Fact]
-    public void G26_AchievementsFollowTheGameReportsWhileThePlayerIsNeverSignedIn()
+    public void AchievementsFollowTheGameReportsWhileThePlayerIsNeverSignedIn()
     {
         string l_DataPath = GameBoot.Reset();
         List<string> l_Warnings = new List<string>();

@@ -6,13 +6,13 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs G7-G11 (issue 8): a shuttle sent, recalled and refilled, a probe launched and expired and
+/// A shuttle sent, recalled and refilled, a probe launched and expired and
 /// a race discovered, a mission run, an agent hired, trained and equipped, a shuttle built.
 /// </summary>
 public class SpaceJobsTests
 {
     [Fact]
-    public void G7_SendRecallAndRefillAShuttle()
+    public void SendRecallAndRefillAShuttle()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Shuttle l_Shuttle = World.FirstShuttle();
@@ -52,7 +52,7 @@ public class SpaceJobsTests
     }
 
     [Fact]
-    public void G8_LaunchAProbeAndDiscoverARace()
+    public void LaunchAProbeAndDiscoverARace()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Probe l_Probe = (Probe)Manager.Inventory.TryGetItems(EItemCategory.Probe)[0];
@@ -88,7 +88,7 @@ public class SpaceJobsTests
     }
 
     [Fact]
-    public void G9_RunAMissionAndResolveAChoice()
+    public void RunAMissionAndResolveAChoice()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         Shuttle l_Shuttle = World.FirstShuttle();
@@ -141,7 +141,7 @@ public class SpaceJobsTests
     }
 
     [Fact]
-    public void G10_HireTrainAndEquipAnAgent()
+    public void HireTrainAndEquipAnAgent()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
 
@@ -179,7 +179,7 @@ public class SpaceJobsTests
     }
 
     [Fact]
-    public void G11_BuildClaimAndCancelAShuttle()
+    public void BuildClaimAndCancelAShuttle()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         int l_Shuttles = Manager.Inventory.TryGetItems(EItemCategory.Shuttle).Count;

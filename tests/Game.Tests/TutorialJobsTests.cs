@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job G23 (issue 11): the first tutorial of a new game runs from the boot to its end, step after
+/// The first tutorial of a new game runs from the boot to its end, step after
 /// step, then the rules: a step that waits on a report, step order, resuming a saved tutorial.
 /// </summary>
 public class TutorialJobsTests
@@ -20,7 +20,7 @@ public class TutorialJobsTests
     }
 
     [Fact]
-    public void G23_TheFirstTutorialRunsFromTheBootToItsEnd()
+    public void TheFirstTutorialRunsFromTheBootToItsEnd()
     {
         GameBoot.Recorder l_Recorder = World.Boot();
         BaseScreen l_Grid = Ui.Screen<BaseScreen>(EScreen.GridScreen);

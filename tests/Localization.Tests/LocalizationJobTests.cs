@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Localization.Tests
 {
-    /// <summary>Job L3: the localization driver as the game uses it.</summary>
+    /// <summary>The localization driver as the game uses it.</summary>
     public class LocalizationJobTests
     {
         [Fact]
