@@ -53,8 +53,8 @@ public class BlackMarketPageBundle : BlackMarketPage, ICDReportListener, ICDComm
     {
         for (int i = m_BundleItemsContainer.childCount - 1; i >= 0; --i)
         {
-            GameObject dish = m_BundleItemsContainer.GetChild(i).gameObject;
-            Destroy(dish);
+            GameObject child = m_BundleItemsContainer.GetChild(i).gameObject;
+            Destroy(child);
         }
     }
 

@@ -388,9 +388,9 @@ public class BlackMarketScreen : BaseScreen
                 {
                     if (aTransactionB is TTransactionIAP)
                     {
-                        TTransactionIAP normA = (TTransactionIAP)aTransactionA;
-                        TTransactionIAP normB = (TTransactionIAP)aTransactionB;
-                        return normA.RewardItem.Quantity.CompareTo(normB.RewardItem.Quantity);
+                        TTransactionIAP iapA = (TTransactionIAP)aTransactionA;
+                        TTransactionIAP iapB = (TTransactionIAP)aTransactionB;
+                        return iapA.RewardItem.Quantity.CompareTo(iapB.RewardItem.Quantity);
                     }
                     else
                     {

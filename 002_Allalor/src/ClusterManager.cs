@@ -764,9 +764,9 @@ public class ClusterManager : AbstractManager, ICDCommandListener, ICDReportList
 
     private T GetFirstElementInHashSet<T>(HashSet<T> aHashSet)
     {
-        foreach (var blah in aHashSet)
+        foreach (var element in aHashSet)
         {
-            return blah;
+            return element;
         }
         // Gives default, which is null for clusters, on an empty set.
         return default(T);

@@ -439,14 +439,14 @@ public static class ColorEx
 		Debug.Log (low);
 		// Both reads are in range only because of the clamp above; without it a negative or
 		// above-40000 temperature throws IndexOutOfRangeException.
-		Color clow = colors[low];
-		Color chige =  colors[high];
+		Color colorLow = colors[low];
+		Color colorHigh =  colors[high];
 
 		// Fraction of the way from low to high; it equals position minus low because the position
 		// is never negative. For 6550 it is 0.5, so the result lies halfway between entries 65 and
 		// 66. For a whole position it is 0 and the result is exactly entry low.
 		float ex = ((float)t*400f)%1f;
-		Color cm = Color.Lerp (clow, chige, ex);
+		Color cm = Color.Lerp (colorLow, colorHigh, ex);
 		
 		return cm ;
 	}

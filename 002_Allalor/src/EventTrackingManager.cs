@@ -1158,20 +1158,20 @@ public class EventTrackingManager : AbstractManager, ICDReportListener {
         {
           String stringreason= "error playing introduction video";
 
-          Dictionary<string,object> casserror = new Dictionary<string,object>();
-          casserror.Add("reason", stringreason);
+          Dictionary<string,object> errorProperties = new Dictionary<string,object>();
+          errorProperties.Add("reason", stringreason);
           if (aCDDispatch.m_Params != null && aCDDispatch.m_Params.Length > 0)
           {
            // [0] must be a string or null; any other type throws and is logged by OnReport.
-           casserror.Add("videoid",(string)aCDDispatch.m_Params[0]);
+           errorProperties.Add("videoid",(string)aCDDispatch.m_Params[0]);
           }
           else
           {
             // The fallback text "unknow" is the exact value sent when the video id is not given.
-            casserror.Add("videoid","unknow");
+            errorProperties.Add("videoid","unknow");
           }
 
-          Spil.Instance.SendCustomEvent("errorShown", casserror);
+          Spil.Instance.SendCustomEvent("errorShown", errorProperties);
         }
 
           break;

@@ -249,7 +249,7 @@ public class Grid : IGrid, IEnumerable<Node>, IEnumerable
 		{
 			var habitatCount = 0;
 			var sectorCount = 0;
-			HashSet<string> speciesCount = new HashSet<string>();
+			HashSet<string> species = new HashSet<string>();
 
 			// A species is counted once per distinct race, however many habitats it holds.
 			foreach (Node node in this)
@@ -258,7 +258,7 @@ public class Grid : IGrid, IEnumerable<Node>, IEnumerable
 				if (node.IsInhabited)
 				{
 					habitatCount++;
-					speciesCount.Add(node.Data.Race);
+					species.Add(node.Data.Race);
 				}
 
 				// count all sectors
@@ -271,7 +271,7 @@ public class Grid : IGrid, IEnumerable<Node>, IEnumerable
 				}
 			}
 
-			return new GridStatInfo(habitatCount, sectorCount, speciesCount.Count);
+			return new GridStatInfo(habitatCount, sectorCount, species.Count);
 		}
 	}
 

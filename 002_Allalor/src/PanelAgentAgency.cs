@@ -499,8 +499,8 @@ public class PanelAgentAgency : CarouselElementGeneric<PanelAgentAgencyData>, IC
             case CDDispatchId.AGENT_SKILL_UPDATE:
                 if (Data != null && Data.Agent != null && aCDDispatch.m_Params[0] is Agent)
                 {
-                    Agent lesVariablesLa = aCDDispatch.m_Params[0] as Agent;
-                    if (lesVariablesLa.UniqueId == Data.Agent.UniqueId)
+                    Agent agent = aCDDispatch.m_Params[0] as Agent;
+                    if (agent.UniqueId == Data.Agent.UniqueId)
                     {
                         UpdateSkill();
                     }

@@ -228,9 +228,9 @@ public class PanelMission : MonoBehaviour, ICDReportListener
 	{
 		Race race = Manager.Race.GetRace(aMissionData.RaceId);
 		// Undiscovered races show a generic name and an unknown energy type.
-		bool flag = Manager.Race.IsRaceDiscovered(race.Data.Id);
+		bool isDiscovered = Manager.Race.IsRaceDiscovered(race.Data.Id);
 		ButtonRace.EState eState;
-		if (flag)
+		if (isDiscovered)
 		{
 			this.m_TxtRaceName.text = LocalizationDriver.Instance.GetString(ELocSections.content, race.Data.Name);
 			eState = ButtonRace.EState.Normal;
@@ -241,7 +241,7 @@ public class PanelMission : MonoBehaviour, ICDReportListener
 			eState = ButtonRace.EState.NotYetMet;
 		}
 		this.m_ButtonRace.Setup(race, ButtonRace.EName.NoName, ButtonRace.EQty.NoQty, eState, ButtonRace.EIsReputation.No);
-		this.m_ButtonEnergy.Setup(race.Energy.EnergyType, flag ? ButtonEnergyType.EState.Normal : ButtonEnergyType.EState.Unknown);
+		this.m_ButtonEnergy.Setup(race.Energy.EnergyType, isDiscovered ? ButtonEnergyType.EState.Normal : ButtonEnergyType.EState.Unknown);
 	}
 
 	private void OnCultureChange()

@@ -77,11 +77,11 @@ public class PopupSpecialOffer : BaseScreen
         m_CancelButton.onClick.AddListener(() => OnCancelButtonClicked());
 
         var transactionBtn = m_BtnTransaction;
-        string msg = "Popup special offer";
-		string itemTemplateId = "Special offer " + m_Merchant.Id;
+        string location = "Popup special offer";
+		string reasonDetails = "Special offer " + m_Merchant.Id;
 		List<TemplateItemLot> itemCost = new List<TemplateItemLot>();
 		itemCost.Add(m_Offer.Cost);
-		transactionBtn.Setup(msg, itemTemplateId, itemCost, () => OnPurchaseButtonClicked(), null, false, null);
+		transactionBtn.Setup(location, reasonDetails, itemCost, () => OnPurchaseButtonClicked(), null, false, null);
 
 		UpdateDisplay();
     }

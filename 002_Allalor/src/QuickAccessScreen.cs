@@ -135,8 +135,8 @@ public class QuickAccessScreen : BaseScreen
 		SetOpened(m_Animator.GetBool("IsOpen"));
 		DisplayAlphaNavigationBar(false);
 		// Special tags are shown only while the space map, alpha view or grid is open.
-		bool flag = Manager.Screen.IsScreenOpen(EScreen.SpaceMapScreen) || Manager.Screen.IsScreenOpen(EScreen.AlphaView) || Manager.Screen.IsScreenOpen(EScreen.GridScreen);
-		DisplaySpecialTags(flag);
+		bool showSpecialTags = Manager.Screen.IsScreenOpen(EScreen.SpaceMapScreen) || Manager.Screen.IsScreenOpen(EScreen.AlphaView) || Manager.Screen.IsScreenOpen(EScreen.GridScreen);
+		DisplaySpecialTags(showSpecialTags);
 	}
 
 	/// <summary>

@@ -239,7 +239,7 @@ public class SpaceMapManager : AbstractManager, ICDCommandListener, ICDReportLis
     private void OnLaunchShuttle(Shuttle aShuttle, string aDestinationId)
     {
         Vector3 origin;
-        int cost = GetTravelTime(aShuttle, aDestinationId);
+        int travelTime = GetTravelTime(aShuttle, aDestinationId);
 
         TimedActionManager taM = Manager.TimedAction;
         List<BaseTimedAction> recallsList = taM.FindAll(aX => aX is TravelShuttleAction);
@@ -255,9 +255,9 @@ public class SpaceMapManager : AbstractManager, ICDCommandListener, ICDReportLis
             // If we are returning, then the time has already partially elapsed
             if (existAction.OriginId == aDestinationId)
             {
-                // Turning back covers only the part already flown. For example, cost 40 at
+                // Turning back covers only the part already flown. For example, travelTime 40 at
                 // completion 0.3 gives CeilToInt(12) = 12.
-                cost = Mathf.CeilToInt(cost * completion);
+                travelTime = Mathf.CeilToInt(travelTime * completion);
             }
 
             Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_REMOVE, existAction);
@@ -269,7 +269,7 @@ public class SpaceMapManager : AbstractManager, ICDCommandListener, ICDReportLis
 
         // The duration is at least 1, so a zero travel time (zero speed, or turning back at
         // completion 0) still produces a timed action.
-        TTimedAction aTT = new TTimedAction(0, 0, 0, Mathf.Max(1, cost), 0, false, true);
+        TTimedAction aTT = new TTimedAction(0, 0, 0, Mathf.Max(1, travelTime), 0, false, true);
         TravelShuttleAction travelAction = new TravelShuttleAction(aTT, aShuttle, aDestinationId, origin);
         Manager.CDCore.BroadcastCommand(CDDispatchId.TIMED_ACTION_ADD, travelAction);
     }

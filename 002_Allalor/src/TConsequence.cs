@@ -112,8 +112,8 @@ public class TConsequence : TBase
 			UnityEngine.Debug.Log( "TConsequence.GetConsequenceList() - TemplateConfig.TemplateConsequences does not contain a single Consequence for DangerLevel " + aDangerLevel );
 
             //Put something at least! - Fallback
-            TConsequence[] lAModelEx = TemplateConfig.TemplateConsequences.Values.ToArray();
-            lResult.Add(lAModelEx[UnityEngine.Random.Range(0, lAModelEx.Length)].GenerateData());
+            TConsequence[] lAllConsequences = TemplateConfig.TemplateConsequences.Values.ToArray();
+            lResult.Add(lAllConsequences[UnityEngine.Random.Range(0, lAllConsequences.Length)].GenerateData());
         }
 
 		return lResult;

@@ -45,9 +45,9 @@ public class TLoot : TBase
 			//Add EventSpecial LootTable if the event is currently running
 			for (int j = 0; j < loot.EventSpecials.Count; j++)
 			{
-				var evespe = loot.EventSpecials[j];
-				if (Manager.LiveEvent.HasCurrentEvent(evespe.EventType))
-					waitingList.AddRange(evespe.Items);
+				var eventSpecial = loot.EventSpecials[j];
+				if (Manager.LiveEvent.HasCurrentEvent(eventSpecial.EventType))
+					waitingList.AddRange(eventSpecial.Items);
 			}
 		}
 

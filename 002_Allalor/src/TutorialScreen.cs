@@ -113,10 +113,10 @@ public class TutorialScreen : BaseScreen
         try
         {
             //Tutorial to learn back button deal with a help step that has no text button
-            DTutorialUiHelpStep buildType = Manager.Tutorial.m_CurrentTutorial.CurrentStep.BaseData as DTutorialUiHelpStep;
+            DTutorialUiHelpStep helpStep = Manager.Tutorial.m_CurrentTutorial.CurrentStep.BaseData as DTutorialUiHelpStep;
             // On a help step whose text button is disabled, back completes the step instead of
             // asking to quit the game.
-            if (buildType != null && buildType.TutorialTextConfig.TextButtonMode == ETutorialTextButtonMode.Disable)
+            if (helpStep != null && helpStep.TutorialTextConfig.TextButtonMode == ETutorialTextButtonMode.Disable)
             {
                 //Use the back button to validate the step
                 Manager.CDCore.BroadcastReport(CDDispatchId.TUTORIAL_STEP_FINISHED, Manager.Tutorial.m_CurrentTutorial.CurrentStep);
