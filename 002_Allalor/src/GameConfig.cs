@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 public class GameConfig
 {
     [JsonProperty("templateConfig")]
-    public DaltavikTemplateConfig TemplateConfig { get; set; }
+    public SpilTemplateConfig TemplateConfig { get; set; }
 
     [JsonProperty("TGlobalConfig")]
     public TGlobalConfig TGlobalConfig { get; set; }

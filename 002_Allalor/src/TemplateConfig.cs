@@ -641,7 +641,7 @@ public class TemplateConfig
         TemplateVersionsConfig = overridingVersionsConfig ?? TemplateVersionsConfig;    
     }
 
-    public void MergeTemplates(DaltavikTemplateConfig overridingConfig)
+    public void MergeTemplates(SpilTemplateConfig overridingConfig)
     {
         // Applies an override on top of the loaded tables. Each singleton section is replaced only
         // when the override carries one. Every listed template is added by id: it replaces a local
@@ -825,7 +825,7 @@ public class TemplateConfig
             AddTemplate(template);
         }
 
-        Debug.Log("<<<< DaltavikOnlineConfig :: Merged templates >>>>");
+        Debug.Log("<<<< SpilOnlineConfig :: Merged templates >>>>");
     }
 
 

@@ -9,7 +9,7 @@ using UnityEngine;
 /// JsonProperty are read or written, so Version is never filled from the JSON.
 /// </summary>
 [Serializable, JsonObject(MemberSerialization.OptIn)]
-public class DaltavikTemplateConfig
+public class SpilTemplateConfig
 {
     public string Version;
 
