@@ -85,7 +85,7 @@ public class AssetDictionaryManagerTester : MonoBehaviour
             Destroy(m_Current3dItem);
         }
         var _ReceivedGo = m_AssetDictionaryManager.GetGameObjectByKey(aPath);
-        m_Current3dItem = Instantiate(_ReceivedGo) as GameObject;
+        m_Current3dItem = Instantiate(_ReceivedGo);
         // worldPositionStays false keeps the prefab's local position, rotation and scale relative
         // to the container.
         m_Current3dItem.transform.SetParent(m_Container.transform, false);

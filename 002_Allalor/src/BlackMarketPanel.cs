@@ -192,7 +192,7 @@ public class BlackMarketPanel : CarouselElement
     protected virtual int CalculateDiscount(TemplateItemLot aItemLot)
     {
         // Rounded up, so a quantity of 10 at 0.15 gives 2 rather than 1.5.
-        float discountedValue = (float)aItemLot.Quantity * m_Transaction.Discount;
+        float discountedValue = aItemLot.Quantity * m_Transaction.Discount;
         return Mathf.CeilToInt(discountedValue);
     }
 

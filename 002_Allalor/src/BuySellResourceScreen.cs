@@ -112,7 +112,7 @@ public class BuySellResourceScreen : BaseScreen
             ButtonRace.EState m_State = m_IsRaceDiscovered ? ButtonRace.EState.Active : ButtonRace.EState.Grey;
             ButtonRace.EName m_Name = m_IsRaceDiscovered ? ButtonRace.EName.RaceName : ButtonRace.EName.UnknownName;
 
-            ButtonRace m_ButtonRace = Instantiate(m_ButtonRacePrefab) as ButtonRace;
+            ButtonRace m_ButtonRace = Instantiate(m_ButtonRacePrefab);
             m_ButtonRace.transform.SetParent(m_ButtonRaceContainer, false);
             m_ButtonRace.Setup(m_Race[i], m_Name, ButtonRace.EQty.NoQty, m_State, ButtonRace.EIsReputation.No);
         }

@@ -144,12 +144,12 @@ public class GridController : MonoBehaviour, ICDCommandListener, ICDReportListen
 	// This method is made to continue the timed action from where they were interrupted
 	private void ResumeTimedActions()
 	{
-        // Each entry is cast to ConstructionAction. Every action's node must have a view in the
-        // shown grid, or the lookup returns null and the call throws.
+        // Every action's node must have a view in the shown grid, or the lookup returns null and
+        // the call throws.
         var constructionActions = Manager.Grid.GetConstructionActions(Manager.Grid.CurrentGridIndex);
         for (var i = 0; i < constructionActions.Count; i++)
         {
-            var constructionAction = (ConstructionAction)constructionActions[i];
+            var constructionAction = constructionActions[i];
             var nodeView = GetNodeViewAtPos(constructionAction.Node.PositionId);
             var constructionNode = (ConstructionNodeData)constructionAction.Node.Data;
             nodeView.RefreshConstruction(constructionAction.Node, constructionNode.RaceToBe);
@@ -160,7 +160,7 @@ public class GridController : MonoBehaviour, ICDCommandListener, ICDReportListen
         for (var i = 0; i < cleaningActions.Count; i++)
         {
             // Same rule as above for cleaning actions.
-            var cleaningAction = (CleaningAction)cleaningActions[i];
+            var cleaningAction = cleaningActions[i];
             var nodeView = GetNodeViewAtPos(cleaningAction.Node.PositionId);
             var cleaningNode = (CleaningNodeData)cleaningAction.Node.Data;
             nodeView.DisplayCleanProgressFX(default(Color));

@@ -110,7 +110,7 @@ public class LootBoxScreen : BaseScreen
 
 	public override void OnCommand(CDDispatch aCDDispatch)
     {
-		switch ((CDDispatchId)aCDDispatch.m_DispatchID)
+		switch (aCDDispatch.m_DispatchID)
 		{
 			case CDDispatchId.SCREEN_OPEN:
 				// The 3D and foreground cameras stay off only while the preview popup is open.

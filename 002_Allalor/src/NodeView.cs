@@ -391,7 +391,7 @@ public class NodeView : MonoBehaviour, IPoolable, ICDCommandListener, ICDReportL
 			{
 				// The handler clears the reference when the effect returns to the pool, so a later
 				// selection creates a new one.
-				m_CurrentSelectionFX = (FXObject)Manager.FXManager.PlayFX(PoolObjectId.HexagoneSelectedFX, transform);
+				m_CurrentSelectionFX = Manager.FXManager.PlayFX(PoolObjectId.HexagoneSelectedFX, transform);
 				SetFXColor(m_CurrentSelectionFX);
 				m_CurrentSelectionFX.GetComponent<PoolObject>().OnReturnToPool += OnSelectedFXReturnedToPool;
 			}

@@ -58,7 +58,7 @@ public class PopupNewRace : BaseScreen
 		m_BackgroundImage.texture = AssetDictionaryUtil.GetBackgroundBig(lRace.Data.AssetDictKey);
 
         // Passing false keeps the prefab's local layout inside the icon container.
-        ButtonEnergyType lButtonEnergyType = Instantiate(m_ButtonEnergyTypePrefab, m_EnergyIconContainer, false) as ButtonEnergyType;
+        ButtonEnergyType lButtonEnergyType = Instantiate(m_ButtonEnergyTypePrefab, m_EnergyIconContainer, false);
         lButtonEnergyType.Setup(lRace.Energy.EnergyType, ButtonEnergyType.EState.NormalFilled);
 
         // The discovery sound plays on every Setup call.

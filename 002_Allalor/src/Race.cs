@@ -91,7 +91,7 @@ public class Race
 	/// </summary>
 	public int ExperienceNeededToNextLevel
 	{
-		get { return IsMaxLevelReach ? 0 : Math.Max(0, (int)GetCurrentReputLevelReward().ReputationNeeded - m_Data.Reputation); }
+		get { return IsMaxLevelReach ? 0 : Math.Max(0, GetCurrentReputLevelReward().ReputationNeeded - m_Data.Reputation); }
 	}
 
 	/// <summary>

@@ -720,7 +720,7 @@ public class SaveManager : AbstractManager, ICDCommandListener, ICDReportListene
 
 	private void DisplayImportedSaveFeedback()
 	{
-		GameObject importedSaveFeedback = (GameObject)Instantiate(m_ImportSaveFeedback);
+		GameObject importedSaveFeedback = Instantiate(m_ImportSaveFeedback);
 		importedSaveFeedback.transform.SetParent(Manager.Screen.GetLayerTransform(ELayer.ExitPopup), false);
 	}
 

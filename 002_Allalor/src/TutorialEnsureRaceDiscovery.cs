@@ -26,7 +26,7 @@ public class TutorialEnsureRaceDiscovery : TutorialStep<DTutorialEnsureRaceDisco
         Race race = Manager.Race.GetRace(raceId);
         if (Data.MinLevel1Reputation && race != null && race.Data.Level < 1)
         {
-            Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_REPUTATION_CHANGE, raceId, (int)race.ExperienceNeededToNextLevel);
+            Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_REPUTATION_CHANGE, raceId, race.ExperienceNeededToNextLevel);
             Manager.CDCore.BroadcastCommand(CDDispatchId.RACE_REPUTATION_LEVEL_UP, raceId);
         }
 
