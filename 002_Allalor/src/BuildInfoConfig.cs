@@ -30,8 +30,7 @@ public class BuildInfoConfig : ScriptableObject
         {
             return new BuildInfoData();
         }
-        var _Result = JsonConvert.DeserializeObject<BuildInfoData>(m_BuildJsonFile.text);
-        return _Result;
+        return JsonConvert.DeserializeObject<BuildInfoData>(m_BuildJsonFile.text);
     }
 
     #endregion

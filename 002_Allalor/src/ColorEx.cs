@@ -446,8 +446,6 @@ public static class ColorEx
 		// is never negative. For 6550 it is 0.5, so the result lies halfway between entries 65 and
 		// 66. For a whole position it is 0 and the result is exactly entry low.
 		float ex = ((float)t*400f)%1f;
-		Color cm = Color.Lerp (colorLow, colorHigh, ex);
-		
-		return cm ;
+		return Color.Lerp (colorLow, colorHigh, ex);
 	}
 }

@@ -674,8 +674,7 @@ public class SpaceMapManager : AbstractManager, ICDCommandListener, ICDReportLis
 
     public List<DZone> GetAllZone()
     {
-        List<DZone> listDZ = new List<DZone>(m_Zones.Values);
-        return listDZ;
+        return new List<DZone>(m_Zones.Values);
     }
 
     public bool HasSubZone(string aSubZoneId)

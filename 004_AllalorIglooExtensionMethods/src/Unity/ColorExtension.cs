@@ -34,8 +34,7 @@ namespace Allalor.Igloo.ExtensionMethods.Unity
             if (d < 0.5) call = 0; else call = 255; 
             // The Color constructor takes floats in 0..1, so 255 is outside the usual range.
             // Values above 1 still render as white.
-            Color contrastC = new Color(call, call, call); 
-            return contrastC;
+            return new Color(call, call, call); 
         }
     }
 }
