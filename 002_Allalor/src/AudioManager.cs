@@ -25,7 +25,7 @@ public class AudioManager : AbstractManager, ICDCommandListener
     /// Written only for a percent of exactly 0; the percent getters report 0 for any mixer value at
     /// or below it.
     /// </summary>
-    private const int NO_VOLUME = -80; //effectively 0 volume
+    public const int NO_VOLUME = -80; //effectively 0 volume
 
     /// <summary>
     /// Every mixer must expose a parameter with exactly this name; otherwise Unity's SetFloat and

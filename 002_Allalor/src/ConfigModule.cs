@@ -181,10 +181,10 @@ public class ConfigModule : AbstractManager, ICDCommandListener
                 // The parameter must be a boxed float. An int or double here throws
                 // InvalidCastException on unboxing. The 0..1 volume is kept as the mixers'
                 // decibels (0 mutes at -80), which AudioManager.Init gives them as they are.
-                VolumeSound = (float)aCDDispatch.m_Params[0] != 0 ? Manager.Audio.TransformPercentToVolume((float)aCDDispatch.m_Params[0]) : -80f;
+                VolumeSound = (float)aCDDispatch.m_Params[0] != 0 ? Manager.Audio.TransformPercentToVolume((float)aCDDispatch.m_Params[0]) : AudioManager.NO_VOLUME;
                 break;
             case CDDispatchId.CHANGESFXVOLUME:
-                VolumeSfx = (float)aCDDispatch.m_Params[0] != 0 ? Manager.Audio.TransformPercentToVolume((float)aCDDispatch.m_Params[0]) : -80f;
+                VolumeSfx = (float)aCDDispatch.m_Params[0] != 0 ? Manager.Audio.TransformPercentToVolume((float)aCDDispatch.m_Params[0]) : AudioManager.NO_VOLUME;
                 break;
         }
     }

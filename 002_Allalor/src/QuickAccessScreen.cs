@@ -132,7 +132,7 @@ public class QuickAccessScreen : BaseScreen
 
 	private void OnEnable()
 	{
-		SetOpened(m_Animator.GetBool("IsOpen"));
+		SetOpened(m_Animator.GetBool(OPEN_ANIM));
 		DisplayAlphaNavigationBar(false);
 		// Special tags are shown only while the space map, alpha view or grid is open.
 		bool showSpecialTags = Manager.Screen.IsScreenOpen(EScreen.SpaceMapScreen) || Manager.Screen.IsScreenOpen(EScreen.AlphaView) || Manager.Screen.IsScreenOpen(EScreen.GridScreen);
@@ -314,9 +314,9 @@ public class QuickAccessScreen : BaseScreen
 	private void DisplayAlphaNavigationBar(bool aDisplay = true)
 	{
 		// Skipped until the animator is initialized. The value is written only when it changes.
-		if (m_AlphaNavigationAnimator.isInitialized && m_AlphaNavigationAnimator.GetBool("IsOpen") != aDisplay)
+		if (m_AlphaNavigationAnimator.isInitialized && m_AlphaNavigationAnimator.GetBool(OPEN_ANIM) != aDisplay)
 		{
-			m_AlphaNavigationAnimator.SetBool("IsOpen", aDisplay);
+			m_AlphaNavigationAnimator.SetBool(OPEN_ANIM, aDisplay);
 		}
 	}
 
@@ -337,7 +337,7 @@ public class QuickAccessScreen : BaseScreen
 
 	public void SetOpened(bool aOpened)
 	{
-		m_Animator.SetBool("IsOpen", aOpened);
+		m_Animator.SetBool(OPEN_ANIM, aOpened);
 	}
 
 	private void SilentToggleOn(AllalorToggle aToggle)
@@ -597,8 +597,8 @@ public class QuickAccessScreen : BaseScreen
 			DisplaySpecialTags(false);
 			break;
 		case EScreen.DistrictScreen:
-			m_PreviouslyOpened.Push(m_Animator.GetBool("IsOpen"));
-			m_AlphaMenuPreviouslyOpened.Push(m_AlphaNavigationAnimator.GetBool("IsOpen"));
+			m_PreviouslyOpened.Push(m_Animator.GetBool(OPEN_ANIM));
+			m_AlphaMenuPreviouslyOpened.Push(m_AlphaNavigationAnimator.GetBool(OPEN_ANIM));
 			SetOpened(false);
 			break;
 		case EScreen.LootBoxScreen:
@@ -610,8 +610,8 @@ public class QuickAccessScreen : BaseScreen
 		case EScreen.RaceLoreScreen:
 		case EScreen.PopupTransactionConfirmation:
 		case EScreen.BackgroundScreen:
-			m_PreviouslyOpened.Push(m_Animator.GetBool("IsOpen"));
-			m_AlphaMenuPreviouslyOpened.Push(m_AlphaNavigationAnimator.GetBool("IsOpen"));
+			m_PreviouslyOpened.Push(m_Animator.GetBool(OPEN_ANIM));
+			m_AlphaMenuPreviouslyOpened.Push(m_AlphaNavigationAnimator.GetBool(OPEN_ANIM));
 			m_SpecialTagsPreviouslyOpened.Push(m_SpecialTagsContainers.gameObject.activeSelf);
 			SetOpened(false);
 			DisplayAlphaNavigationBar(false);
