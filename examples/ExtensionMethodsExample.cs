@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Examples
 {
     /// <summary>
-    /// The 004 extension methods on plain values, types, a coroutine and a GameObject tree.
+    /// The extension methods on plain values, types, a coroutine and a GameObject tree.
     /// </summary>
     public static class ExtensionMethodsExample
     {

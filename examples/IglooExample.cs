@@ -31,7 +31,7 @@ namespace Examples
     }
 
     /// <summary>
-    /// `-- Igloo`: 001's helpers. EnumMapper after deserialization, FastAction's listeners,
+    /// `-- Igloo`: AllalorIgloo's helpers. EnumMapper after deserialization, FastAction's listeners,
     /// MonoSingleton's instance, and the widgets UGuiFactory builds under a canvas.
     /// </summary>
     public static class IglooExample

@@ -13,7 +13,7 @@ namespace Examples
     /// <summary>
     /// The localization driver set up as the game sets it up (default configuration, Unity
     /// Resources loader, the sections PreDownload, general and content from
-    /// 002_Allalor/Resources/Localization). Prints the same keys in English and in French, a prefix
+    /// Allalor/Resources/Localization). Prints the same keys in English and in French, a prefix
     /// search and the replacement tags.
     /// </summary>
     public static class LocalizationExample
@@ -69,11 +69,11 @@ namespace Examples
             {
                 for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    string candidate = Path.Combine(dir.FullName, "002_Allalor", "Resources");
+                    string candidate = Path.Combine(dir.FullName, "Allalor", "Resources");
                     if (Directory.Exists(candidate)) { return candidate; }
                 }
             }
-            throw new DirectoryNotFoundException("002_Allalor/Resources");
+            throw new DirectoryNotFoundException("Allalor/Resources");
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Examples
 {
     /// <summary>
     /// `-- MainScene [frames]`: the game's start. The host does what the boot scene and the player
-    /// do: it points Resources at 002_Allalor/Resources and the persistent data at a folder of its
+    /// do: it points Resources at Allalor/Resources and the persistent data at a folder of its
     /// own (kept between runs, so a second run resumes the save), registers what MainScene holds
     /// (the Starter, the stats console with its modules, the cheat display), loads it and runs the
     /// player loop for the given number of frames (600 by default) while the game logs its boot.
@@ -27,7 +27,7 @@ namespace Examples
         }
 
         /// <summary>
-        /// A fresh engine with Resources at 002_Allalor/Resources and the persistent data at
+        /// A fresh engine with Resources at Allalor/Resources and the persistent data at
         /// aDataPath, then MainScene registered and loaded: the game boots as the frames run.
         /// </summary>
         public static void Load(string aDataPath)
@@ -53,10 +53,10 @@ namespace Examples
         {
             for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {
-                string candidate = Path.Combine(dir.FullName, "002_Allalor", "Resources");
+                string candidate = Path.Combine(dir.FullName, "Allalor", "Resources");
                 if (Directory.Exists(candidate)) { return candidate; }
             }
-            throw new DirectoryNotFoundException("002_Allalor/Resources not found above " + AppContext.BaseDirectory);
+            throw new DirectoryNotFoundException("Allalor/Resources not found above " + AppContext.BaseDirectory);
         }
     }
 }

@@ -46,10 +46,10 @@ public static class GameBoot
         {
             for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {
-                string candidate = Path.Combine(dir.FullName, "002_Allalor", "Resources");
+                string candidate = Path.Combine(dir.FullName, "Allalor", "Resources");
                 if (Directory.Exists(candidate)) { return candidate; }
             }
-            throw new DirectoryNotFoundException("002_Allalor/Resources");
+            throw new DirectoryNotFoundException("Allalor/Resources");
         }
     }
 
