@@ -79,7 +79,8 @@ namespace Allalor.Igloo.StatsConsole
                 return;
             }
 
-            // Computed before the lines because all three of them read this rate.
+            // Computed before the lines because all three of them read this rate and the mean
+            // milliseconds per frame over the period (e.g. 0.5 s over 30 frames gives 16.67 ms).
             m_LastFramerate = m_FrameCounter / m_TimeCounter;
             m_FrameTime = m_TimeCounter * 1000.0f / m_FrameCounter;
 
@@ -104,9 +105,6 @@ namespace Allalor.Igloo.StatsConsole
 
         private void ComputeFpsLine()
         {
-            // Mean milliseconds per frame over the period; e.g. 0.5 s over 30 frames gives 16.67
-            // ms.
-            m_FrameTime = m_TimeCounter * 1000.0f / m_FrameCounter;
             if (m_Fps.m_ShowInfo)
             {
                 GetFpsLabelColor(m_InfoStrBuilder, (int)m_LastFramerate);

@@ -77,8 +77,7 @@ namespace Allalor.Igloo.StatsConsole
 				return;
 			}
 
-			// Example: 30 frames in 0.5 s gives 60 fps, and ComputeFpsLine turns the same counts
-			// into 16.67 ms per frame.
+			// Example: 30 frames in 0.5 s gives 60 fps and 16.67 ms per frame.
 			m_LastFramerate = m_FrameCounter / m_TimeCounter;
 			m_FrameTime = m_TimeCounter * 1000.0f / m_FrameCounter;
 
@@ -111,9 +110,6 @@ namespace Allalor.Igloo.StatsConsole
 
 		private void ComputeFpsLine()
 		{
-			// Calculate the frame time in ms
-			m_FrameTime = m_TimeCounter * 1000.0f / m_FrameCounter;
-
 			if (m_Fps.m_ShowInfo)
 			{
 				// The cast truncates, so 59.9 fps is shown and coloured as 59.
