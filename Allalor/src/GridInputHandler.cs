@@ -130,8 +130,7 @@ public class GridInputHandler : MonoBehaviour, ICDCommandListener, ICDReportList
 			case CDDispatchId.TUTORIAL_DRAG_SUCCESS:
 			case CDDispatchId.TUTORIAL_DRAG_FAIL:
 			case CDDispatchId.TOUCH_END:
-			case CDDispatchId.PLAYSOUND:
-				if(Manager.Grid.GridController != null && type != CDDispatchId.PLAYSOUND)
+				if(Manager.Grid.GridController != null)
 				{
 					TouchExt touch = (TouchExt)aDispatch.m_Params[0];
 					bool isOverUI = touch.IsOverUI();
