@@ -257,10 +257,16 @@ namespace Allalor.Igloo.AssetBundle
 		private void LoadBundleAndDependencies(AssetBundleInstance bundle)
 		{
 			// Bundles already loading, done or failed are not re-added, so the engine never steps
-			// one twice.
+			// one twice; each request still takes a reference, and their dependencies were
+			// counted when they first loaded.
 			if (bundle.HasError == false && !bundle.IsDone && !bundle.IsLoading)
 			{
 				operationEngine.Add(bundle.Load());
+			}
+			else
+			{
+				bundle.Load();
+				return;
 			}
 
 			foreach (var dependency in bundle.Dependencies)
