@@ -16,6 +16,7 @@ public class TutorialSetCameraLimit : TutorialStep<DTutorialSetCameraLimit>
         base.Execute();
 
         Manager.CDCore.BroadcastCommand(CDDispatchId.SPACEMAP_SET_CAMERA_LIMIT, Data.CameraLimitType);
+        NotifyCurrentStepFinished();
     }
 
     #endregion

@@ -92,6 +92,19 @@ public class TutorialJobsTests
     }
 
     [Fact]
+    public void ACameraLimitStepFinishesOnceItSendsTheLimit()
+    {
+        GameBoot.Recorder l_Recorder = World.Boot();
+        ITutorialStep l_Step = new TTutorialSetCameraLimit().CreateData();
+
+        l_Step.Setup();
+        l_Step.Execute();
+
+        Assert.True(l_Recorder.Has(CDDispatchType.COMMAND, CDDispatchId.SPACEMAP_SET_CAMERA_LIMIT));
+        Assert.Same(l_Step, l_Recorder.Last(CDDispatchType.REPORT, CDDispatchId.TUTORIAL_STEP_FINISHED).m_Params[0]);
+    }
+
+    [Fact]
     public void ASavedTutorialIsResumedFromItsFirstStepAfterAReload()
     {
         string l_DataPath = GameBoot.Reset();
