@@ -39,6 +39,25 @@ namespace Cheats.Tests
         }
 
         [Fact]
+        public void PropertyCheats_OfALongSliderAndOfAVector_ShowAndSetTheirValue()
+        {
+            Host.Reset();
+            Host.ShownOnGui();
+            EngineLoop.Step();
+            Assert.Empty(EngineLoop.Exceptions);
+            Assert.Contains(GUIRecorder.Records, r => r.Control == GUIControl.Slider && Equals(r.Value, 2.0f));
+
+            GUIRecorder.Slide(7.0f, "Level");
+            GUIRecorder.Click("OK", "Level");
+            GUIRecorder.Click("OK", "Offset");
+            EngineLoop.Step();
+
+            Assert.Empty(EngineLoop.Exceptions);
+            Assert.Equal(7L, TestCheats.Level);
+            Assert.Equal(new[] { "offset " + new Vector2(1.0f, 2.0f) }, TestCheats.Calls);
+        }
+
+        [Fact]
         public void TryParseArgument_ReadsWhatTheConsoleKeyboardTypes()
         {
             object value;

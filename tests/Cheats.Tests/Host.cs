@@ -16,6 +16,8 @@ namespace Cheats.Tests
         public static readonly List<string> Calls = new List<string>();
         public static bool GodMode;
         public static float Speed;
+        public static long Level;
+        public static Vector2 Offset;
 
         [Cheat("Test", "Add gold")]
         static void AddGold(int aAmount) { Calls.Add("gold " + aAmount); }
@@ -31,6 +33,12 @@ namespace Cheats.Tests
 
         [CheatKeyCode("Test", "Heal", KeyCode.H)]
         static void Heal() { Calls.Add("heal"); }
+
+        [CheatSlider("Types", "Level", 0.0f, 0.0f, 10.0f)]
+        static long LevelCheat { get { return Level; } set { Level = value; } }
+
+        [Cheat("Types", "Offset")]
+        static Vector2 OffsetCheat { get { return Offset; } set { Offset = value; Calls.Add("offset " + value); } }
 
         [Cheat("Types", "All types")]
         static void AllTypes(short aShort, int aInt, long aLong, float aFloat, string aString, bool aBool)
@@ -66,6 +74,8 @@ namespace Cheats.Tests
             TestCheats.Calls.Clear();
             TestCheats.GodMode = false;
             TestCheats.Speed = 0.0f;
+            TestCheats.Level = 2;
+            TestCheats.Offset = new Vector2(1.0f, 2.0f);
         }
 
         /// <summary>The cheat manager with DisplayOnGui, shown and drawn once.</summary>

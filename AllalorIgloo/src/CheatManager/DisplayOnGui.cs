@@ -334,7 +334,7 @@ namespace Allalor.Igloo.CheatManager
         private static object DisplayParam(MethodCheat aMethodCheat, object aResValue, System.Type aType)
         {
             var param = aResValue;
-            param = System.Convert.ChangeType(param, typeof(object));
+            param = param is System.IConvertible ? System.Convert.ChangeType(param, typeof(object)) : param;
 
             if (aType == typeof(bool))
             {
@@ -354,7 +354,7 @@ namespace Allalor.Igloo.CheatManager
             {
                 param = DisplayString(aMethodCheat, param);
             }
-            param = System.Convert.ChangeType(param, typeof(object));
+            param = param is System.IConvertible ? System.Convert.ChangeType(param, typeof(object)) : param;
             return param;
         }
 
@@ -378,8 +378,8 @@ namespace Allalor.Igloo.CheatManager
                 }
 
                 // The slider works in floats and the result is truncated toward zero. Dragging to
-                // 4.9 gives 4.
-                param = (int)GUILayout.HorizontalSlider((int)param, res.MinSlider, res.MaxSlider, SliderStyle, SliderThumbStyle, GUILayout.Width(DEFAULT_INPUT_AREA_SIZE.x * Screen.dpi));
+                // 4.9 gives 4. A short or long value comes back boxed as its own type.
+                param = (int)GUILayout.HorizontalSlider(System.Convert.ToInt32(param), res.MinSlider, res.MaxSlider, SliderStyle, SliderThumbStyle, GUILayout.Width(DEFAULT_INPUT_AREA_SIZE.x * Screen.dpi));
             }
             else
             {
