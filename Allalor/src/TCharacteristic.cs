@@ -18,11 +18,9 @@ public class TCharacteristic : TContainer
 
     public TCharacteristic() : base()
 	{
-		// Applied only when the base constructor left the class type unset.
-		if( ClassTypeReference == null )
-		{
-			ClassTypeReference = typeof(CharacteristicContainerEquipable);
-		}
+		// Replaces the container default set by the base constructor; the data's own class type
+		// is read after this.
+		ClassTypeReference = typeof(CharacteristicContainerEquipable);
 	}
 	
 	

@@ -13,9 +13,9 @@ public class TProbe : TCharacteristic
 	public TProbe()
 		: base()
 	{
-		// Defaults the item class to Probe only when nothing set it already.
-		if (ClassTypeReference == null)
-			ClassTypeReference = typeof(Probe);
+		// Replaces the characteristic default set by the base constructor; the data's own class
+		// type is read after this.
+		ClassTypeReference = typeof(Probe);
 	}
 
 	/// <summary>

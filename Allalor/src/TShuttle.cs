@@ -29,10 +29,11 @@ public class TShuttle : TCharacteristic {
    #region Functions
 
     /// <summary>
-    /// Falls back to Shuttle only when ClassTypeReference is still null after the base constructor.
+    /// Replaces the characteristic default set by the base constructor; the data's own class type
+    /// is read after this.
     /// </summary>
     public TShuttle() : base() {
-        if (ClassTypeReference == null) ClassTypeReference = typeof(Shuttle);
+        ClassTypeReference = typeof(Shuttle);
     }
 
     public override DItem GenerateData() {
