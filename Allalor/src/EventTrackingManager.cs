@@ -557,7 +557,7 @@ public class EventTrackingManager : AbstractManager, ICDReportListener {
         {
           BaseTask task = (BaseTask) aCDDispatch.m_Params[0];
           string taskId = task.Data.Id;
-          string message = "Task updated: " + taskId;
+          string message = "Task complete: " + taskId;
           Spil.Instance.TrackMilestoneAchievedEvent(message);
         }
         break;

@@ -60,6 +60,7 @@ public class ProgressJobsTests
         World.Pass(11f);
         Assert.Equal(1f, l_First.GetTaskById("TASK_BuildHabitat_01").Completion);
         Assert.True(Manager.Objective.GetCurrentYear() > l_Year);
+        Assert.Contains(SpilGames.Unity.Spil.Instance.Events, e => e.Name == "milestoneAchieved" && (string)e.Data["name"] == "Task complete: TASK_BuildHabitat_01");
 
         World.PayAndDo(Manager.Grid[0].WasteCleanPrice, () => Manager.CDCore.BroadcastCommand(CDDispatchId.GRID_NODE_CLEANING_START, World.Node(1, 2)));
         World.Pass(31f);
